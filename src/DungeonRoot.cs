@@ -1,0 +1,94 @@
+using UnityEngine;
+
+public class DungeonRoot : AbstractRoot {
+
+	private DungeonController dungeon;
+
+	public DungeonController Dungeon { get { return dungeon; } }
+
+	/// <summary>
+	/// The controller is cached once; later initialize calls keep the first instance.
+	/// </summary>
+	protected override void initialize() {
+		base.initialize();
+
+		if(dungeon == null) {
+			dungeon = DungeonController.Instance;
+		}
+	}
+
+	private DungeonMainPanel mainPanel;
+	public DungeonMainPanel MainPanel { get { return mainPanel; } }
+	/// <summary>
+	/// Each Add method creates its panel at most once. A null check on the cached reference blocks
+	/// duplicates from repeated button presses.
+	/// </summary>
+	public void AddMainPanel() {
+		if(mainPanel == null) {
+			GameObject go = AddPanel("DungeonMainPanel", true);
+			if(go != null) {
+				DungeonMainPanel p = go.GetComponent<DungeonMainPanel>();
+				if(p != null) {
+					p.Initialize();
+
+					mainPanel = p;
+				}
+			}
+		}
+	}
+	public void ShowMicroAlert(string message) {
+		if(mainPanel != null) {
+			mainPanel.ShowMicroAlert(message);
+		}
+	}
+
+	private DungeonResultExpPanel resultExpPanel;
+	/// <summary>
+	/// Initialize runs before Show, so labels and rewards are set before the slide-in starts.
+	/// </summary>
+	public void AddResultExpPanel() {
+		if(resultExpPanel == null) {
+			GameObject go = AddPanel("DungeonResultExpPanel", true);
+			if(go != null) {
+				DungeonResultExpPanel p = go.GetComponent<DungeonResultExpPanel>();
+				// If the component is missing, the field stays null and a later call tries to add
+				// the panel again.
+				if(p != null) {
+					p.Initialize();
+					resultExpPanel = p;
+					resultExpPanel.Show();
+				}
+			}
+		}
+	}
+
+	private DungeonResultRewardPanel resultRewardPanel;
+	public void AddResultRewardPanel() {
+		if(resultRewardPanel == null) {
+			GameObject go = AddPanel("DungeonResultRewardPanel", true);
+			if(go != null) {
+				DungeonResultRewardPanel p = go.GetComponent<DungeonResultRewardPanel>();
+				if(p != null) {
+					p.Initialize();
+					resultRewardPanel = p;
+					resultRewardPanel.Show();
+				}
+			}
+		}
+	}
+
+	private DungeonResultPointPanel resultPointPanel;
+	public void AddResultPointPanel() {
+		if(resultPointPanel == null) {
+			GameObject go = AddPanel("DungeonResultPointPanel", true);
+			if(go != null) {
+				DungeonResultPointPanel p = go.GetComponent<DungeonResultPointPanel>();
+				if(p != null) {
+					p.Initialize();
+					resultPointPanel = p;
+					resultPointPanel.Show();
+				}
+			}
+		}
+	}
+}
