@@ -2254,7 +2254,7 @@ public partial class ActionData
                 // 寝てなかったら寝る
                 if (mob.IsHuman || mob.IsImu)
                 {
-                    WorldData.Tag t = mob.IsHuman ? WorldData.Tag.Bed : WorldData.Tag.InuBed;
+                    WorldData.Tag t = mob.IsHuman ? WorldData.Tag.Bed : WorldData.Tag.ImuBed;
                     GameObject[] objs = WorldData.FindGameObjectsWithTag(t);
                     if (objs != null && objs.Length > 0)
                     {

@@ -3935,7 +3935,7 @@ public class AnimalData
 	public WorldData.Tag ViewObjectTag
 	{
 		get {
-			return IsPlayer ? WorldData.Tag.Player : WorldData.Tag.NPC;
+			return IsPlayer ? WorldData.Tag.PC : WorldData.Tag.NPC;
 		}
 	}
 	/// <summary>

@@ -558,7 +558,7 @@ public static class AreaData
 		return false;
 	}
 
-	public static bool IsEventDungeon(AreaName area)
+	public static bool IsEventDungeon(this AreaName area)
 	{
 		if (GetAreaType(area) == AreaType.EventDungeon)
 		{
@@ -611,7 +611,7 @@ public static class AreaData
 
 	public static string CurrentSceneName => GetSceneName(WorldData.LoadCurrentAreaName);
 
-	public static string GetAreaName(AreaName key)
+	public static string GetAreaName(this AreaName key)
 	{
 		return getAreaInfo(key).Name;
 	}
@@ -1583,7 +1583,7 @@ public static class AreaData
 		return AreaName.unknown;
 	}
 
-	public static AreaName GetEntranceAreaExit(AreaName areaName)
+	public static AreaName GetEntranceAreaExit(this AreaName areaName)
 	{
 		if (IsEntranceArea(areaName))
 		{
@@ -1605,7 +1605,7 @@ public static class AreaData
 		return AreaName.unknown;
 	}
 
-	public static bool IsEntranceArea(AreaName areaName)
+	public static bool IsEntranceArea(this AreaName areaName)
 	{
 		return GetAreaType(areaName) == AreaType.Entrance;
 	}
@@ -1622,7 +1622,7 @@ public static class AreaData
 		}
 	}
 
-	public static bool IsHomeArea(AreaName areaName)
+	public static bool IsHomeArea(this AreaName areaName)
 	{
 		return GetMapType(areaName) == MapType.MyHome;
 	}
@@ -1632,7 +1632,7 @@ public static class AreaData
 		return GetAreaType(areaName) == AreaType.PublicSpace;
 	}
 
-	public static bool IsPvpArea(AreaName area)
+	public static bool IsPvpArea(this AreaName area)
 	{
 		if (area == AreaName.area_pvp_arena)
 		{

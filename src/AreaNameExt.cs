@@ -4,13 +4,13 @@ using UnityEngine;
 public static class AreaNameExt
 {
 	/// <summary>
-	/// area_unknown is the only value treated as not enabled.
+	/// unknown is the only value treated as not enabled.
 	/// </summary>
-	public static bool IsUnknown( this AreaName self ){ return self == AreaName.area_unknown ? true : false; }
+	public static bool IsUnknown( this AreaName self ){ return self == AreaName.unknown ? true : false; }
 	public static bool IsYomi( this AreaName self ){ return self == AreaName.area_yomi ? true : false; }
 	public static bool IsEqual( this AreaName self, AreaName tgt ){ return self == tgt ? true : false; }
 	/// <summary>
 	/// Always the opposite of IsUnknown.
 	/// </summary>
-	public static bool IsEnable( this AreaName self ){ return self != AreaName.area_unknown ? true : false; }
+	public static bool IsEnable( this AreaName self ){ return self != AreaName.unknown ? true : false; }
 }

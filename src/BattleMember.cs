@@ -534,7 +534,7 @@ public class BattleMember {
 	}
 	void initializeAngle()
 	{
-		GamePoint point = battleData.GetPoint( IsAlly ? BattleData.Location.EnemyFrontCenter : BattleData.Location.PlayerLeft );
+		GamePoint point = battleData.GetPoint( IsAlly ? BattleData.Location.EnemyFrontCenter : BattleData.Location.AllyLeft );
 		if( point != null ) {
 			ViewObject.transform.LookAt( point.Point );
 		}
@@ -1533,7 +1533,7 @@ public class BattleMember {
 			}
 			string animationName = currentCombo.AnimationName;
 			int layer = ViewObject.GetAnimationLayer();
-			if( currentCombo.CameraType != CameraType.None ) {
+			if( currentCombo.CameraType != SkillCamera.Types.None ) {
 				battlePanel.CreateSkillCamera( currentCombo.CameraType, ViewObject.CameraTarget );
 			}
 			if( prevCombo.IsExist ) {

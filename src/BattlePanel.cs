@@ -764,7 +764,7 @@ public class BattlePanel : AbstractPanel
                 int recoveryCP = attacker.RecoveryCP();
                 if (recoveryCP > 0) {
                     // 回復の吹き出し
-                    TalkData.AddEmotionEffect(attacker.Data, (int)TalkData.Emotion.Sleep, false);
+                    TalkData.AddEmotionEffect(attacker.Data, TalkData.EmotionSleep, false);
                     yield return new WaitForSeconds(1.0f);
                 }
                 EndCombo();
@@ -1092,8 +1092,8 @@ public class BattlePanel : AbstractPanel
             for (int i = 0; i < CommandSkillButtons.Length; i++) {
                 BattleCommandSkillButton skillButton = CommandSkillButtons[i];
                 if (skillButton != null) {
-                    // Command buttons map in order onto the slots from Command1 up.
-                    SkillSlot slot = (SkillSlot)(i + (int)SkillSlot.Command1);
+                    // Command buttons map in order onto the slots from Skill_1 up.
+                    SkillSlot slot = (SkillSlot)(i + (int)SkillSlot.Skill_1);
                     SkillData skill = attacker.GetSkill(slot);
                     
                     // コマンドスキルが有効なスロットならば

@@ -130,7 +130,7 @@ public static class BloodData
 			{
 				// Spouses must share the current family id and occupy Male and Partner slots in
 				// either order.
-				return myInfo.prof.CurrentFamilyId == youInfo.prof.CurrentFamilyId && ((myInfo.index == FamilyData.FamilyIndex.Male && youInfo.index == FamilyData.FamilyIndex.Partner) || (myInfo.index == FamilyData.FamilyIndex.Partner && youInfo.index == FamilyData.FamilyIndex.Male));
+				return myInfo.prof.CurrentFamilyId == youInfo.prof.CurrentFamilyId && ((myInfo.index == FamilyData.FamilyIndex.Leader && youInfo.index == FamilyData.FamilyIndex.Partner) || (myInfo.index == FamilyData.FamilyIndex.Partner && youInfo.index == FamilyData.FamilyIndex.Leader));
 			}
 		}
 
@@ -371,9 +371,9 @@ public static class BloodData
 		FamilyData curFamilyData = pkg.myInfo.prof.CurFamilyData;
 		if (curFamilyData != null && curFamilyData.IsChildZone(pkg.youInfo.who))
 		{
-			// Index Female or lower marks a parent slot, so the other member of the child zone is
+			// Index Partner or lower marks a parent slot, so the other member of the child zone is
 			// my child; otherwise it is my sibling.
-			if (pkg.myInfo.index <= FamilyData.FamilyIndex.Female)
+			if (pkg.myInfo.index <= FamilyData.FamilyIndex.Partner)
 			{
 				return switchSexIndex(pkg.youInfo.prof.Sex, Relation.Daughter, Relation.Son);
 			}
@@ -382,7 +382,7 @@ public static class BloodData
 		curFamilyData = pkg.youInfo.prof.CurFamilyData;
 		if (curFamilyData != null && curFamilyData.IsChildZone(pkg.myInfo.who))
 		{
-			if (pkg.youInfo.index <= FamilyData.FamilyIndex.Female)
+			if (pkg.youInfo.index <= FamilyData.FamilyIndex.Partner)
 			{
 				// Uses your sex, so the label names you from my side as Mother or Father.
 				return switchSexIndex(pkg.youInfo.prof.Sex, Relation.Mother, Relation.Father);
@@ -439,7 +439,7 @@ public static class BloodData
 	{
 		// Only the parent slots expose children; a child slot returns null so the walk does not
 		// follow siblings.
-		if (bas.index <= FamilyData.FamilyIndex.Female)
+		if (bas.index <= FamilyData.FamilyIndex.Partner)
 		{
 			return bas.prof.Children;
 		}
@@ -787,9 +787,9 @@ public static class BloodData
 				foreach (uint item in list)
 				{
 					familyInfo bas = new familyInfo(item);
-					// Only members whose family index is below Value3 are used as a stepping
+					// Only members whose family index is below Child2nd are used as a stepping
 					// stone.
-					if (bas.IsExist && bas.index < FamilyData.FamilyIndex.Value3)
+					if (bas.IsExist && bas.index < FamilyData.FamilyIndex.Child2nd)
 					{
 						package pkg2 = new package(bas, pkg.youInfo);
 						relation = analyzeBasic(pkg2);
@@ -828,7 +828,7 @@ public static class BloodData
 				foreach (uint item2 in brothers)
 				{
 					familyInfo bas2 = new familyInfo(item2);
-					if (bas2.IsExist && bas2.index < FamilyData.FamilyIndex.Value3)
+					if (bas2.IsExist && bas2.index < FamilyData.FamilyIndex.Child2nd)
 					{
 						package pkg4 = new package(bas2, pkg.youInfo);
 						relation = analyzeBasic(pkg4);
@@ -1216,7 +1216,7 @@ public static class BloodData
 		}
 		// Same sex, same family, institutions, non-humans, the already married and minors are all
 		// excluded.
-		if (me.Sex == you.Sex || me.FamilyId == you.FamilyId || me.Sex == ProfileData.SexCode.Institution || you.Sex == ProfileData.SexCode.Institution || me.Tribe != AnimalData.TribeCode.Human || you.Tribe != AnimalData.TribeCode.Human || me.IsMarriaged || you.IsMarriaged || !me.IsAdult || !you.IsAdult)
+		if (me.Sex == you.Sex || me.FamilyId == you.FamilyId || me.Sex == ProfileData.SexCode.Unknown || you.Sex == ProfileData.SexCode.Unknown || me.Tribe != AnimalData.TribeCode.Human || you.Tribe != AnimalData.TribeCode.Human || me.IsMarriaged || you.IsMarriaged || !me.IsAdult || !you.IsAdult)
 		{
 			return false;
 		}

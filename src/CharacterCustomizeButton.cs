@@ -17,10 +17,10 @@ public class CharacterCustomizeButton : MonoBehaviour
 	private UIButton button = null;
 	/// <summary>非プレミアム会員なら表示される画像</summary>
 	[SerializeField]
-	private AtlasImage premiumButtonImage = null;
+	private AtlasImage premiumButtonImage = AtlasImage.None;
 	/// <summary>プレミアム会員なら表示される画像</summary>
 	[SerializeField]
-	private AtlasImage normalButtonImage = null;
+	private AtlasImage normalButtonImage = AtlasImage.None;
 
 	/// <summary>カスタマイズ対象</summary>
 	[NonSerialized]

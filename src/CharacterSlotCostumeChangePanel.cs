@@ -334,8 +334,8 @@ public class CharacterSlotCostumeChangePanel : ItemListPanel
 		}
 		AlertPanel.ButtonParam[] buttons = new AlertPanel.ButtonParam[2]
 		{
-			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.No), base.gameObject, "decisionConfirmNoButtonClick", decide: true, AtlasImage.button_foot_green),
-			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Yes), base.gameObject, "decisionConfirmYesButtonClick", decide: true, AtlasImage.button_foot_green)
+			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.No), base.gameObject, "decisionConfirmNoButtonClick", true, AtlasImage.button_foot_green),
+			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Yes), base.gameObject, "decisionConfirmYesButtonClick", true, AtlasImage.button_foot_green)
 		};
 		Root.AddAlertPanel(AbstractRoot.AlertType.Normal, text, buttons);
 		// The model is hidden while the alert is open and shown again on "No"; "Yes" closes the

@@ -85,8 +85,8 @@ public class CharacterSlotListPanel : AbstractListPanel
 		}
 		AlertPanel.ButtonParam[] buttons = new AlertPanel.ButtonParam[2]
 		{
-			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Back), base.gameObject, "alertCloseButtonClick", decide: true, AtlasImage.button_foot_green),
-			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.ButtonNotSave), base.gameObject, "finishedButtonClick", decide: true, AtlasImage.button_foot_green)
+			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Back), base.gameObject, "alertCloseButtonClick", true, AtlasImage.button_foot_green),
+			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.ButtonNotSave), base.gameObject, "finishedButtonClick", true, AtlasImage.button_foot_green)
 		};
 		Root.AddAlertPanel(AbstractRoot.AlertType.Normal, SystemTextExt.GetText(SystemText.CharacterSlotNotSaveWarning), buttons);
 	}
@@ -169,8 +169,8 @@ public class CharacterSlotListPanel : AbstractListPanel
 		playSE("se_ok");
 		AlertPanel.ButtonParam[] buttons = new AlertPanel.ButtonParam[2]
 		{
-			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Quit), base.gameObject, "overwriteCancelButtonClick", decide: true, AtlasImage.button_foot_green),
-			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.ButtonOverwrite), base.gameObject, "overwriteButtonClick", decide: true, AtlasImage.button_foot_green)
+			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Quit), base.gameObject, "overwriteCancelButtonClick", true, AtlasImage.button_foot_green),
+			new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.ButtonOverwrite), base.gameObject, "overwriteButtonClick", true, AtlasImage.button_foot_green)
 		};
 		Root.AddAlertPanel(AbstractRoot.AlertType.Normal, SystemTextExt.GetText(SystemText.CharacterSlotOverwriteConfirm), buttons);
 	}
@@ -204,6 +204,6 @@ public class CharacterSlotListPanel : AbstractListPanel
 		// Generation and name are read after the save, so the message shows the slot's new
 		// contents.
 		string text = string.Format(SystemTextExt.GetText(SystemText.CharacterSlotOverwriteFinished), currentGeneration, currentName);
-		Root.AddAlertPanel(AbstractRoot.AlertType.Normal, text, new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Close), base.gameObject, "finishedButtonClick", decide: true, AtlasImage.button_foot_green));
+		Root.AddAlertPanel(AbstractRoot.AlertType.Normal, text, new AlertPanel.ButtonParam(SystemTextExt.GetText(SystemText.Close), base.gameObject, "finishedButtonClick", true, AtlasImage.button_foot_green));
 	}
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using SaveInfo;
+using static SaveInfo;
 
 /// <summary>
 /// キャラクタースロット用武器選択リストパネル

@@ -767,8 +767,8 @@ public class ConvertMessage
 	public bool testMsgPersonRelationElder(HumanData me, HumanData you)
 	{
 		// RelationElder relies on the declared order of BloodData.Relation: only relations at or
-		// before Sister in that enum qualify.
-		return testMsgPersonElder(me, you) && getRelation(me) <= BloodData.Relation.Sister;
+		// before LittleBrother (parents, children, grandparents and siblings) qualify.
+		return testMsgPersonElder(me, you) && getRelation(me) <= BloodData.Relation.LittleBrother;
 	}
 
 	public bool testMsgPersonMonarch(HumanData me)
@@ -936,9 +936,9 @@ public class ConvertMessage
 			if (num >= 0)
 			{
 				FriendRank rank = me.ListFriends[num].Rank;
-				// Ranks from Close upward count as friends, except Husband. Family members are
+				// Ranks from GoodFriend upward count as friends, except Husband. Family members are
 				// excluded first.
-				if (rank >= FriendRank.Close && rank != FriendRank.Husband)
+				if (rank >= FriendRank.GoodFriend && rank != FriendRank.Husband)
 				{
 					return true;
 				}

@@ -42,6 +42,25 @@ public class DungeonRoot : AbstractRoot {
 		}
 	}
 
+	/// <summary>
+	/// The stage clear panel; a limited event dungeon has its own, which spends skips.
+	/// </summary>
+	public void AddStageClearPanel(bool isLimitedEvent, AbstractPanel.CloseDelegate closeDelegate) {
+		if(isLimitedEvent) {
+			GameObject go = AddPanel("LimitedEventDungeonStageClearPanel", true);
+			LimitedEventDungeonStageClearPanel p = (go != null) ? go.GetComponent<LimitedEventDungeonStageClearPanel>() : null;
+			if(p != null) {
+				p.Initialize(closeDelegate);
+			}
+		} else {
+			GameObject go = AddPanel("DungeonStageClearPanel", true);
+			DungeonStageClearPanel p = (go != null) ? go.GetComponent<DungeonStageClearPanel>() : null;
+			if(p != null) {
+				p.Initialize(closeDelegate);
+			}
+		}
+	}
+
 	private DungeonResultExpPanel resultExpPanel;
 	/// <summary>
 	/// Initialize runs before Show, so labels and rewards are set before the slide-in starts.

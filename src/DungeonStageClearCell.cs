@@ -7,7 +7,7 @@ public class DungeonStageClearCell : AbstractListCell
 	public UILabel NameLabel = null;
 	public UILabel MessageLabel = null;
 	private PartyManager.PartyData.PartyMember partyMember = null;
-	private TalkData.TalkFace face;
+	private int face;
 	private DungeonStageClearPanel parentPanel;
 	private HumanModelDrawer modelDrawer;
 
@@ -41,7 +41,7 @@ public class DungeonStageClearCell : AbstractListCell
 				: controller.GetStageClearMessage(pm);
 			if (msgData != null) {
 				// msgData carries "face" as a number in string form and "msg" as the line to show.
-				face = (TalkData.TalkFace)Utility.ParseInt((string)msgData["face"]);
+				face = UnityUtility.ParseInt((string)msgData["face"]);
 				this.modelDrawer = GetComponent<HumanModelDrawer>();
 				if (modelDrawer != null) {
 					modelDrawer.Initialize(pm.Data, modelDrawerLoaded);

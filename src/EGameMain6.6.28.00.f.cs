@@ -303,7 +303,7 @@ using System.Collections.Generic;
             {
                 // A NewKing request is switched to NewQueen when the current ruler is female. This
                 // happens before getForm, so callers can always pass NewKing.
-                HumanData kingData = WorldData.SaveData.KingData;
+                KingData kingData = WorldData.SaveData.KingData;
                 if (kingData != null && kingData.Data != null)
                 {
                     if (kingData.Data.IsFemale)

@@ -159,9 +159,9 @@ public class EventActor : MonoBehaviour
                 if ( animalData.IsLiving ) {
                     HumanData human = animalData.GetHuman;
                     if ( human != null ) {
-                        // A Sex of Default accepts either sex. Any other value rejects a resident
+                        // A Sex of Unknown accepts either sex. Any other value rejects a resident
                         // of the other sex.
-                        if ( Sex != ProfileData.SexCode.Default && human.Sex != Sex ) {
+                        if ( Sex != ProfileData.SexCode.Unknown && human.Sex != Sex ) {
                             isEnable = false;
                             return null;
                         }
@@ -257,7 +257,7 @@ public class EventActor : MonoBehaviour
                     } else {
                         // The resident is not human (a dragon or steward, for example), so a role
                         // that requires a particular sex cannot be filled.
-                        if ( Sex != ProfileData.SexCode.Default ) {
+                        if ( Sex != ProfileData.SexCode.Unknown ) {
                             isEnable = false;
                             return null;
                         }
@@ -1418,7 +1418,7 @@ public class EventActor : MonoBehaviour
             if ( Sex == ProfileData.SexCode.Female ) {
                 return child.Profile.Mother.LifeData;
             }
-            if ( Sex == ProfileData.SexCode.Default ) {
+            if ( Sex == ProfileData.SexCode.Unknown ) {
                 List<HumanData> list = new List<HumanData>();
 
                 HumanData f = child.Profile.Father.LifeData;

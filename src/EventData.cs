@@ -6275,7 +6275,7 @@ public class EventData : MonoBehaviour
 	}
 
 	// 現在のエリア（キャッシュ）
-	private AreaName curArea = AreaName.Unknown;
+	private AreaName curArea = AreaName.unknown;
 
 	/// <summary>
 	/// PCがイベントに呼ばれているかのキャッシュ

@@ -45,7 +45,7 @@ public class FishingData {
 					bool isHit = humanData.HitOrMiss(point);		//ヒットしたかどうか
 
 					//抽選する
-					var attribute = (isHit) ? MasterFishLottery.LotteryAttribute.Good : MasterFishLottery.LotteryAttribute.Bad;
+					var attribute = (isHit) ? MasterFishLottery.LotteryAttribute.Hit : MasterFishLottery.LotteryAttribute.Miss;
 					// The bait's effect value is used as the fish lottery id.
 					var lotteryId = (uint)bait.EffectValue;
 

@@ -966,8 +966,8 @@ public class HairAndFaceChange : MonoBehaviour
 			//1回でも変えるなら1個は使う
 			ret.Add(Master.GetItemRecord(2500));
 
-			// Hairstyles from SideTail onward also need item 2502, in addition to item 2500.
-			if(appearance.HairStyle >= AppearanceData.HairType.SideTail)
+			// Hairstyles from HairStyle09 onward also need item 2502, in addition to item 2500.
+			if(appearance.HairStyle >= AppearanceData.HairType.HairStyle09)
 				ret.Add(Master.GetItemRecord(2502));
 		}
 		return ret;

@@ -248,9 +248,9 @@ public class HairChangePanel : AbstractPanel
 		playSE("se_ok");
 
 		if (confirmPanel == null) {
-			// Styles from HairLong01 upward need one catalog item (2502), but only when the style
+			// Styles from HairStyle09 upward need one catalog item (2502), but only when the style
 			// differs from the stored one; a beard change alone never costs an item.
-			if ((currentHairStyle >= AppearanceData.HairType.HairLong01) && (currentHairStyle != OriginalHairStyle)) {
+			if ((currentHairStyle >= AppearanceData.HairType.HairStyle09) && (currentHairStyle != OriginalHairStyle)) {
 				ItemData item = new ItemData(2502, playerData.CountItem(2502));
 				if (item.Count > 0) {
 					// confirmPanel blocks repeat clicks while a dialog is open.

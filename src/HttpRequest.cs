@@ -552,7 +552,15 @@ public abstract class HttpRequest
 	};
 
 	public static Environments	EnvironmentsURL				{get{ return Environments.CloudPublic; }}
-	public static string		BaseUrl						{get{ return listURL[(int)EnvironmentsURL]; }}
+	public static string		BaseUrl						{get{ return serverUrl ?? listURL[(int)EnvironmentsURL]; }}
+
+	/// <summary>設定 GAME_SERVER_URL（あれば、上の固定のホストに代えてこちらを使う）</summary>
+	private static string serverUrl {
+		get {
+			var url = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+			return string.IsNullOrEmpty(url) ? null : url;
+		}
+	}
 
 	/// <summary>
 	/// アセットバンドルのアクセス先を、お好みで変えられるよぉ
@@ -560,7 +568,7 @@ public abstract class HttpRequest
 	/// <value>The asset bundle URL.</value>
 	public static string AssetBundleUrl{
 		get{
-			var url = assetBundleURL[(int)cacheFlag];
+			var url = serverUrl ?? assetBundleURL[(int)cacheFlag];
 			url += "AssetBundle/";
 			url += "Unity5.6/";
 			return url;

@@ -334,13 +334,13 @@ public class Human : Animal {
 		}
 		// The face is set to faint and weapon models are removed; RevivalAnimation reloads weapons
 		// only inside a dungeon.
-		humanData.ChangeFace((uint)HumanData.FaceType.Faint);
+		humanData.ChangeFace(TalkData.FaceSleep);
 		RemoveWeaponModel();
 	}
 
 	public override void RevivalAnimation() {
 		AnimatorSetBool("die", false);
-		humanData.ChangeFace((uint)HumanData.FaceType.Normal);
+		humanData.ChangeFace(TalkData.FaceNormal);
 
 		// 復活したので、武器をロードし直す.
 		if (currentState == State.Dungeon) {
@@ -1830,7 +1830,7 @@ public class Human : Animal {
 					shop = ShopData.ChoiceRandomAndBuy(humanData, shopId, 1);
 				}
 				if (shop != null) {
-					if (shop.ArticleType == WorldData.Category.Item) {
+					if (shop.ArticleType == ArticleType.Item) {
 						ItemData item = humanData.HandItem;
 						if (item.IsAccessory && !item.IsFaceMask) {
 							if (!humanData.IsEquipAccessory(item.GetAccessoryType())) {
@@ -3182,7 +3182,7 @@ public class Human : Animal {
 			GardenStage stage = zone.CurrentStage;
 
 			// シードセット.
-			if (stage == GardenStage.EmptyLand) {
+			if (stage == GardenStage.None) {
 				// A computer-run character with no usable seed is given one and then retries
 				// below, while the player gets a seed list.
 				if (!IsPlayer && !handSeed(zone)) {
@@ -3447,7 +3447,7 @@ public class Human : Animal {
 		if (zone != null && zone.IsMyGarden(humanData)) {
 			GardenStage stage = zone.CurrentStage;
 			// 種をセットした.
-			if (stage == GardenStage.EmptyLand) {
+			if (stage == GardenStage.None) {
 				if (humanData.HandItem.IsExist) {
 					// The item name is read before planting, since planting removes the seed and
 					// refreshes the hand.

@@ -437,7 +437,7 @@ public partial class HumanData : AnimalData
 	{
 		get
 		{
-			return IsFemale ? ProfileData.SexCode.Female : IsMale ? ProfileData.SexCode.Male : ProfileData.SexCode.All;
+			return IsFemale ? ProfileData.SexCode.Female : IsMale ? ProfileData.SexCode.Male : ProfileData.SexCode.Unknown;
 		}
 	}
 

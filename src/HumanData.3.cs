@@ -892,7 +892,7 @@ public partial class HumanData : AnimalData
 			// then never sees them.
 			if( !IsPlayer && tmpBagItems != null ) {
 				// PC以外は本の情報を捨てる。
-				tmpBagItems.RemoveAll( r => r.Category >= ItemCategory.Book );
+				tmpBagItems.RemoveAll( r => r.Category >= ArticleCategory.Book );
 			}
 			return tmpBagItems;
 		}

@@ -606,7 +606,7 @@ public partial class HumanData : AnimalData
 		changeFlag = true;
 		// When the person has no family slot, still has a parents' home and the current family is
 		// empty, the family left behind is queued for deletion before the new family is joined.
-		if( Familys.Find(ManId) == FamilyData.FamilyIndex.None && ParentsHomeId != 0 && Familys.IsEmpty ) {
+		if( Familys.Find(ManId) == FamilyData.FamilyIndex.Limit && ParentsHomeId != 0 && Familys.IsEmpty ) {
 			uint leafId = Profile.SetBackPerson();
 			if( leafId != 0 ) {
 				FamilyData ancient = WorldData.FindFamily( leafId );
@@ -725,8 +725,8 @@ public partial class HumanData : AnimalData
 					HumanData khum = king.Data;
 					if(khum != null && khum.FamilyId == FamilyId) {
 						FamilyData.FamilyIndex finx = Familys.Find(ManId);
-						// Members of the king's own family with an index below Spouse stay put.
-						if(finx < FamilyData.FamilyIndex.Spouse) {
+						// Members of the king's own family with an index below Successor stay put.
+						if(finx < FamilyData.FamilyIndex.Successor) {
 							return;
 						}
 					}
@@ -767,9 +767,9 @@ public partial class HumanData : AnimalData
 		FamilyData.FamilyIndex finx = Familys.Find( ManId );
 		// The previous home must be read before Familys.ChangeHome overwrites HomeArea.
 		AreaName prevHome = HomeArea;
-		// Only members from Spouse up to, but not including, Ancient can split off into a new
+		// Only members from Successor up to, but not including, Limit can split off into a new
 		// family.
-		if( independence && finx >= FamilyData.FamilyIndex.Spouse && finx < FamilyData.FamilyIndex.Ancient ) {
+		if( independence && finx >= FamilyData.FamilyIndex.Successor && finx < FamilyData.FamilyIndex.Limit ) {
 			FamilyData nf = new FamilyData( AnimalId, FamilyName, newHome );
 			profData.SetMarriage( nf.FamilyId );
 			WorldData.ListFamilys.Add( nf );
@@ -1074,7 +1074,7 @@ public partial class HumanData : AnimalData
 		accessoryData = guest.GetAccessoryData();
 		RemoveWeaponAll();
 		AddWeapon( guest.GetWeapon() );
-		for( SkillSlot slot = SkillSlot.Skill_1; slot <= SkillSlot.Math_2; slot++ ) {
+		for( SkillSlot slot = SkillSlot.Skill_1; slot <= SkillSlot.SpSkill; slot++ ) {
 			SkillData skill = guest.GetSkill( slot );
 			if( skill.IsExist && skill.SkillId != 0 ) {
 				// Removing the skill first prevents a duplicate when the guest brings a skill

@@ -74,9 +74,9 @@ public partial class HumanData : AnimalData
         this.RemoveWeaponAll();
         this.AddWeapon(uad.EnemyWeapon());
         this.RemoveSkillAll();
-        // Slots Skill_1 through Skill_6 are walked in order. Empty slots and skill id 0 are
+        // Slots Skill_1 through SpSkill are walked in order. Empty slots and skill id 0 are
         // skipped.
-        for (SkillSlot ss = SkillSlot.Skill_1; ss <= SkillSlot.Skill_6; ++ss)
+        for (SkillSlot ss = SkillSlot.Skill_1; ss <= SkillSlot.SpSkill; ++ss)
         {
             SkillData skillem = uad.EnemySkill(ss);
             if (skillem.IsExist && skillem.SkillId != 0u)
@@ -152,7 +152,7 @@ public partial class HumanData : AnimalData
         // argSkills may be null or may lack some slots; either case only leaves those slots empty.
         if (argSkills != null)
         {
-            for (SkillSlot ss = SkillSlot.Skill_1; ss <= SkillSlot.Skill_6; ++ss)
+            for (SkillSlot ss = SkillSlot.Skill_1; ss <= SkillSlot.SpSkill; ++ss)
             {
                 if (argSkills.ContainsKey(ss))
                 {
@@ -787,7 +787,7 @@ public partial class HumanData : AnimalData
             {
                 ChangeToAdult();
             }
-            else if (Profile.IsStudentAge && Company == Group.UnKnown && !Profile.IsAdmission)
+            else if (Profile.IsStudentAge && Company == Group.Unknown && !Profile.IsAdmission)
             {
                 ChangeToStudent();
             }

@@ -30,7 +30,7 @@ public partial class HumanData : AnimalData
 				  case FriendRank.Fiance	: return HumanData.DateType.Fiance;
 				  case FriendRank.BestFriend: return HumanData.DateType.BestFriend;
 				}
-				if( FriendRank.Lover <= friend_info.Rank ){
+				if( FriendRank.FreshLover <= friend_info.Rank ){
 					return HumanData.DateType.Lover;
 				}
 			}
@@ -589,11 +589,11 @@ public partial class HumanData : AnimalData
 								return true;
 							}
 						} else if( IsGentle ){
-							if( FriendRank.Likeness <= info.Rank ){		// とても好き.
+							if( FriendRank.GoodFriend <= info.Rank ){		// とても好き.
 								return true;
 							}
 						} else {
-							if( FriendRank.Nakayoshi <= info.Rank ){
+							if( FriendRank.Friends <= info.Rank ){
 								return true;
 							}
 						}

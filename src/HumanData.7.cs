@@ -470,7 +470,7 @@ public partial class HumanData : AnimalData {
 		
             listTravelGift = new List<MasterItem>();
 
-            ItemData[] listData = FindBagItems(p=>p.Category < 2 && p.Price > 1 && (p.Type == ItemType.Perfume || p.Type == ItemType.Food || p.Type == ItemType.Seed || p.TestFlag(MasterItem.Flags.Gift|MasterItem.Flags.Lunch|MasterItem.Flags.Ingredient)));
+            ItemData[] listData = FindBagItems(p=>p.Category < ArticleCategory.Charges && p.Price > 1 && (p.Type == ItemType.Perfume || p.Type == ItemType.Food || p.Type == ItemType.Seed || p.TestFlag(MasterItem.Flags.Gift|MasterItem.Flags.Lunch|MasterItem.Flags.Ingredient)));
             if (listData != null) {
                 for (int i=0; i<listData.Length; i++) {
                     listTravelGift.Add(listData[i].Item);

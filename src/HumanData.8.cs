@@ -149,7 +149,7 @@ public partial class HumanData : AnimalData
 			{
 				foreach( FriendInfo info in ListFriends )
 				{
-					if( info.IsExist == true && info.Data != null && info.Data.IsLiving == true && info.Rank >= FriendRank.Lover )
+					if( info.IsExist == true && info.Data != null && info.Data.IsLiving == true && info.Rank >= FriendRank.FreshLover )
 					return info.Rank;
 				}
 			}
@@ -163,7 +163,7 @@ public partial class HumanData : AnimalData
 		if( isActivityOnly == false && actionData.Action == ActionData.ActionCode.FreeRandom && TestHome( GoalArea ) == true ) return " ";	// ブランク
 		// The activity text table is loaded once and cached.
 		if( jsonDoing == null ) jsonDoing = ResourceLoad.Json( "TalkActivity" + LanguageSettings.ResourceFooter );
-		if( jsonDoing != null && actionData.Action != ActionData.ActionCode.Unknown )
+		if( jsonDoing != null && actionData.Action != ActionData.ActionCode.None )
 		{
 			string action = actionData.Action.ToString();
 			if( string.IsNullOrEmpty( action ) == false && jsonDoing.ContainsKey( action ) == true )
@@ -567,7 +567,7 @@ public partial class HumanData : AnimalData
 				FriendInfo info = ListFriends[i];
 				// Lovers and above are never displaced by charm; only ranks strictly above low and
 				// below Lover are candidates.
-				if( info.IsExist == true && info.Data != null && info.Data.IsHuman == true && info.Rank > low && info.Rank < FriendRank.Lover )
+				if( info.IsExist == true && info.Data != null && info.Data.IsHuman == true && info.Rank > low && info.Rank < FriendRank.FreshLover )
 				{
 					int pt1 = CalcCharmYou( info.Data.GetHuman );
 					int pt2 = CalcCharmYou( you );

@@ -572,7 +572,7 @@ public partial class HumanData : AnimalData
 
                     if (IsView && hit)
                     {
-                        TalkData.AddEmotionEffect(this, AvatarData.Motion.WordNotes);
+                        TalkData.AddEmotionEffect(this, TalkData.Emotion8, false);
                     }
 
                     // 採集アイテムイベントポイント
@@ -625,7 +625,7 @@ public partial class HumanData : AnimalData
     /// <summary>
     /// 装備する衣装のマークチェック.
     /// </summary>
-    public void EquipMarkPC()
+    public void EquipMarkPC5697()
     {
         // 衣装所持チェック.
         if (IsEquipCostume)
@@ -764,12 +764,12 @@ public partial class HumanData : AnimalData
     /// <summary>
     /// HumanDataを保存します.
     /// </summary>
-    public override bool Save()
+    public override bool Save5792()
     {
         // If the base record fails to save, nothing of this class is written and false is
         // returned. The write order below is the file format, and the loading constructor must
         // read it in exactly this order.
-        if (base.Save())
+        if (base.Save5792())
         {
             // int.
             SaveManager.Write(sum);
@@ -919,7 +919,7 @@ public partial class HumanData : AnimalData
     /// HumanDataを読み込みます.
     /// </summary>
     /// <returns>HumanDataを返します.</returns>
-    public static HumanData LoadHuman()
+    public static HumanData LoadHuman5792()
     {
         // Reading happens inside the parameterless constructor, so the stream must be positioned
         // at a HumanData record.

@@ -543,7 +543,7 @@ public partial class HumanData : AnimalData
 	{
 		// Equipping requires holding the item. The value 0 always clears the slot. Older, shorter
 		// arrays are grown to three slots with the existing entries kept.
-		if (this.getEquipItem (type) != what && (what == 0u || base.IsHaveItem (what))) {
+		if (this.getEquipItem (type) != what && (what == 0u || this.IsHaveItem (what))) {
 			int num = 3;
 			if (this.equipItem == null) {
 				this.equipItem = new uint[num];
@@ -600,12 +600,12 @@ public partial class HumanData : AnimalData
 
 	public bool IsCanHandItem (ItemData item)
 	{
-		return item.IsExist && base.IsHaveItem (item.Id) && item.Attribute == ItemAttribute.Bag;
+		return item.IsExist && this.IsHaveItem (item.Id) && item.Attribute == ItemAttribute.Bag;
 	}
 
 	public bool SetHandItem (uint itemId, bool isUpdateObject = true)
 	{
-		ItemData item = (itemId != 0u) ? base.FindBagItem (itemId) : ItemData.None;
+		ItemData item = (itemId != 0u) ? this.FindBagItem (itemId) : ItemData.None;
 		return this.SetHandItem (item, isUpdateObject);
 	}
 
@@ -815,7 +815,7 @@ public partial class HumanData : AnimalData
 			if (humanData != null && humanData.IsKing) {
 				return WorldData.SaveData.KingData.IsCoronation;
 			}
-			return base.IsHandTitle (JobTitle.Index.KingHusbandOld);
+			return this.IsHandTitle (JobTitle.Index.KingHusbandOld);
 		}
 	}
 
@@ -824,7 +824,7 @@ public partial class HumanData : AnimalData
 			// A person counts as a highness if they are the king, the successor, or hold the old
 			// child title. A royal also counts if unmarried, or if married to the king or the
 			// successor.
-			if (this.IsKing || WorldData.SaveData.KingData.SuccessorId == this.ManId || base.IsHandTitle (JobTitle.Index.KingChildOld)) {
+			if (this.IsKing || WorldData.SaveData.KingData.SuccessorId == this.ManId || this.IsHandTitle (JobTitle.Index.KingChildOld)) {
 				return true;
 			}
 			if (this.IsRoyal) {
@@ -913,8 +913,8 @@ public partial class HumanData : AnimalData
 	public bool IsHomeRestraint {
 		get {
 			// Being in a Fomos area lifts the restraint. Otherwise a critical condition always
-			// restrains, and a new baby restrains from 2 AM onward.
-			return !AreaData.IsFomosArea (base.NowArea) && (this.IsCriticalCondition || (this.IsHaveBaby && WorldData.SaveData.Today.ValueHour >= GameTimeHour.AM02));
+			// restrains, and a new baby restrains from Night onward.
+			return !AreaData.IsFomosArea (base.NowArea) && (this.IsCriticalCondition || (this.IsHaveBaby && WorldData.SaveData.Today.ValueHour >= GameDate.Hour.Night));
 		}
 	}
 
@@ -965,23 +965,23 @@ public partial class HumanData : AnimalData
 
 	public bool IsEnaChild {
 		get {
-			return base.TestTitles (HumanData.Titles.EnaChild);
+			return this.TestTitles (HumanData.Titles.EnaChild);
 		}
 	}
 
 	public void SetEnaChild ()
 	{
-		if (base.TestTitles (HumanData.Titles.EnaChild)) {
+		if (this.TestTitles (HumanData.Titles.EnaChild)) {
 			return;
 		}
 		AnimalData.changeFlag = true;
-		base.SetTitles (HumanData.Titles.EnaChild);
+		this.SetTitles (HumanData.Titles.EnaChild);
 		this.CompleteAchievement (AchievementData.Kind.EnaChild);
 	}
 
 	public bool IsDragonSlayer {
 		get {
-			return base.TestTitles (HumanData.Titles.DragonSlayer);
+			return this.TestTitles (HumanData.Titles.DragonSlayer);
 		}
 	}
 
@@ -989,7 +989,7 @@ public partial class HumanData : AnimalData
 	{
 		WorldData.SetDisableSimleSavePC ();
 		AnimalData.changeFlag = true;
-		base.SetTitles (HumanData.Titles.DragonSlayer);
+		this.SetTitles (HumanData.Titles.DragonSlayer);
 		WorldData.History.AddHistoryString (HistoryData.Kind.LoseDragon, this.FullName, null);
 		WorldData.Companys.DistributionByDragonSlayer (this);
 		this.CompleteAchievement (AchievementData.Kind.DragonSlayer);
@@ -1082,7 +1082,7 @@ public partial class HumanData : AnimalData
 			if (this.IsAdult) {
 				// Only the first friend slot is checked. This assumes the list keeps the highest
 				// rank at index 0.
-				if (this.ListFriends != null && this.ListFriends.Length > 0 && this.ListFriends [0].Rank >= FriendRank.Engagement) {
+				if (this.ListFriends != null && this.ListFriends.Length > 0 && this.ListFriends [0].Rank >= FriendRank.Fiance) {
 					return false;
 				}
 				return true;

@@ -700,10 +700,10 @@ public class ImuData : AnimalData
     /// SaveData.
     /// </summary>
     /// <returns>保存したらtrue.</returns>
-    public override bool Save()
+    public override bool Save5792()
     {
         // Write order must match the protected loading constructor.
-        if (base.Save())
+        if (base.Save5792())
         {
             SaveManager.Write(bodyColor);
             SaveManager.Write(homeArea);
@@ -725,7 +725,7 @@ public class ImuData : AnimalData
     /// 読み込み.
     /// </summary>
     /// <returns></returns>
-    public static ImuData LoadImu()
+    public static ImuData LoadImu5792()
     {
         return new ImuData();
     }

@@ -456,9 +456,9 @@ public class LadaData : AnimalData
     /// SaveData.
     /// </summary>
     /// <returns>保存したらtrue.</returns>
-    public override bool Save()
+    public override bool Save5792()
     {
-        if (base.Save())
+        if (base.Save5792())
         {
             // Write order must match the protected loading constructor.
             SaveManager.Write(homeArea);
@@ -472,7 +472,7 @@ public class LadaData : AnimalData
     /// 読み込み.
     /// </summary>
     /// <returns></returns>
-    public static LadaData LoadLada()
+    public static LadaData LoadLada5792()
     {
         return new LadaData();
     }

@@ -61,7 +61,7 @@ public class LimitedEventAutoMoveListCell : AbstractListCell
 				MasterDungeon record = Master.GetDungeonRecord(area);
 				// An area with no required license shows the "all licenses" text, as the PvP arena
 				// does.
-				if ( record.License == AreaLicense.None ) {
+				if ( record.License == DungeonLicense.All ) {
 					LicenseLabel.text =  SystemTextExt.GetText ( SystemText.DungeonLicenseAll );
 				} else {
 					LicenseLabel.text = record.LicenseText;

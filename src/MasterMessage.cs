@@ -1,4 +1,4 @@
-using ConvertMessage;
+using static ConvertMessage;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using GameDate;
+using static GameDate;
 
 /// <summary>
 /// Maps a license to its purchase warning text. None and unlisted values give null, so callers show

@@ -473,7 +473,7 @@ public class MigrantData
 				// 服データ取得
 				CostumeData	data = GetCostumeData();
 				uint costume = 0;
-				if (data != null && Sex != ProfileData.SexCode.NONE) {
+				if (data != null && Sex != ProfileData.SexCode.Unknown) {
 					costume = data.ItemCostumeId(Sex);
 				}
 				// 服選択
@@ -659,7 +659,7 @@ public class MigrantData
 			}
 		}
 		public ProfileData.FacePartsType GetFacePartsType {
-			get { return IsMale ? ProfileData.FacePartsType.Male : ProfileData.FacePartsType.Female; }
+			get { return IsMale ? ProfileData.FacePartsType.AdultMale : ProfileData.FacePartsType.AdultFemale; }
 		}
 
 		public PersonalityData Personality { get { return this.personality; } }

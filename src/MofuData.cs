@@ -305,7 +305,7 @@ public class MofuData : AnimalData
 			}
 			AddWeapon (enemy.WeaponId);
 			foreach (SkillSlot sl in Enum.GetValues(typeof(SkillSlot))) {
-				if (sl == SkillSlot.Skill_0) {
+				if (sl == SkillSlot.None) {
 					continue;
 				}
 				uint		skillId = enemy.GetSkillId (sl);

@@ -138,7 +138,7 @@ public class MonsterData : AnimalData
 			AddWeapon (enemy.WeaponId);
 			RemoveSkillAll ();
 			foreach (SkillSlot sl in Enum.GetValues(typeof(SkillSlot))) {
-				if (sl == SkillSlot.Skill_0) {
+				if (sl == SkillSlot.None) {
 					continue;
 				}
 				uint		skillId = enemy.GetSkillId (sl);

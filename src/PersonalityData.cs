@@ -375,8 +375,8 @@ public class PersonalityData
 					for( int i=0; i<me.ListFriendsCount; i++ ){
 						if( me.ListFriends[i].IsExist ){
 							// The loop stops at the first existing friend whose rank is below
-							// Love, and skips friends that do not exist.
-							if( me.ListFriends[i].Rank < HumanFriend.FriendRank.Love ){
+							// FreshLover, and skips friends that do not exist.
+							if( me.ListFriends[i].Rank < FriendRank.FreshLover ){
 								break;
 							}
 							if( 0 <= (idx = candidate.FindIndex(

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// 動物詳細画面のための情報描画
 /// </summary>

@@ -9,6 +9,8 @@ public class RewardData
 		Normal,
 		Monster,
 		Imu,
+		ExpChest,
+		FullExpChest,
 	};
 
 	private ArticleType type;   //  記事タイプ

@@ -230,9 +230,9 @@ public class RivalData
         // 血縁関係が有効でなければスルー.
         var rel = BloodData.GetRelation(pc.Profile, man.Profile);
         // Only these relation values pass. Every other relation skips the candidate.
-        if (rel == BloodData.Relation.NONE ||
-            (rel >= BloodData.Relation.UNCLE_ON_SHORT && rel <= BloodData.Relation.NEPHEW_ON_SHORT) ||
-            rel >= BloodData.Relation.AW) 
+        if (rel == BloodData.Relation.Unknown ||
+            (rel >= BloodData.Relation.ElderAunt && rel <= BloodData.Relation.Nephew) ||
+            rel >= BloodData.Relation.FemaleCousin) 
         {
           // NOP.
         }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using ScheduleSystem;
+using static ScheduleSystem;
 
 /// <summary>
 /// セーブデータ情報
@@ -1071,6 +1071,9 @@ public class SaveInfo
 
 	/// <summary>新しい議長</summary>
 	public HumanData TestNewPresident { get { return parliamentaryData.TestNewPredident; }}
+
+	/// <summary>紅師団長選挙の得票数</summary>
+	public int CountGunnerVote(int index) { return parliamentaryData.CountGunnerVote(index); }
 
 	/// <summary>王による法案の選択</summary>
 	public ParliamentaryData.Policy KingSelectPolicy(HumanData man)

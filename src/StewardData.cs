@@ -251,7 +251,7 @@ public class StewardData : AnimalData
 	}
 	public ProfileData.FacePartsType GetFacePartsType {
 		get {
-			return IsMale ? ProfileData.FacePartsType.Male : ProfileData.FacePartsType.Female;
+			return IsMale ? ProfileData.FacePartsType.AdultMale : ProfileData.FacePartsType.AdultFemale;
 		}
 	}
 

@@ -195,11 +195,11 @@ public partial class TalkCondition
 			BloodData.Relation val = BloodData.GetRelation(man.Profile, lover.Profile);
 			switch (val)
 			{
-				case BloodData.Relation.None:	//親子じゃないし兄弟でもない
+				case BloodData.Relation.Unknown:	//親子じゃないし兄弟でもない
 					break;
 				default:
 					//「一親等」「二親等」「三親等」に収まるなら「近親者同士である」
-					if (val <= BloodData.Relation.Relative3)
+					if (val <= BloodData.Relation.GreatGrandChild)
 					{
 						return false;
 					}

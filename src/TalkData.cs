@@ -47,6 +47,7 @@ using UnityEngine;
 		public		const		int				Emotion11	= 11;	// 発見
 		public		const		int				Emotion12	= 12;	// 鈍感
 		public		const		int				Emotion13	= 13;	// 無視
+		public		const		int				EmotionSleep	= 14;	// 眠り
 	
 	
 	

@@ -532,7 +532,7 @@ public class TalkPanel : AbstractListPanel {
 				if (viewObject != null) {
 					if (faceCameras[i] == null) {
 						//カメラの作成
-						faceCameras[i] = Animal.CreateFaceCamera(viewObject.AnimalModel, (isRight ? Animal.FaceAngle.TalkRight : Animal.FaceAngle.TalkLeft), member.Tribe, (isRight ? WorldData.Layer.TalkFaceCameraR : WorldData.Layer.TalkFaceCameraL), CameraClearFlags.Depth);
+						faceCameras[i] = Animal.CreateFaceCamera(viewObject.AnimalModel, (isRight ? Animal.FaceAngle.TalkRight : Animal.FaceAngle.TalkLeft), member.Tribe, (isRight ? WorldData.Layer.TalkRight : WorldData.Layer.TalkLeft), CameraClearFlags.Depth);
 					}
 
 					//フェイスカメラが作成され、

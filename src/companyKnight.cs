@@ -265,7 +265,7 @@ public class CompanyKnight
 	// 王 決定戦 しばりに置いてる.
 	public bool IsChooseFull { get { TournamentData td = this.getTournamentData(Category.Choose); return (null != td && 0 == td.CountFreeFighter); } }
 	public int GetChooseFreeCount() { TournamentData td = this.getTournamentData(Category.Choose); return (null != td) ? td.CountFreeFighter : 0; }
-	public MatchInfo GetMatchInfo(Category cat, TournamentData.Index index)
+	public MatchData.MatchInfo GetMatchInfo(Category cat, TournamentData.Index index)
 	{
 		TournamentData td = this.getTournamentData(cat);
 		return (null != td) ? td.GetMatchInfo(index) : null;

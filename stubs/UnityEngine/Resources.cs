@@ -1,0 +1,158 @@
+// Part of the stand-in for the Unity engine: Resources, files from the Resources folder beside the program and synthesised prefabs.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine {
+	/// <summary>
+	/// Load(path) answers a file under AppContext.BaseDirectory/Resources (the path without its extension, as in Unity):
+	/// a TextAsset, or a blank Texture2D for an image. A path with no file is a prefab, synthesised: a GameObject named
+	/// after the last path part, with the MonoBehaviour of that name (if one exists) and the components it requires;
+	/// each public or [SerializeField] GameObject/Component field of its scripts gets a child named after the field.
+	/// Under a synthesised object Transform.Find makes a missing child, and GetComponent adds a missing widget
+	/// (FrameLoop.IsWidget) or, on a cell template or a copy of one, the script asked for.
+	/// </summary>
+	public static class Resources {
+		static readonly string[] extensions = { "", ".txt", ".json", ".bytes", ".csv", ".xml", ".png", ".jpg" };
+		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Type> scripts = new Dictionary<string, Type>();
+		const int arrayParts = 3, maxDepth = 4;
+
+		static string folder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+
+		public static Object Load(string path) {
+			if (cache.TryGetValue(path, out Object found) && found) { return found; }
+			string file = extensions.Select(e => Path.Combine(folder, path + e)).FirstOrDefault(File.Exists);
+			Object asset = file != null ? fromFile(file) : Prefab(path.Substring(path.LastIndexOf('/') + 1));
+			cache[path] = asset;
+			return asset;
+		}
+
+		/// <summary>The files in the folder and below (prefabs are not files, so none are listed).</summary>
+		public static Object[] LoadAll(string path) {
+			string dir = Path.Combine(folder, path);
+			if (!Directory.Exists(dir)) { return new Object[0]; }
+			return Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".meta")).OrderBy(f => f, StringComparer.Ordinal)
+				.Select(f => {
+					string rel = Path.GetRelativePath(folder, f).Replace('\\', '/');
+					string key = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
+					if (!cache.TryGetValue(key, out Object o) || !o) { cache[key] = o = fromFile(f); }
+					return o;
+				}).ToArray();
+		}
+
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+
+		internal static void Forget() { cache.Clear(); }
+
+		static Object fromFile(string file) {
+			string ext = Path.GetExtension(file).ToLowerInvariant();
+			byte[] data = File.ReadAllBytes(file);
+			Object o;
+			if (ext == ".png" || ext == ".jpg") {
+				var t = new Texture2D(2, 2);
+				t.LoadImage(data);
+				o = t;
+			} else {
+				o = new TextAsset(data);
+			}
+			o.name = Path.GetFileNameWithoutExtension(file);
+			return o;
+		}
+
+		// ---- synthesised prefabs ----
+		/// <summary>A prefab asset (outside the scene) named name, with the script of that name if there is one.</summary>
+		internal static GameObject Prefab(string name) {
+			bool was = FrameLoop.makingAsset;
+			FrameLoop.makingAsset = true;
+			try {
+				var go = new GameObject(name) { synthesised = true, isCell = cellName(name) };
+				Type t = script(name);
+				if (t != null) { AddFilled(go, t, 0); }
+				return go;
+			} finally {
+				FrameLoop.makingAsset = was;
+			}
+		}
+
+		static bool cellName(string name) { return name.IndexOf("CellTemplate", StringComparison.OrdinalIgnoreCase) >= 0; }
+
+		/// <summary>A synthesised child of parent (an asset if parent is one).</summary>
+		internal static GameObject NewPart(Transform parent, string name) {
+			bool was = FrameLoop.makingAsset;
+			FrameLoop.makingAsset = parent.go.isAsset;
+			try {
+				var go = new GameObject(name) { synthesised = true, isCell = parent.go.isCell || cellName(name), layer = parent.go.layer };
+				go.tr.parentTr = parent;
+				parent.children.Add(go.tr);
+				return go;
+			} finally {
+				FrameLoop.makingAsset = was;
+			}
+		}
+
+		/// <summary>Adds type (and what it requires) to go, fills the scripts' reference fields, then wakes them.</summary>
+		internal static Component AddFilled(GameObject go, Type type, int depth) {
+			var made = new List<Component>();
+			Component c = FrameLoop.Create(go, type, made);
+			foreach (Component m in made) { if (m is MonoBehaviour && !FrameLoop.AddsMissing(m.GetType())) { fill(m, depth); } }
+			foreach (Component m in made) { FrameLoop.Arrive(m); }
+			return c;
+		}
+
+		static bool isPart(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
+
+		static void fill(Component c, int depth) {
+			if (depth >= maxDepth) { return; }
+			for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t.Assembly != typeof(Object).Assembly; t = t.BaseType) {
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if (!Cloner.serializable(f)) { continue; }
+					Type ft = f.FieldType;
+					object v = f.GetValue(c);
+					if (isPart(ft)) {
+						if (v == null || v is Object o && !o) { f.SetValue(c, part(c.go, f.Name, ft, depth)); }
+					} else if (ft.IsArray && isPart(ft.GetElementType())) {
+						var a = v as Array;
+						if (a == null || a.Length == 0) { a = Array.CreateInstance(ft.GetElementType(), arrayParts); }
+						for (int i = 0; i < a.Length; i++) {
+							if (a.GetValue(i) == null) { a.SetValue(part(c.go, f.Name + i, ft.GetElementType(), depth), i); }
+						}
+						f.SetValue(c, a);
+					} else if (ft.IsGenericType && isPart(ft.GetGenericArguments()[0])) {
+						var list = v as System.Collections.IList ?? (System.Collections.IList)Activator.CreateInstance(ft);
+						for (int i = list.Count; i < arrayParts; i++) { list.Add(part(c.go, f.Name + i, ft.GetGenericArguments()[0], depth)); }
+						f.SetValue(c, list);
+					}
+				}
+			}
+		}
+
+		static object part(GameObject owner, string name, Type type, int depth) {
+			GameObject child = NewPart(owner.tr, name);
+			if (type == typeof(GameObject)) { return child; }
+			if (type == typeof(Transform)) { return child.tr; }
+			if (type.IsAbstract || type.IsInterface) { return null; }
+			for (Transform t = owner.tr; t != null; t = t.parentTr) {
+				if (t.go.components.Exists(c => c.GetType() == type)) { return null; }
+			}
+			return AddFilled(child, type, depth + 1);
+		}
+
+		/// <summary>The concrete MonoBehaviour type of that name in the loaded assemblies, if any.</summary>
+		static Type script(string name) {
+			if (scripts.TryGetValue(name, out Type found)) { return found; }
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
+				if (a != typeof(Object).Assembly && !a.GetReferencedAssemblies().Any(n => n.Name == "UnityEngine")) { continue; }
+				Type[] types;
+				try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
+				foreach (Type t in types) {
+					if (t != null && t.Name == name && !t.IsAbstract && !t.IsGenericTypeDefinition && typeof(MonoBehaviour).IsAssignableFrom(t)
+						&& (found == null || t.Namespace == null)) { found = t; }
+				}
+			}
+			return scripts[name] = found;
+		}
+	}
+}
