@@ -44,11 +44,11 @@ public class DungeonStageClearCell : AbstractListCell
 				face = UnityUtility.ParseInt((string)msgData["face"]);
 				this.modelDrawer = GetComponent<HumanModelDrawer>();
 				if (modelDrawer != null) {
-					modelDrawer.Initialize(pm.Data, modelDrawerLoaded);
+					modelDrawer.Initialize(pm.GetHuman, modelDrawerLoaded);
 				}
 				
 				if (NameLabel != null) {
-					NameLabel.text = pm.Data.AutoNameLong;
+					NameLabel.text = pm.GetHuman.AutoNameLong;
 				}
 
 				string msg = (string)msgData["msg"];
@@ -71,6 +71,6 @@ public class DungeonStageClearCell : AbstractListCell
 	{
 		modelDrawer.SetCameraTarget (modelDrawer.ModelFaceTarget);
 		modelDrawer.StopMotion ();
-		TalkData.ChangeFaceParts (modelDrawer.HumanModel, partyMember.Data.AppearanceData, partyMember.Data.GetFacePartsType, face);
+		TalkData.ChangeFaceParts (modelDrawer.HumanModel, partyMember.AppearanceData, partyMember.GetFacePartsType, face);
 	}
 }

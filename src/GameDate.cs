@@ -76,7 +76,7 @@ public class GameDate
 	public const int GraduationDay = 1;
 
 	/// <summary>世界が動き出す年（この年の最初の日の朝一刻から）</summary>
-	private const int beginYear = 1;
+	private const int beginYear = 21;
 
 	/// <summary>ドラゴンドロップカップの周期（年）</summary>
 	private const int cycleDD = 4;

@@ -205,7 +205,7 @@ public partial class HumanData : AnimalData
         /// CoupleDateを読み込みます.
         /// </summary>
         /// <returns>CoupleDateを返します.</returns>
-        public static CoupleDate Load()
+        public static CoupleDate Load5792()
         {
             return new CoupleDate();
         }
@@ -828,7 +828,7 @@ public partial class HumanData : AnimalData
             if (questData != null)
             {
                 SaveManager.Write(true);
-                questData.Save();
+                questData.Save5792();
             }
             else
             {

@@ -521,6 +521,17 @@ public partial class HumanData : AnimalData
 	}
 
 	/// <summary>
+	/// 思考の結果（今している行動の名前）.
+	/// </summary>
+	public string ThinkResult
+	{
+		get
+		{
+			return actionData.Action.ToString();
+		}
+	}
+
+	/// <summary>
 	/// プレイヤーが有効か.
 	/// </summary>
 	public static bool IsEnablePlayer

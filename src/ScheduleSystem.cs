@@ -388,7 +388,7 @@ public class ScheduleSystem : MonoBehaviour
 		int gold = WorldInit.InitialyzeDaily();
 		if (gold > 0 && !today.IsBeforeStart)
 		{
-			delayMessages.Add(string.Format("{0} +{1}", SystemText.Gold.GetText(), gold));
+			delayMessages.Add(SystemText.Earnings.GetText() + " " + string.Format(SystemText.MoneyFormat.GetText(), gold));
 		}
 		if (today.ValueDay == 0 && !today.IsBeforeStart && WorldData.PlayerData != null)
 		{

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Define;
-using Master;
+using static Master;
 
 public partial class TalkCondition
 {

@@ -349,7 +349,7 @@ public partial class TalkCondition {
 	private static bool chkDateYou(AnimalData spk, AnimalData lsn)
 	{
 		if (spk.GetHuman != null && lsn.GetHuman != null) {
-			HumanDate hdate = spk.GetHuman.TodayDate;
+			HumanData.CoupleDate hdate = spk.GetHuman.TodayDate;
 			if(hdate != null) {
 				return hdate.Who == lsn.AnimalId;
 			}
@@ -364,7 +364,7 @@ public partial class TalkCondition {
 	private static bool chkNotDateYou(AnimalData spk, AnimalData lsn)
 	{
 		if (spk.GetHuman != null && lsn.GetHuman != null) {
-			HumanDate hdate = spk.GetHuman.TodayDate;
+			HumanData.CoupleDate hdate = spk.GetHuman.TodayDate;
 			if(hdate != null) {
 				return hdate.Who != lsn.AnimalId;
 			}
