@@ -90,6 +90,14 @@ public class AnimalData
             Add = (short)UnityUtility.Range(0, LimitLevel, _add);
             Timer = _timer;
         }
+        /// <summary>今と最大が同じ値</summary>
+        public Param(int value) : this(value, value, 0, 0, 0)
+        {
+        }
+        /// <summary>今の値と最大</summary>
+        public Param(int _now, int _max) : this(_now, _max, 0, 0, 0)
+        {
+        }
         public Param(Param copy)
         {
             Now = copy.Now;

@@ -1232,7 +1232,7 @@ public static class AreaData
 		return HomeCategory.Unknown;
 	}
 
-	public static int HomePrice(AreaName key, HumanData man)
+	public static int HomePrice(AreaName key, HumanData man = null)
 	{
 		if (IsUnlockedHouse(man, key) != HomeCategory.Unknown)
 		{

@@ -61,6 +61,9 @@ public class CompanyDDCup
 		}
 	}
 
+	/// <summary>ギブルの売り上げ（カップの年の外は null）</summary>
+	public GambleData Gamble { get { return gamble; } }
+
 	public List<HumanData> Fighters { get { return (tournament != null) ? tournament.LifeFighters(false) : new List<HumanData>(); } }
 
 	public bool IsEntry(HumanData man) { return tournament != null && tournament.IsEntry(man); }

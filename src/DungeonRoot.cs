@@ -110,4 +110,67 @@ public class DungeonRoot : AbstractRoot {
 			}
 		}
 	}
+
+	/// <summary>
+	/// パーティ作り(期間限定イベントのダンジョンは専用のもの)
+	/// </summary>
+	public GameObject AddPartyMakePanel() {
+		bool isEvent = Dungeon != null && Dungeon.DungeonData.IsEventDungeon;
+		GameObject go = AddPanel(isEvent ? "LimitedEventDungeonPartyMakePanel" : "DungeonPartyMakePanel", true);
+		if(go != null) {
+			DungeonPartyMakePanel p = go.GetComponent<DungeonPartyMakePanel>();
+			if(p != null) {
+				p.Initialize();
+			}
+		}
+		return go;
+	}
+
+	/// <summary>
+	/// 誘った人で編成画面を開く
+	/// </summary>
+	public GameObject AddPartyPanel(System.Collections.Generic.List<AnimalData> members) {
+		bool isEvent = Dungeon != null && Dungeon.DungeonData.IsEventDungeon;
+		GameObject go = AddPanel(isEvent ? "LimitedEventDungeonPartyPanel" : "DungeonPartyPanel", true);
+		if(go != null) {
+			DungeonPartyPanel p = go.GetComponent<DungeonPartyPanel>();
+			if(p != null) {
+				p.SelectedMembers = members;
+				p.Initialize();
+			}
+		}
+		return go;
+	}
+
+	public GameObject AddBoostItemListPanel() {
+		GameObject go = AddPanel("DungeonBoostItemListPanel", true);
+		if(go != null) {
+			DungeonBoostItemListPanel p = go.GetComponent<DungeonBoostItemListPanel>();
+			if(p != null) {
+				p.Initialize();
+			}
+		}
+		return go;
+	}
+
+	/// <summary>
+	/// ステージクリア(期間限定イベントのダンジョンはスキップを使う方)
+	/// </summary>
+	public GameObject AddStageClearPanel(bool isEvent, AbstractPanel.CloseDelegate closeDelegate) {
+		GameObject go = AddPanel(isEvent ? "LimitedEventDungeonStageClearPanel" : "DungeonStageClearPanel", true);
+		if(go != null) {
+			if(isEvent) {
+				LimitedEventDungeonStageClearPanel p = go.GetComponent<LimitedEventDungeonStageClearPanel>();
+				if(p != null) {
+					p.Initialize(closeDelegate);
+				}
+			} else {
+				DungeonStageClearPanel p = go.GetComponent<DungeonStageClearPanel>();
+				if(p != null) {
+					p.Initialize(closeDelegate);
+				}
+			}
+		}
+		return go;
+	}
 }

@@ -505,6 +505,11 @@ public class GameSystem : MonoBehaviour
 		{
 			fadeAlpha = Mathf.MoveTowards(fadeAlpha, fadeTarget, fadeSpeed * Time.deltaTime);
 		}
+		if (isJumpGuard && !isSceneChangeNow && fadeAlpha == 0f)
+		{
+			// 新しいシーンが見えたら、プレイヤーの自動行動を許す
+			isJumpGuard = false;
+		}
 	}
 	#endregion
 

@@ -1029,7 +1029,7 @@ public partial class HumanData : AnimalData
 		AnimalData.changeFlag = true;
 		setHumanFlags(humanFlags.DateLeader);
 	}
-	public void EndDateMarkLeader(uint you)
+	public void EndDateMarkLeader(uint you = 0)
 	{
 		AnimalData.changeFlag = true;
 		clrHumanFlags(humanFlags.DateLeader);
@@ -1044,7 +1044,7 @@ public partial class HumanData : AnimalData
 		setHumanFlags(humanFlags.DateChaser);
 		this.setActionData(ActionData.ActionCode.DateChase, this, AreaName.unknown);
 	}
-	public void EndDateMarkChaser(uint you)
+	public void EndDateMarkChaser(uint you = 0)
 	{
 		AnimalData.changeFlag = true;
 		clrHumanFlags(humanFlags.DateChaser);

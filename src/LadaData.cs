@@ -267,7 +267,7 @@ public class LadaData : AnimalData
         // to limitHungry, that is 1 in 10.
         if (IsFullyFed && (UnityUtility.Random() % ((limitHungry - hungry + 1) * 10) == 0))
         {
-            Hungry = LadaData.pooResetHungry;
+            Hungry = pooResetHungry;
 
             GamePoint point;
             // In an inactive area the drop lands at a random point and is still recorded, but the

@@ -290,15 +290,15 @@ public class MofuData : AnimalData
 				int v;
 				switch ((ParamCode)j) {
 					case ParamCode.Agility:
-						v = enemy.Agility;
+						v = (int)enemy.Agility;
 						break;
 					case ParamCode.Strength:
-						v = enemy.Strength;
+						v = (int)enemy.Strength;
 						break;
 					// Every parameter other than Agility and Strength takes the enemy's Spirit
 					// value.
 					default:
-						v = enemy.Spirit;
+						v = (int)enemy.Spirit;
 						break;
 				}
 				param [j] = new Param (v);

@@ -123,13 +123,13 @@ public class MonsterData : AnimalData
 				int v;
 				switch ((ParamCode)j) {
 					case ParamCode.Agility:
-						v = enemy.Agility;
+						v = (int)enemy.Agility;
 							break;
 					case ParamCode.Strength:
-							v = enemy.Strength;
+							v = (int)enemy.Strength;
 							break;
 					default:
-							v = enemy.Spirit;
+							v = (int)enemy.Spirit;
 							break;
 				}
 				param [j] = new Param (v);

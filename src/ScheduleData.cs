@@ -94,12 +94,6 @@ public class ScheduleData
 		return days == null || Array.IndexOf(days, day) >= 0;
 	}
 
-	/// <summary>この日の時刻か</summary>
-	public bool TestTime(GameDate date)
-	{
-		return TestCalendarYear(date.ValueYear) && TestCalendarDay(date.ValueDay) && hour == date.ValueHour && koku == date.ValueKoku;
-	}
-
 	/// <summary>
 	/// その日にこの行のイベントに出る人（誰もいなければ開かれない）
 	/// </summary>

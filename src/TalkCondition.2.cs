@@ -1308,8 +1308,8 @@ public partial class TalkCondition
 	static bool chkGoldOver500 (AnimalData spk, AnimalData lsn)
 	{
 		if (spk.IsHuman) {
-			// The threshold is GoldArena, inclusive.
-			return spk.GetHuman.Money >= GoldArena ? true : false;
+			// The threshold is TalkData.GoldArena, inclusive.
+			return spk.GetHuman.Money >= TalkData.GoldArena ? true : false;
 		}
 		return false;
 	}			

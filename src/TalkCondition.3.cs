@@ -16,7 +16,7 @@ public partial class TalkCondition
 		{
 			// Non-humans always fail this and the other money checks, so the "low" and "over"
 			// pairs are not exact opposites.
-			return (spk.GetHuman.Money < GoldArena);
+			return (spk.GetHuman.Money < TalkData.GoldArena);
 		}
 
 		return false;
@@ -28,7 +28,7 @@ public partial class TalkCondition
 
 		if (spk.IsHuman)
 		{
-			return (spk.GetHuman.Money >= GoldTraining);
+			return (spk.GetHuman.Money >= TalkData.GoldTraining);
 		}
 
 		return false;
@@ -41,7 +41,7 @@ public partial class TalkCondition
 		if (spk.IsHuman)
 		{
 			// This is the exact complement of the check above only for humans.
-			return (spk.GetHuman.Money < GoldTraining);
+			return (spk.GetHuman.Money < TalkData.GoldTraining);
 		}
 
 		return false;
@@ -497,7 +497,7 @@ public partial class TalkCondition
 
 		if (me != null)
 		{
-			if (me.TogetherDungeon.IsUnknown == true)
+			if (me.TogetherDungeon.IsUnknown() == true)
 			{
 				return true;
 			}
