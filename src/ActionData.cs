@@ -2026,10 +2026,10 @@ public partial class ActionData
                     if (you.IsActive)
                     {
                         // 相手が移動中は移動先に先回りして待機する
-                        AreaName[] next = LinkAreaData.GetAdjoin(you.NowArea);
-                        if(next != null && next.Length > 0)
+                        AreaName[] nextAreas = LinkAreaData.GetAdjoin(you.NowArea);
+                        if(nextAreas != null && nextAreas.Length > 0)
                         {
-                            List<AreaName> lnk = new List<AreaName>(next);
+                            List<AreaName> lnk = new List<AreaName>(nextAreas);
                             if(lnk != null && !lnk.Contains(mob.NowArea))
                             {
                                 // おかしな移動だけはしないでおこう

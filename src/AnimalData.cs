@@ -2414,7 +2414,7 @@ public class AnimalData
 		if (hum != null && hum.IsDate) {
 			HumanData.CoupleDate cd = hum.TodayDate;
 			if (cd != null) {
-				TalkData.ExitDate (hum, cd.Data);
+				TalkData.ExitDate (hum, cd.Data, false);
 			}
 		}
 		if (IsDungeon) {
@@ -5020,7 +5020,7 @@ public class AnimalData
         }
     }
     /// <summary>初期名</summary>
-    protected string getInitialName(int opt)
+    protected string getInitialName(int opt = 0)
     {
         string key = string.Format("name{0:D2}", opt);
         var dic = jsonProfileHelp;

@@ -1425,7 +1425,7 @@ public class AreaController : AbstractController
 	}
 	#endregion
 
-	public void MakeEvent(string evtName, HumanData owner1, HumanData owner2)
+	public void MakeEvent(string evtName, HumanData owner1, HumanData owner2 = null)
 	{
 		// Instantiate names the copy with the "(Clone)" suffix, so a running event with the same
 		// prefab keeps control and the new request is ignored.

@@ -2213,7 +2213,7 @@ public class BattleMember {
 					if(areaController!=null && areaController.ArenaData!=null){
 						senderId=areaController.ArenaData.EnemyId();
 					}
-					ValbenixKPI.SendArena( senderId, (uint)battleData.Turn );
+					ValbenixKPI.SendArena( senderId, battleData.Turn );
 				}
 				ViewObject.SetWoundedAnimation( 1f );
 				ViewObject.BattleEndAnimation();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using Stage.Human;
 
 //==============================================================================
 /**
@@ -193,7 +192,7 @@ public class CostumeChangePanel : CostumeListPanel
 											if(this == null)
 											return;
 
-											this.hairAndFaceChange.ChangeListPanel( this.hairAndFaceChange.IsCostumePanel ? HairAndFaceChange.ChangePanelType.HairAndFace : HairAndFaceChange.ChangePanelType.Costume, cosId );
+											this.hairAndFaceChange.ChangeListPanel( this.hairAndFaceChange.IsCostumePanel ? HairAndFaceChange.ChangePanelType.Face : HairAndFaceChange.ChangePanelType.Costume, cosId );
 											this.SetHeaderTitle(this.hairAndFaceChange.IsCostumePanel ? SystemTextExt.GetText(SystemText.CostumeChangeTitle) : SystemTextExt.GetText(SystemText.HairAndFaceChange));
 											if( this.changeButtonLabel != null )
 											{

@@ -13,7 +13,7 @@ public class DungeonAutoMoveListPanel : AbstractListPanel
 	public void Initialize(AbstractPanel.CloseDelegate closeDelegate = null)
 	{
 		this.closeDelegate = closeDelegate;
-		addCommonHeader( SystemText.TitleDungeonAutoMove.GetText() );
+		addCommonParts( SystemText.TitleDungeonAutoMove.GetText() );
 		// The tab is set without a refresh because createCellList runs just below and reads
 		// currentTab.
 		changeTab( 1, false );

@@ -243,7 +243,7 @@ public class DungeonData
 	public MasterRewardLottery GetRewardLotteryResult(HumanData hd)
 	{
 		uint rewardLotteryId = RewardLotteryId;
-		MasterRewardLottery rewardLotteryResult = Master.GetRewardLotteryResult(rewardLotteryId, hd, isNotRandom: false);
+		MasterRewardLottery rewardLotteryResult = Master.GetRewardLotteryResult(rewardLotteryId, hd, false);
 		return rewardLotteryResult;
 	}
 
@@ -509,7 +509,7 @@ public class DungeonData
 	{
 		if (man != null && man.IsHaveItem(itemId) && UseBoostItem(itemId).IsExist)
 		{
-			man.AddItem(itemId, -1, CheckPurchase: false);
+			man.AddItem(itemId, -1);
 			return true;
 		}
 		return false;

@@ -152,25 +152,4 @@ public class DungeonRoot : AbstractRoot {
 		}
 		return go;
 	}
-
-	/// <summary>
-	/// ステージクリア(期間限定イベントのダンジョンはスキップを使う方)
-	/// </summary>
-	public GameObject AddStageClearPanel(bool isEvent, AbstractPanel.CloseDelegate closeDelegate) {
-		GameObject go = AddPanel(isEvent ? "LimitedEventDungeonStageClearPanel" : "DungeonStageClearPanel", true);
-		if(go != null) {
-			if(isEvent) {
-				LimitedEventDungeonStageClearPanel p = go.GetComponent<LimitedEventDungeonStageClearPanel>();
-				if(p != null) {
-					p.Initialize(closeDelegate);
-				}
-			} else {
-				DungeonStageClearPanel p = go.GetComponent<DungeonStageClearPanel>();
-				if(p != null) {
-					p.Initialize(closeDelegate);
-				}
-			}
-		}
-		return go;
-	}
 }

@@ -67,7 +67,7 @@ public class DungeonStageClearCell : AbstractListCell
 	/// Runs once the model has loaded: it aims at the face and stops motion so the face parts from
 	/// the message are kept.
 	/// </summary>
-	private void modelDrawerLoaded(HumanModelDrawer modelDrawer)
+	private void modelDrawerLoaded(AnimalModelDrawer loadedDrawer)
 	{
 		modelDrawer.SetCameraTarget (modelDrawer.ModelFaceTarget);
 		modelDrawer.StopMotion ();

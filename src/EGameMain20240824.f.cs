@@ -523,7 +523,8 @@ public struct ItemData
     [NonSerialized]
     private MasterInterior.Category interiorType;
 
-    public ItemData(uint itemId, int count)
+    /// <summary>A count left out means one piece, as when a single item is shown.</summary>
+    public ItemData(uint itemId, int count = 1)
     {
         id = itemId;
         this.count = count;

@@ -66,6 +66,7 @@ public class EventPanel : AbstractPanel
 
 	void Update()
 	{
+		updateFade();
 		if (IsFadeNGUI)
 		{
 			fadeTimer += Time.deltaTime;

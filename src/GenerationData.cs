@@ -108,6 +108,8 @@ public class GenerationData
 		return 0;
 	}
 	int currentGeneration = 0;
+	//================ 歴代の王の固有ID（古い順）.
+	List<uint> listHistorys;
 
 	//================ 次の候補を選択。
 	// 条件に合う候補が見つかったら、そのIDを通知。

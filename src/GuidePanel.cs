@@ -21,7 +21,7 @@ public class GuidePanel : AbstractPanel
 
 	void Start()
 	{
-		FadeIn();
+		FadeIn(null, 0.5f);
 	}
 
 	bool isGuidePauseStart;

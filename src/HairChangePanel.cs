@@ -323,7 +323,7 @@ public class HairChangePanel : AbstractPanel
 			}
 		}
 		// Saved in both cases before the panel closes.
-		WorldData.SavePC();
+		WorldData.SavePC(false, true);
 		
 		playSE("se_hairdo");
 		

@@ -61,7 +61,7 @@ public partial class HumanData : AnimalData
         {
             if (WorldData.SaveData.Today.IsMorning)
             {
-                Hungry += 3U;
+                Hungry += 3;
             }
         }
         if (IsHungry)

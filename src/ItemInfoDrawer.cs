@@ -26,7 +26,7 @@ public class ItemInfoDrawer : MonoBehaviour
 	public bool NameAndNumFlag;
 	public UILabel TypeLabel;
 
-	private ItemData item = null;
+	private ItemData item = ItemData.None;
 
 	public Color NameLabelColor
 	{

@@ -93,7 +93,7 @@ public class ItemListPanel : AbstractListPanel
 
         // A null title falls back to the default title; an empty string is kept as given.
         if (title == null) title = SystemText.TitleItemSelect.GetText();
-        addCommonParts(title, showCloseButton: true);
+        addCommonParts(title, enableFooter: true);
 	}
 
 	protected virtual void setMessage(string message)

@@ -52,7 +52,7 @@ public class ItemToAmberListPanel : ItemPageListPanel
         getCurrency = new ItemData(currencyId, 0);
 
         updateCurrencyInfo();
-		addCommonParts(SystemText.AmberDeliveryTitle.GetText(), showCloseButton: true);
+		addCommonParts(SystemText.AmberDeliveryTitle.GetText(), enableFooter: true);
 
 		setNoCellLabelText(SystemText.ItemListNoCell.GetText());
 

@@ -42,6 +42,11 @@ public static class LinkAreaData
 		if (now.IsUnknown() || goal.IsUnknown() || now == goal) {
 			return AreaName.unknown;
 		}
+		// Without a link table every area counts as next to every other, so people still reach
+		// their goal in one step.
+		if (allLinks.Count == 0) {
+			return goal;
+		}
 		var from = new Dictionary<AreaName, AreaName>();
 		var queue = new Queue<AreaName>();
 		queue.Enqueue(now);

@@ -77,7 +77,7 @@ public class LongPressButton : MonoBehaviour
 	/// <summary>
 	/// Nothing is sent until this is called; a null method name skips that message.
 	/// </summary>
-	public void Initialize(GameObject methodObject, string pressMethodName, string intervalMethodName, float interval)
+	public void Initialize(GameObject methodObject, string pressMethodName = null, string intervalMethodName = null, float interval = 0f)
 	{
 		this.methodObject = methodObject;
 		this.pressMethodName = pressMethodName;

@@ -324,7 +324,7 @@ public class NamePlateCell : AbstractWidget
     /// <param name="rank"></param>
     /// <param name="backGround"></param>
     /// <param name="foreGround"></param>
-    public static void SetNamePlateBackGround(AnimalData ad, FriendRank rank, UISprite backGround, UISprite foreGround)
+    public static void SetNamePlateBackGround(AnimalData ad, FriendRank rank, UISprite backGround, UISprite foreGround = null)
     {
         if (ad == null)
         {

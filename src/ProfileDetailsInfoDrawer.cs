@@ -31,10 +31,10 @@ public class ProfileDetailsInfoDrawer : ProfileInfoDrawer
 	/// 描画情報を更新する
 	/// </summary>
 	/// <param name="ad">描画先データ</param>
-	public override void Initialize(AnimalData ad)
+	public void Initialize(AnimalData ad)
 	{
 		// The shared fields are drawn by the base before the detail labels.
-		base.Initialize(ad);
+		base.Initialize((ad != null && ad.GetHuman != null) ? ad.GetHuman.Profile : null);
 		var man = ad != null ? ad.GetHuman : null;
 		var lover = man != null ? man.GetAllLover : null;
 		//データ依存系情報を描画

@@ -310,13 +310,13 @@ public class ProfilePanel : AbstractPanel
 			if (characterCustomizeButton != null)
 			{
 				characterCustomizeButton.Set(data, profile,
-					addPanelAction: () =>
+					buttonClick: () =>
 					{
 						// The model view is turned off while the customize panel covers it. On
 						// close, equipment is redrawn and the model is removed and reloaded to
 						// reflect the changes.
 						modelDrawer.enabled = false;
-					}, closePanelAction: () =>
+					}, closeDelegate: () =>
 					{
 						refleshCostumeInfo();
 						refleshAccessoryInfo();

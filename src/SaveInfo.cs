@@ -464,7 +464,7 @@ public class SaveInfo
 		}
 
 		/// <summary>ゲーム用初期化</summary>
-		public HumanData CreateTempHumanData(WeaponData weapon, Dictionary<SkillSlot, SkillData> skills)
+		public HumanData CreateTempHumanData(WeaponData weapon, Dictionary<SkillSlot, SkillData> skills = null)
 		{
 			// キャラ作成で使わないデータを残しておくことでオブジェクトの点滅問題を減らす
 			HumanData newHuman = null;

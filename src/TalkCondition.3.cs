@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Define;
 using static Master;
 
 public partial class TalkCondition

@@ -1,7 +1,3 @@
-using CompressHelper;      // 圧縮/復帰用
-using ConfirmParamPanelParameters;
-using MarineLib;
-using MessagePackAPI;      // シリアライズ/デシリアライズ用
 using System;
 using System.Collections.Generic;
 using System.Linq;

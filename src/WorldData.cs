@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using VellavanHelp;
 
 public static class WorldData
 {
@@ -6088,7 +6087,7 @@ public static class WorldData
 
 			if(isBagSwap)
 			{
-				newPC.SwapBagPC(pc, false, isCollect);
+				newPC.SwapBagPC(pc, false, isCollect, isCollect);
 				//	違う店主にしたら衣装を脱がされたので着せておきます
 				pc.EquipMarkPC5697 ();
 			}

@@ -33,7 +33,7 @@ public class WeaponChangePanel : AbstractPanel
 		this.closeDelegate = closeDelegate;
 
 		// 武器情報初期化
-		if (User.EquippedWeapon != null)
+		if (User.EquippedWeapon.IsExist)
 		{
 			SelectedWeaponInfo.Initialize(User.EquippedWeapon);
 		}

@@ -42,5 +42,11 @@ namespace UnityEngine {
 
 		public static Object Instantiate(Object original) { return Cloner.Clone(original); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object {
+			T copy = Instantiate(original);
+			GameObject go = copy as GameObject ?? (copy as Component)?.gameObject;
+			if (go != null) { go.transform.SetParent(parent, false); }
+			return copy;
+		}
 	}
 }
