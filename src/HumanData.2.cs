@@ -437,7 +437,7 @@ public partial class HumanData : AnimalData
 	{
 		get
 		{
-			return IsFemale ? ProfileData.SexCode.Female : IsMale ? ProfileData.SexCode.Male : ProfileData.SexCode.Unknown;
+			return IsFemale ? ProfileData.SexCode.Male : IsMale ? ProfileData.SexCode.Female : ProfileData.SexCode.Unknown;
 		}
 	}
 
