@@ -115,22 +115,6 @@ public class GameSystem : MonoBehaviour
 		}
 	}
 
-	/// <summary>端末の予約通知（この環境には通知を出す OS がないので、予約を持つだけ）</summary>
-	public class FelloPush
-	{
-		private readonly List<KeyValuePair<string, DateTime>> schedules = new List<KeyValuePair<string, DateTime>>();
-
-		public void ScheduleLocalNotification(string message, DateTime when, string tag)
-		{
-			CancelLocalNotification(message);
-			schedules.Add(new KeyValuePair<string, DateTime>(message, when));
-		}
-
-		public void CancelLocalNotification(string message)
-		{
-			schedules.RemoveAll(s => s.Key == message);
-		}
-	}
 	#endregion
 
 	#region シングルトンとマネージャー
