@@ -153,11 +153,14 @@ public class GameSystem : MonoBehaviour
 		}
 		instance = this;
 		DontDestroyOnLoad(gameObject);
+		LanguageSettings.CurrentLanguage = Application.systemLanguage == SystemLanguage.Japanese ? Languages.Japanese : Languages.English;
 
 		SaveDataInfo = LocalSaveData.Load();
 		serverSaveCondition = (ServerSaveCondition)PlayerPrefs.GetInt(keyServerSaveCondition, 0);
 
 		FileManager = new FileSystem();
+		// マスターはキャッシュから（タイトルの確認で新しいものだけ取り直す）
+		Master.Initialize();
 		gameObject.AddComponent<ResourceLoad>();
 		HttpManager = gameObject.AddComponent<HttpSystem>();
 		AssetBundleManager = gameObject.AddComponent<AssetBundleManager>();

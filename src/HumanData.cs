@@ -230,7 +230,7 @@ public partial class HumanData : AnimalData
 	/// ショートカットを定義しているか.
 	/// </summary>
 	[System.NonSerialized]
-	private static Dictionary<string, object> jsonDoing = new Dictionary<string, object>();
+	private static Dictionary<string, object> jsonDoing = null;
 
 	/// <summary>移動尻尾の結ぶスロット番号.</summary>
 	private byte wrapSlotNo;

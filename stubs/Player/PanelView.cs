@@ -69,7 +69,8 @@ static class PanelView {
 		if (!o.activeSelf || !shown(o) || !top && Get<AbstractPanel>(o) != null) { return; }
 		UIButton button = Get<UIButton>(o);
 		if (button != null) {
-			buttons.Add(button);
+			// a mask that does nothing when tapped is no button to the player
+			if (Name(o) != "MaskCollider" || button.onClick.Count > 0) { buttons.Add(button); }
 			return;
 		}
 		UILabel label = Get<UILabel>(o);

@@ -3,7 +3,9 @@
 // JSON, encrypted with the game's own Cipher) and answers "." + Cipher("response[JSON]=" + JSON),
 // the JSON being {"info": {...}, "result": {...}} with every value a string. Accounts, world saves
 // and the user tables are kept per user in files under its data folder; master tables come from
-// data/master. Premium and gems are never granted.
+// data/master. Premium and gems are never granted. Asset bundles (GET under AssetBundle/, the
+// manifest included) are answered blank: the art is not part of the project, and the engine
+// stand-in reads a downloaded bundle as a placeholder.
 //
 // Command line: Server <port> [dataDir] [masterDir]
 // In process:   GameServer server = GameServer.Start(port, dataDir, masterDir); ... server.Stop();
@@ -146,6 +148,10 @@ public partial class GameServer
 
 	void serve(HttpListenerContext context)
 	{
+		if (context.Request.HttpMethod == "GET" && context.Request.Url.AbsolutePath.Contains("/AssetBundle/"))
+		{
+			return;
+		}
 		string file = Path.GetFileName(context.Request.Url.AbsolutePath);
 		string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
 		string acc = null;

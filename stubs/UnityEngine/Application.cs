@@ -23,9 +23,18 @@ namespace UnityEngine {
 		}
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static int targetFrameRate { get; set; } = -1;
+		/// <summary>The host's user-interface language.</summary>
+		public static SystemLanguage systemLanguage {
+			get { return System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ja" ? SystemLanguage.Japanese : SystemLanguage.English; }
+		}
 		/// <summary>No browser here: the last URL asked is kept.</summary>
 		public static void OpenURL(string url) { lastOpenedURL = url; }
 		internal static string lastOpenedURL;
+	}
+
+	public enum SystemLanguage {
+		English,
+		Japanese,
 	}
 
 	public static class Screen {

@@ -66,8 +66,14 @@ namespace UnityEngine {
 			return list.ToArray();
 		}
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+		/// <summary>Under a synthesised prefab a missing widget is added on a new child named after it ("Label" for UILabel).</summary>
 		public T GetComponentInChildren<T>(bool includeInactive) {
 			T[] all = GetComponentsInChildren<T>(includeInactive);
+			if (all.Length == 0 && synthesised && (includeInactive || activeInHierarchy) && !typeof(T).IsAbstract
+				&& typeof(Component).IsAssignableFrom(typeof(T)) && FrameLoop.AddsMissing(typeof(T))) {
+				string part = typeof(T).Name.StartsWith("UI") ? typeof(T).Name.Substring(2) : typeof(T).Name;
+				return (T)(object)Resources.AddFilled(Resources.NewPart(tr, part), typeof(T), 0);
+			}
 			return all.Length > 0 ? all[0] : default(T);
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }

@@ -79,6 +79,12 @@ namespace UnityEngine {
 
 		static bool cellName(string name) { return name.IndexOf("CellTemplate", StringComparison.OrdinalIgnoreCase) >= 0; }
 
+		/// <summary>
+		/// Parts that no prefab holds because the scripts add them where missing (AbstractPanel's mask collider, made
+		/// from its own widget prefab): under a synthesised object Find does not make these.
+		/// </summary>
+		internal static bool AddedByScripts(string part) { return part == "MaskCollider"; }
+
 		/// <summary>A synthesised child of parent (an asset if parent is one).</summary>
 		internal static GameObject NewPart(Transform parent, string name) {
 			bool was = FrameLoop.makingAsset;

@@ -81,7 +81,7 @@ namespace UnityEngine {
 				Transform next = null;
 				foreach (Transform c in t.children) { if (c.name == part) { next = c; break; } }
 				if (next == null) {
-					if (!t.go.synthesised) { return null; }
+					if (!t.go.synthesised || Resources.AddedByScripts(part)) { return null; }
 					next = Resources.NewPart(t, part).tr;
 				}
 				t = next;

@@ -12,6 +12,7 @@ namespace UnityEngine {
 	public class WWW : CustomYieldInstruction, IDisposable {
 		static readonly HttpClient client = new HttpClient();
 		volatile bool done;
+		int cachedAt = -1;  // a cache load: done from the next frame on, as in Unity (never within the call)
 		byte[] data;
 		string err;
 		AssetBundle bundle;
@@ -27,10 +28,10 @@ namespace UnityEngine {
 			this.url = url;
 			bundle = cached;
 			data = new byte[0];
-			done = true;
+			cachedAt = Time.frameCount;
 		}
 
-		/// <summary>A bundle from the cache: a blank placeholder bundle, at once (no download).</summary>
+		/// <summary>A bundle from the cache: a blank placeholder bundle, on the next frame (no download).</summary>
 		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url, AssetBundle.Placeholder(url)); }
 
 		async Task send(byte[] postData, Dictionary<string, string> hdrs) {
@@ -54,16 +55,16 @@ namespace UnityEngine {
 			done = true;
 		}
 
-		public bool isDone { get { return done; } }
-		public override bool keepWaiting { get { return !done; } }
+		public bool isDone { get { return done || cachedAt >= 0 && Time.frameCount > cachedAt; } }
+		public override bool keepWaiting { get { return !isDone; } }
 		/// <summary>null when the request succeeded.</summary>
-		public string error { get { return done ? err : null; } }
-		public byte[] bytes { get { return done ? data : new byte[0]; } }
-		public string text { get { return done ? Encoding.UTF8.GetString(data) : ""; } }
+		public string error { get { return isDone ? err : null; } }
+		public byte[] bytes { get { return isDone ? data : new byte[0]; } }
+		public string text { get { return isDone ? Encoding.UTF8.GetString(data) : ""; } }
 		/// <summary>The downloaded bundle: a blank placeholder once the request succeeded.</summary>
 		public AssetBundle assetBundle {
 			get {
-				if (!done || err != null) { return null; }
+				if (!isDone || err != null) { return null; }
 				return bundle ?? (bundle = AssetBundle.Placeholder(url));
 			}
 		}
