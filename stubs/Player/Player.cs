@@ -103,7 +103,7 @@ public static class Player {
 	/// <summary>
 	/// The scene table. Title and CharacterCreate: a UI root with the scene's root class. Each area scene of the
 	/// AreaData table: the object "AreaController" with AreaController, or DungeonController for a dungeon (which
-	/// makes its own UI root with DungeonRoot when it is initialised).
+	/// makes its own UI root with DungeonRoot when it is initialised), and what AreaScene puts in the area.
 	/// </summary>
 	static void addScenes() {
 		FrameLoop.AddScene("Title", () => scene<TitleRoot>("UI Root"));
@@ -119,9 +119,9 @@ public static class Player {
 		}
 		foreach (KeyValuePair<string, bool> s in dungeon) {
 			if (s.Value) {
-				FrameLoop.AddScene(s.Key, () => scene<DungeonController>("AreaController"));
+				FrameLoop.AddScene(s.Key, () => AreaScene.Build(s.Key, scene<DungeonController>("AreaController")));
 			} else {
-				FrameLoop.AddScene(s.Key, () => scene<AreaController>("AreaController"));
+				FrameLoop.AddScene(s.Key, () => AreaScene.Build(s.Key, scene<AreaController>("AreaController")));
 			}
 		}
 	}

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json;
 
 namespace UnityEngine {
 	/// <summary>
@@ -13,9 +14,10 @@ namespace UnityEngine {
 	/// each public or [SerializeField] GameObject/Component field of its scripts gets a child named after the field.
 	/// Under a synthesised object Transform.Find makes a missing child, and GetComponent adds a missing widget
 	/// (FrameLoop.IsWidget) or, on a cell template or a copy of one, the script asked for.
+	/// A file "&lt;path&gt;.prefab" is a prefab recipe for the configuration the scripts need (see Recipe).
 	/// </summary>
 	public static class Resources {
-		static readonly string[] extensions = { "", ".txt", ".json", ".bytes", ".csv", ".xml", ".png", ".jpg" };
+		static readonly string[] extensions = { "", ".txt", ".json", ".bytes", ".csv", ".xml", ".png", ".jpg", ".prefab" };
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		static readonly Dictionary<string, Type> scripts = new Dictionary<string, Type>();
 		const int arrayParts = 3, maxDepth = 4;
@@ -51,7 +53,9 @@ namespace UnityEngine {
 			string ext = Path.GetExtension(file).ToLowerInvariant();
 			byte[] data = File.ReadAllBytes(file);
 			Object o;
-			if (ext == ".png" || ext == ".jpg") {
+			if (ext == ".prefab") {
+				return Recipe(Path.GetFileNameWithoutExtension(file), File.ReadAllText(file));
+			} else if (ext == ".png" || ext == ".jpg") {
 				var t = new Texture2D(2, 2);
 				t.LoadImage(data);
 				o = t;
@@ -77,6 +81,92 @@ namespace UnityEngine {
 			}
 		}
 
+		/// <summary>
+		/// A prefab recipe, JSON: {"tag": "T", "layer": n, "trigger": [x, y, z], "components": {"Type": {"member": value,
+		/// ...}, ...}}. The root is named name; each component (and what it requires) is added with its fields or
+		/// properties set: strings, numbers, bools, enums by name, [x, y, z] for a Vector3, and for an array of
+		/// components an array of objects, each making a child (named after the field and its index) with that
+		/// component and its members. "trigger" adds a trigger BoxCollider of that size. Whatever is not stated is
+		/// synthesised as for any prefab.
+		/// </summary>
+		internal static GameObject Recipe(string name, string json) {
+			bool was = FrameLoop.makingAsset;
+			FrameLoop.makingAsset = true;
+			try {
+				using JsonDocument doc = JsonDocument.Parse(json);
+				JsonElement r = doc.RootElement;
+				var go = new GameObject(name) { synthesised = true, isCell = cellName(name) };
+				if (r.TryGetProperty("tag", out JsonElement tag)) { go.tag = tag.GetString(); }
+				if (r.TryGetProperty("layer", out JsonElement layer)) { go.layer = layer.GetInt32(); }
+				if (r.TryGetProperty("components", out JsonElement components)) {
+					foreach (JsonProperty c in components.EnumerateObject()) {
+						Type t = componentType(c.Name) ?? throw new ArgumentException("prefab " + name + ": no component " + c.Name);
+						AddFilled(go, t, 0, made => setMembers(made, c.Value));
+					}
+				}
+				if (r.TryGetProperty("trigger", out JsonElement trigger)) {
+					var box = go.GetComponent<BoxCollider>() ?? (BoxCollider)AddFilled(go, typeof(BoxCollider), 0);
+					box.isTrigger = true;
+					box.size = (Vector3)value(trigger, typeof(Vector3), go, "trigger");
+				}
+				return go;
+			} finally {
+				FrameLoop.makingAsset = was;
+			}
+		}
+
+		static void setMembers(Component c, JsonElement members) {
+			foreach (JsonProperty m in members.EnumerateObject()) {
+				const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+				FieldInfo f = null;
+				PropertyInfo p = null;
+				for (Type t = c.GetType(); t != null && f == null && p == null; t = t.BaseType) {
+					f = t.GetField(m.Name, all | BindingFlags.DeclaredOnly);
+					p = f == null ? t.GetProperty(m.Name, all | BindingFlags.DeclaredOnly) : null;
+				}
+				if (f == null && p?.CanWrite != true) { throw new ArgumentException(c.GetType().Name + " has no member " + m.Name); }
+				object v = value(m.Value, f?.FieldType ?? p.PropertyType, c.go, m.Name);
+				if (f != null) { f.SetValue(c, v); } else { p.SetValue(c, v); }
+			}
+		}
+
+		static object value(JsonElement e, Type type, GameObject owner, string name) {
+			if (type == typeof(Vector3)) {
+				float[] v = e.EnumerateArray().Select(x => x.GetSingle()).ToArray();
+				return new Vector3(v[0], v[1], v[2]);
+			}
+			if (type.IsArray) {
+				JsonElement[] items = e.EnumerateArray().ToArray();
+				Type et = type.GetElementType();
+				Array a = Array.CreateInstance(et, items.Length);
+				for (int i = 0; i < items.Length; i++) {
+					a.SetValue(typeof(Component).IsAssignableFrom(et)
+						? AddFilled(NewPart(owner.tr, name + i), et, 1, made => setMembers(made, items[i]))
+						: value(items[i], et, owner, name + i), i);
+				}
+				return a;
+			}
+			if (type.IsEnum) { return Enum.Parse(type, e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText()); }
+			if (type == typeof(string)) { return e.GetString(); }
+			if (type == typeof(bool)) { return e.GetBoolean(); }
+			return Convert.ChangeType(e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText(), type, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>The component type of that name (the game's or the engine's).</summary>
+		static Type componentType(string name) {
+			if (scripts.TryGetValue("#" + name, out Type found)) { return found; }
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
+				if (a != typeof(Object).Assembly && !a.GetReferencedAssemblies().Any(n => n.Name == "UnityEngine")) { continue; }
+				Type[] types;
+				try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
+				foreach (Type t in types) {
+					if (t != null && t.Name == name && !t.IsAbstract && typeof(Component).IsAssignableFrom(t)
+						&& (found == null || t.Namespace == null || t.Namespace == "UnityEngine")) { found = t; }
+				}
+			}
+			return scripts["#" + name] = found;
+		}
+
 		static bool cellName(string name) { return name.IndexOf("CellTemplate", StringComparison.OrdinalIgnoreCase) >= 0; }
 
 		/// <summary>
@@ -100,9 +190,10 @@ namespace UnityEngine {
 		}
 
 		/// <summary>Adds type (and what it requires) to go, fills the scripts' reference fields, then wakes them.</summary>
-		internal static Component AddFilled(GameObject go, Type type, int depth) {
+		internal static Component AddFilled(GameObject go, Type type, int depth, Action<Component> set = null) {
 			var made = new List<Component>();
 			Component c = FrameLoop.Create(go, type, made);
+			set?.Invoke(c);
 			foreach (Component m in made) { if (m is MonoBehaviour && !FrameLoop.AddsMissing(m.GetType())) { fill(m, depth); } }
 			foreach (Component m in made) { FrameLoop.Arrive(m); }
 			return c;
@@ -140,7 +231,7 @@ namespace UnityEngine {
 			if (type == typeof(GameObject)) { return child; }
 			if (type == typeof(Transform)) { return child.tr; }
 			if (type.IsAbstract || type.IsInterface) { return null; }
-			for (Transform t = owner.tr; t != null; t = t.parentTr) {
+			for (Transform t = owner.tr; t != null && !FrameLoop.AddsMissing(type); t = t.parentTr) {
 				if (t.go.components.Exists(c => c.GetType() == type)) { return null; }
 			}
 			return AddFilled(child, type, depth + 1);

@@ -62,7 +62,6 @@ static class InitialWorld {
 	}
 
 	static int makeWorld(string output, Languages language) {
-		LanguageSettings.CurrentLanguage = language;
 		UnityEngine.Random.InitState(1 + (int)language);
 		string work = Path.Combine(Path.GetTempPath(), "initialdata-" + Environment.ProcessId);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", work);
@@ -70,6 +69,8 @@ static class InitialWorld {
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 		try {
 			new GameObject("GameSystem").AddComponent<GameSystem>();
+			// After GameSystem, which sets the language from the host's.
+			LanguageSettings.CurrentLanguage = language;
 			loadMasters();
 			build();
 			runCalendar();
