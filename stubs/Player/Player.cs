@@ -64,8 +64,9 @@ public static class Player {
 		return "server " + server.Url + ", data " + dataDir;
 	}
 
-	/// <summary>Closes the game as the device does and stops the server stand-in.</summary>
+	/// <summary>Closes the game as the device does (the app goes to the background, then closes) and stops the server stand-in.</summary>
 	public static void Stop() {
+		FrameLoop.Pause(true);
 		FrameLoop.Quit();
 		server?.Stop();
 		server = null;

@@ -13,6 +13,8 @@
 //       end-of-frame coroutines; due Destroys; a scene load asked by SceneManager.
 //   FrameLoop.Run(int frames, float deltaTime)
 //       Step, frames times.
+//   FrameLoop.Pause(bool paused)
+//       OnApplicationPause(paused) to every behaviour, as when the app goes to the background or comes back.
 //   FrameLoop.Quit()
 //       OnApplicationQuit to every behaviour, then PlayerPrefs saved, as when the player closes.
 //   FrameLoop.Reset()
@@ -109,6 +111,10 @@ namespace UnityEngine {
 				pendingScene = null;
 				LoadScene(name);
 			}
+		}
+
+		public static void Pause(bool paused) {
+			foreach (MonoBehaviour mb in behaviours()) { Call(mb, "OnApplicationPause", paused, true); }
 		}
 
 		public static void Quit() {
