@@ -59,6 +59,18 @@ static class PanelView {
 		return found;
 	}
 
+	/// <summary>A widget on a reachable panel (a cell, a name plate...) by its object or class name, when no panel has the name.</summary>
+	public static AbstractWidget FindWidget(string name, out string why) {
+		AbstractPanel panel = FindPanel(name, out why);
+		if (panel != null) { return panel; }
+		Func<AbstractWidget, bool> named = w => same(Name(w.gameObject), name) || same(w.GetType().Name, name);
+		foreach (AbstractPanel p in Reachable()) {
+			AbstractWidget found = p.GetComponentsInChildren<AbstractWidget>().FirstOrDefault(w => named(w) && w.gameObject.activeInHierarchy);
+			if (found != null) { why = null; return found; }
+		}
+		return null;
+	}
+
 	static bool shown(GameObject o) {
 		UIPanel u = Get<UIPanel>(o);
 		return u == null || u.enabled;

@@ -195,9 +195,9 @@ public static class Player {
 		}
 	}
 
-	/// <summary>call PANEL METHOD [ARGS]: the first public method of the game's own of that name on the panel's scripts that takes the args.</summary>
+	/// <summary>call PANEL METHOD [ARGS]: the first public method of the game's own of that name on the panel's (or on-screen widget's) scripts that takes the args.</summary>
 	static bool call(string[] w, StringBuilder o) {
-		AbstractPanel panel = PanelView.FindPanel(w.Length > 1 ? w[1] : "", out string why);
+		AbstractWidget panel = PanelView.FindWidget(w.Length > 1 ? w[1] : "", out string why);
 		if (panel == null || w.Length < 3) { o.AppendLine(why ?? "call PANEL METHOD [ARGS]"); return false; }
 		string[] args = w.Skip(3).ToArray();
 		foreach (MonoBehaviour mb in panel.GetComponents<MonoBehaviour>()) {
@@ -220,7 +220,7 @@ public static class Player {
 		return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 	}
 
-	/// <summary>Puts the player inside the nearest zone of the tag (its trigger volume); entering is then the game's.</summary>
+	/// <summary>Puts the player just outside the nearest zone of the tag and walks them into its trigger volume; entering is then the game's.</summary>
 	static string zone(string tag) {
 		Animal player = WorldData.PlayerData?.ViewObject;
 		if (player == null) { return "no player in this scene"; }
@@ -229,8 +229,10 @@ public static class Player {
 		if (target == null) { return "no zone " + tag + " here"; }
 		Collider volume = PanelView.Get<Collider>(target.gameObject);
 		if (volume == null) { return "zone " + tag + " has no trigger volume"; }
+		Vector3 outside = volume.bounds.center + new Vector3(volume.bounds.extents.x + 0.5f, 0f, 0f);
 		if (player.Agent != null) {
-			player.Agent.Warp(volume.bounds.center);
+			player.Agent.Warp(outside);
+			player.PlayerMove(volume.bounds.center);
 		} else {
 			player.transform.position = volume.bounds.center;
 		}
