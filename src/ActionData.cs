@@ -1114,7 +1114,7 @@ public partial class ActionData
                 return false;
             }
         }
-        if (to.ViewObject.IsExistEffect(to.ViewObject.TopTarget, "ef_call"))
+        if (from.ViewObject.IsExistEffect(from.ViewObject.TopTarget, "ef_call"))
         {
             return false;
         }

@@ -1317,6 +1317,7 @@ public class CharacterCreatePanel : AbstractPanel
 		// the new drawer.
 		updateViewport();
 		updateSexLabel();
+		updateBeardLabel();
 	}
 
 	/// <summary>

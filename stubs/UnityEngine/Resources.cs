@@ -32,7 +32,7 @@ namespace UnityEngine {
 			return asset;
 		}
 
-		/// <summary>The files in the folder and below (prefabs are not files, so none are listed).</summary>
+		/// <summary>The files in the folder and below (recipes as their prefabs; synthesised prefabs are not files, so none are listed).</summary>
 		public static Object[] LoadAll(string path) {
 			string dir = Path.Combine(folder, path);
 			if (!Directory.Exists(dir)) { return new Object[0]; }
@@ -221,6 +221,9 @@ namespace UnityEngine {
 						var list = v as System.Collections.IList ?? (System.Collections.IList)Activator.CreateInstance(ft);
 						for (int i = list.Count; i < arrayParts; i++) { list.Add(part(c.go, f.Name + i, ft.GetGenericArguments()[0], depth)); }
 						f.SetValue(c, list);
+					} else if (ft.IsArray && v == null) {
+						// as Unity loads a prefab: a serialised array is empty, never null
+						f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					}
 				}
 			}

@@ -9,6 +9,7 @@ public class PanelTests {
 		using Session s = Session.Bare();
 		s.LoadMasters();
 		WorldData.InitialCleanupWorldData();
+		// the first adult is the player, who starts with the new character's items (the glasses)
 		HumanData player = WorldData.CreateAdult("Anna", "Smith", ProfileData.SexCode.Female);
 		player.AddMoney(120);
 		player.AddItem(100, 3);
@@ -22,7 +23,7 @@ public class PanelTests {
 		FrameLoop.Step(1f / 30);
 
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
-		Assert.Equal(new[] { "Turnip Seed 1", "Wheat Seed 3" },
+		Assert.Equal(new[] { "Round Glasses 1", "Turnip Seed 1", "Wheat Seed 3" },
 			bag.GetComponentsInChildren<ItemListCell>().Select(c => c.ItemInfo.NameLabel.text + " " + c.ItemInfo.NumLabel.text).OrderBy(t => t));
 		Assert.Contains("120", bag.GetComponent<ItemBagPanel>().MoneyLabel.text);
 	}
