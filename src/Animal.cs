@@ -498,6 +498,10 @@ public class Animal : MonoBehaviour {
 			if (zone is ZoneExit && data.IsManual && AgentEnabled && agent.hasPath && TestEnableExitZone()) {
 				JumpNextArea(((ZoneExit)zone).LinkAreaName);
 			}
+			// 星の花に触れたら光るかどうかの抽選
+			if (zone is ZoneStarFlower) {
+				((ZoneStarFlower)zone).Lottery();
+			}
 		} else {
 			// 目的のゾーンに着いたら作業する.
 			if (data.RemainGoal.goal == zone.gameObject) {

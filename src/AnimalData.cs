@@ -3137,6 +3137,7 @@ public class AnimalData
 				} else {
 					if (User.Weapon.FindIndex(f => f.IsEquipped) < 0) {
 						weapon.SetEquipped (true);
+						User.Weapon[User.Weapon.Count - 1] = weapon;
 					}
 				}
 				UserWeaponWriteRequest.SaveWeapon ();

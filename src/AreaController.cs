@@ -1901,7 +1901,7 @@ public class AreaController : AbstractController
 		if (manID != null &&
 			manID.Data != null)
 		{
-			List<HumanData> babys = manID.Data.GetTodayBabys();
+			List<HumanData> babys = manID.Data.GetTodayBabys(false);
 			if (babys != null &&
 				babys.Count > 0)
 			{

@@ -250,6 +250,13 @@ public class AreaMainPanel : AbstractPanel {
 		}
 	}
 
+	public void ProfileButtonClick() {
+		if(isEnableButtons) {
+			areaRoot.AddProfilePanel(playerData);
+			playSE("se_ok");
+		}
+	}
+
 	public void InfoMenuButtonClick() {
 		if(isEnableButtons) {
 			areaRoot.AddInfoMenuPanel();

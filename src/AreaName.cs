@@ -122,4 +122,6 @@ public enum AreaName
 	area_residence14,
 	area_residence15,
 	area_residence16,
+	area_tavern2,
+	area_tavern3,
 }

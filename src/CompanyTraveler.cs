@@ -46,6 +46,8 @@ public class CompanyTraveler
 		HumanData hd = WorldData.CreateTraveler(home, sex, ProfileData.AgeAdult, appearance, personality, name, family, null, null);
 		if (hd != null) {
 			HumanData.PlayerId = hd.ManId;
+			// 初代のプレイヤーとして人生の記録を始める
+			WorldData.SaveData.ResetPlayersLog();
 			hd.AddInitialItem();
 			if (isSetGlass && hd.IsHaveItem(2401)) {
 				hd.SetAccessory(AccessoryType.Glass, 2401, true);

@@ -61,7 +61,8 @@ public class FarmData
 
 	[NonSerialized]
 	private bool changed;
-	public bool IsChanged { get { return changed; } set { changed = value; } }
+	/// <summary>孵卵器（農場のファイルの末尾に保存する）の変更も含む</summary>
+	public bool IsChanged { get { return changed || WorldData.IncubatorDatas.IsChange; } set { changed = value; } }
 
 	private List<Farm> farms;
 	private List<FarmPlate> plates;
@@ -324,6 +325,7 @@ public class FarmData
 			SaveManager.Write((byte)p.BlockNo);
 			SaveManager.Write(p.FamilyId);
 		}
+		WorldData.IncubatorDataSave();
 	}
 
 	public static FarmData Load5792()
@@ -344,6 +346,8 @@ public class FarmData
 			p.FamilyId = SaveManager.ReadUInt();
 			fd.plates.Add(p);
 		}
+		// 孵卵器のない古いファイルなら空の孵卵器になる
+		WorldData.IncubatorDataLoad();
 		return fd;
 	}
 	#endregion

@@ -316,7 +316,8 @@ public class GameSystem : MonoBehaviour
 		{
 			return date.ToString(isTime ? "yyyy/MM/dd HH:mm" : "yyyy/MM/dd", CultureInfo.InvariantCulture);
 		}
-		date = date.AddHours(-14);
+		// no date (DateTime.MinValue, as an unknown premium limit) has no earlier hour
+		date = (date.Ticks >= TimeSpan.TicksPerHour * 14) ? date.AddHours(-14) : date;
 		return date.ToString(isTime ? "MM/dd/yyyy HH:mm" : "MM/dd/yyyy", CultureInfo.InvariantCulture) + (isTime ? " EST" : string.Empty);
 	}
 	#endregion
@@ -457,7 +458,9 @@ public class GameSystem : MonoBehaviour
 	private float fadeSpeed = 0f;
 
 	public float FadeAlpha { get { return fadeAlpha; } }
-	public bool IsNowFade { get { return fadeAlpha != fadeTarget; } }
+	/// <summary>The screen is changing: a fade runs, or a scene change is under way (black until the new scene is in), so the
+	/// old scene's world must not open panels or events that the load would then drop</summary>
+	public bool IsNowFade { get { return fadeAlpha != fadeTarget || isSceneChangeNow; } }
 
 	/// <summary>画面が見えてくる（不透明から透明へ）</summary>
 	public void BegFadeIn(float time, FadeColor color)
@@ -519,7 +522,7 @@ public class GameSystem : MonoBehaviour
 		isJumpGuard = true;
 		sceneFadeTime = fadeTime;
 		BegFadeOut(fadeTime, FadeColor.FadeBlack);
-		while (IsNowFade)
+		while (fadeAlpha != fadeTarget)
 		{
 			yield return null;
 		}

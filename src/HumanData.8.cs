@@ -86,6 +86,8 @@ public partial class HumanData : AnimalData
 		{
 			if( isWarp == false )
 			{
+				// a walk stopped by a talk is taken up again, as StartTalkMove does
+				ResumeWalk();
 				AreaData.MapType type = AreaData.GetMapType( area );
 				if( type == AreaData.MapType.MyFarm ) StartVegetable();
 				else StartFreeMove( area );

@@ -108,7 +108,7 @@ public class ItemFusionListPanel : AbstractListPanel
 						UILabel label = tab.GetComponentInChildren<UILabel>();
 						if(label != null)
 						{
-							label.text = getTabText(place).ToString();
+							label.text = getTabText(place).GetText();
 						}
 					}
 					else

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// ゲームを始める前に、サーバーのユーザーデータ（アイテム・図鑑）と端末のメールを読む
+/// ゲームを始める前に、サーバーのユーザーデータ（アイテム・図鑑・武器・スキル）と端末のメールを読む
 /// タイトルが毎フレーム TestLoading で様子を見て、終わったら GameStart でエリアへ入る。
 /// </summary>
 public class LoadUserData
@@ -17,6 +17,8 @@ public class LoadUserData
 	private readonly Func<HttpRequest>[] makers = {
 		() => new UserItemRequest(),
 		() => new UserDictRequest(),
+		() => new UserWeaponRequest(),
+		() => new UserSkillRequest(),
 	};
 
 	private readonly HttpRequest[] requests;

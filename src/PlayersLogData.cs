@@ -196,7 +196,11 @@ public class PlayersLogData
 	/// <summary>今のプレイヤーの記録を始める</summary>
 	public void MakePlayerLog()
 	{
-		HumanData pc = WorldData.PlayerData;
+		makeLog(WorldData.PlayerData);
+	}
+
+	private void makeLog(HumanData pc)
+	{
 		if (pc == null || (logs.Count > 0 && logs[logs.Count - 1].Who == pc.ManId)) {
 			return;
 		}
@@ -204,9 +208,9 @@ public class PlayersLogData
 		changed = true;
 	}
 
-	private void add(LogType type, string text = null)
+	private void add(LogType type, string text = null, HumanData pc = null)
 	{
-		MakePlayerLog();
+		makeLog(pc ?? WorldData.PlayerData);
 		if (logs.Count > 0) {
 			logs[logs.Count - 1].Add(type, text);
 			changed = true;
@@ -215,7 +219,12 @@ public class PlayersLogData
 
 	public void AddBorn() { add(LogType.Born); }
 	public void AddNewPeople() { add(LogType.NewPeople); }
-	public void AddDeadEnd() { add(LogType.DeadEnd); }
+	/// <summary>亡くなったプレイヤーの生涯を閉じる（今は跡を継いだ人がプレイヤー）</summary>
+	public void AddDeadEnd()
+	{
+		HumanData pc = WorldData.PlayerData;
+		add(LogType.DeadEnd, null, (pc != null) ? pc.GetDeadPlayer : null);
+	}
 
 	public void AddJob()
 	{

@@ -564,9 +564,9 @@ public class ProfileData
 				FamilyData f = (OldFamilyId != 0) ? OldFamilyData : CurFamilyData;
 				if (f != null) {
 					FamilyData.FamilyIndex idx = f.Find(ProfileId);
-					// Only members ranked from Partner up to, but not including, Successor have
-					// parents listed. The Leader always comes first.
-					if (idx < FamilyData.FamilyIndex.Successor && FamilyData.FamilyIndex.Partner <= idx) {
+					// Only the children (Successor and after) have parents listed. The Leader always
+					// comes first.
+					if (idx < FamilyData.FamilyIndex.Limit && FamilyData.FamilyIndex.Successor <= idx) {
 						uint p = f.Who(FamilyData.FamilyIndex.Leader);
 						if (p != 0) {
 							List<uint> par = new List<uint>();
@@ -622,7 +622,7 @@ public class ProfileData
 			FamilyData f = (OldFamilyId != 0) ? OldFamilyData : CurFamilyData;
 			if (f != null) {
 				FamilyData.FamilyIndex idx = f.Find(ProfileId);
-				if (idx < FamilyData.FamilyIndex.Successor && FamilyData.FamilyIndex.Partner <= idx) {
+				if (idx < FamilyData.FamilyIndex.Limit && FamilyData.FamilyIndex.Successor <= idx) {
 					return f.GetChildrenID;
 				}
 			}
@@ -646,15 +646,15 @@ public class ProfileData
 			if (family != null) {
 				FamilyData.FamilyIndex idx = family.Find(ProfileId);
 				// For a child of their current family who has married out, the family they lead is
-				// the old one. Children are found only where the person ranks above Partner.
-				if (idx < FamilyData.FamilyIndex.Successor) {
-					if (FamilyData.FamilyIndex.Partner <= idx && OldFamilyId != 0) {
+				// the old one. Children are found only where the person is Leader or Partner.
+				if (idx < FamilyData.FamilyIndex.Limit) {
+					if (FamilyData.FamilyIndex.Successor <= idx && OldFamilyId != 0) {
 						family = OldFamilyData;
 						if (family != null) {
 							idx = family.Find(ProfileId);
 						}
 					}
-					if (idx < FamilyData.FamilyIndex.Partner) {
+					if (idx < FamilyData.FamilyIndex.Successor) {
 						return family;
 					}
 				}

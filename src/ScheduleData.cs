@@ -185,7 +185,11 @@ public class ScheduleData
 		case ScheduleSystem.EventLabel.Critical:
 			return isToday ? one(manData(WorldData.SaveData.TomorrowDead)) : null;
 		case ScheduleSystem.EventLabel.Funeral:
-			return isToday ? one(manData(WorldData.SaveData.TodayDead)) : null;
+		{
+			// 葬儀は亡くなった人のため（生きている人ではない）
+			HumanData dead = isToday ? manData(WorldData.SaveData.TodayDead) : null;
+			return (dead != null && !dead.IsLiving) ? new List<HumanData> { dead } : null;
+		}
 		case ScheduleSystem.EventLabel.Born:
 			return isToday ? one(manData(WorldData.SaveData.TodayBorn)) : null;
 		case ScheduleSystem.EventLabel.MarriagePartA:

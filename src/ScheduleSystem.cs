@@ -378,6 +378,13 @@ public class ScheduleSystem : MonoBehaviour
 		{
 			profile.IncDay();
 		}
+		// 昨日の危篤の人は今日の葬儀へ、命の尽きた人が今日の危篤
+		WorldData.SaveData.TomorrowDead = scanDying();
+		// 懐妊は一日に一組まで（今日の分を空ける）、今日が出産予定日の母は出産に（TodayBorn）
+		WorldData.SaveData.TodayBaby = 0u;
+		HumanData.ResetDailyPregnancy();
+		WorldData.SaveData.TodayBorn = null;
+		scanBorn(today);
 		WorldData.ThinkData.InitialyzeDaily();
 		WorldData.SaveData.CleanEndEatEvent();
 		if (today.ValueDay == GameDate.LimitDay - 1)
@@ -393,6 +400,37 @@ public class ScheduleSystem : MonoBehaviour
 		if (today.ValueDay == 0 && !today.IsBeforeStart && WorldData.PlayerData != null)
 		{
 			ValbenixKPI.SendNewYear();
+		}
+	}
+
+	/// <summary>命（Life）の尽きた人を一人、危篤にする（その日の夕方に息を引き取る）</summary>
+	private static ManID scanDying()
+	{
+		foreach (HumanData man in WorldData.Companys.DictHumans.Values)
+		{
+			if (man.IsLiving && !man.IsFetus && !man.IsEnemyPvP && man.Life <= 0)
+			{
+				man.SetCriticalCondition();
+				return new ManID(man);
+			}
+		}
+		return null;
+	}
+
+	/// <summary>今日生まれる子（隠れた胎児）を持つ母を一人、出産にする（その夜の誕生イベントへ）</summary>
+	private static void scanBorn(GameDate today)
+	{
+		foreach (HumanData mama in WorldData.Companys.DictHumans.Values)
+		{
+			if (mama.IsLiving && mama.IsPregnancy && !mama.IsHaveBaby)
+			{
+				List<HumanData> babys = mama.GetBabys(true);
+				if (babys != null && babys.Exists(b => dayKey(b.Profile.BirthDay) == dayKey(today)))
+				{
+					mama.SetHaveBaby();
+					return;
+				}
+			}
 		}
 	}
 

@@ -2252,6 +2252,7 @@ public static class WorldData
 		DropData = new DropData();
 
 		InitializeGarden();
+		InitializeIncubator();
 
 		initAreaTraffic();
 

@@ -147,7 +147,8 @@ public static class AreaScene {
 
 	/// <summary>
 	/// An object tagged tag at position with its markers and, unless the tag is one of the game's that are not zones
-	/// (MapParts), a trigger box (the table's size unless given).
+	/// (MapParts), a trigger box (the table's size unless given); the model's animator where the table's "animated"
+	/// names the tag (a star flower lights up or fades).
 	/// </summary>
 	static GameObject zone(Transform parent, string tag, Vector3 position, Vector3? size) {
 		int same = Enumerable.Range(0, parent.childCount).Count(i => parent.GetChild(i).tag == tag);
@@ -161,6 +162,7 @@ public static class AreaScene {
 			box.size = size ?? vector(table.GetProperty("size"));
 		}
 		if (table.GetProperty("markers").TryGetProperty(tag, out JsonElement markers)) { addMarkers(go.transform, markers); }
+		if (table.GetProperty("animated").EnumerateArray().Any(t => t.GetString() == tag)) { go.AddComponent<Animator>(); }
 		if (table.GetProperty("battle").EnumerateArray().Any(t => t.GetString() == tag)) {
 			foreach (BattleData.Location l in Enum.GetValues<BattleData.Location>().Where(l => l != BattleData.Location.Limit)) {
 				bool enemy = BattleData.IsEnemyLocation(l);

@@ -9,6 +9,7 @@
 //   call PANEL METHOD [ARGS]  calls a public handler of a reachable panel, as a button wired in the prefab would
 //   input PANEL FIELD TEXT    types TEXT into the panel's UIInput named FIELD and submits it
 //   zone TAG                  stands the player in the nearest zone of that tag, as walking there would
+//   walk NAME                 walks the player up to the person or animal of that name in this area
 //   wait SECONDS              lets the game run
 //   state                     scene, area, date, player
 //   quit                      (also at the end of input) closes the game as the device does
@@ -172,6 +173,10 @@ public static class Player {
 				string missing = zone(rest(1));
 				if (missing != null) { o.AppendLine(missing); return null; }
 				return settleTime;
+			case "walk":
+				string nobody = walk(rest(1));
+				if (nobody != null) { o.AppendLine(nobody); return null; }
+				return settleTime;
 			case "wait":
 				return double.Parse(rest(1), CultureInfo.InvariantCulture);
 			case "state":
@@ -184,7 +189,7 @@ public static class Player {
 				HasQuit = true;
 				return null;
 			default:
-				o.AppendLine("commands: show, press TEXT, call PANEL METHOD [ARGS], input PANEL FIELD TEXT, zone TAG, wait SECONDS, state, quit");
+				o.AppendLine("commands: show, press TEXT, call PANEL METHOD [ARGS], input PANEL FIELD TEXT, zone TAG, walk NAME, wait SECONDS, state, quit");
 				return null;
 			}
 		} catch (Exception e) {
@@ -235,6 +240,22 @@ public static class Player {
 			player.PlayerMove(volume.bounds.center);
 		} else {
 			player.transform.position = volume.bounds.center;
+		}
+		return null;
+	}
+
+	/// <summary>Walks the player up to the one of that name (full or first name) standing in this area.</summary>
+	static string walk(string name) {
+		Animal player = WorldData.PlayerData?.ViewObject;
+		if (player == null) { return "no player in this scene"; }
+		Animal target = WorldData.CurrentAreaAnimals.Where(a => !a.IsPlayer && (a.FullName == name || a.Name == name))
+			.Select(a => a.ViewObject).FirstOrDefault(v => v != null && !v.Data.IsHide && v.transform.position.y > GameSystem.SubspacePosition1.y);
+		if (target == null) { return "nobody named " + name + " here"; }
+		Vector3 beside = target.transform.position + new Vector3(1f, 0f, 0f);
+		if (player.Agent != null) {
+			player.Agent.Warp(beside);
+		} else {
+			player.transform.position = beside;
 		}
 		return null;
 	}

@@ -1,5 +1,5 @@
-// Part of the game server stand-in (see GameServer.cs): event rankings, character transfer codes,
-// alliances between players and the PvP arena record.
+// Part of the game server stand-in (see GameServer.cs): event rankings, telemetry, character transfer
+// codes, alliances between players and the PvP arena record.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -84,6 +84,27 @@ public partial class GameServer
 			}
 		}
 		return false;
+	}
+
+	/// <summary>
+	/// A telemetry event (action, opt01..opt03...; no session): kept in the log (kpi.json, in the
+	/// order received) of the account it names (guid), if there is one. The client reads no answer.
+	/// </summary>
+	object kpi(Dictionary<string, string> p, ServerUser none)
+	{
+		ServerUser user = users.FindByName(get(p, "guid"));
+		if (user != null)
+		{
+			Dictionary<string, object> log = user.Read("kpi");
+			Dictionary<string, object> e = new Dictionary<string, object>();
+			foreach (KeyValuePair<string, string> kv in p)
+			{
+				e[kv.Key] = kv.Value;
+			}
+			log[(log.Count + 1).ToString()] = e;
+			user.Write("kpi", log);
+		}
+		return new Dictionary<string, object>();
 	}
 
 	/// <summary>

@@ -59,7 +59,7 @@ public partial class GameServer
 			{ "master.php", master },
 			{ "login.php", login },
 			{ "create.php", create },
-			{ "kpi.php", (p, u) => new Dictionary<string, object>() },
+			{ "kpi.php", kpi },
 		};
 		// Requests that carry user_id and crypt_key.
 		handlers = new Dictionary<string, Handler>

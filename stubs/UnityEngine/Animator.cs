@@ -1,4 +1,7 @@
 // Part of the stand-in for the Unity engine: Animator and its state info; a state finishes as soon as it starts.
+// As the game's controllers are built, the layers are synced (they share one state) and a one-shot state (a skill,
+// a talk motion...) goes back by its exit transition to the loop state it was played from: "stand", "..._stand" or
+// "..._idle".
 using System;
 using System.Collections.Generic;
 
@@ -15,20 +18,22 @@ namespace UnityEngine {
 
 	public class Animator : Behaviour {
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-		readonly Dictionary<int, string> states = new Dictionary<int, string>();
+		string state, loop;
 
 		public float speed { get; set; } = 1f;
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
 		public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
-		public void Play(string stateName, int layer, float normalizedTime) { states[Math.Max(layer, 0)] = stateName; }
+		public void Play(string stateName, int layer, float normalizedTime) {
+			state = stateName;
+			if (stateName == "stand" || stateName.EndsWith("_stand") || stateName.EndsWith("_idle")) { loop = stateName; }
+		}
 		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) { Play(stateName, layer); }
 		public void CrossFadeInFixedTime(string stateName, float transitionDuration) { Play(stateName); }
 		public void CrossFadeInFixedTime(string stateName, float transitionDuration, int layer, float fixedTime) { Play(stateName, layer); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
-			states.TryGetValue(layerIndex, out string s);
-			return new AnimatorStateInfo { state = s };
+			return new AnimatorStateInfo { state = loop ?? state };
 		}
 
 		public void SetBool(string name, bool value) { parameters[name] = value; }

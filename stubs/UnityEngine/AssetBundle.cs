@@ -15,8 +15,9 @@ namespace UnityEngine {
 	}
 
 	/// <summary>
-	/// A placeholder for a downloaded bundle (the art is not part of the project): each asset asked of it is a
-	/// synthesised prefab named after the asset (see Resources), and "AssetBundleManifest" is a manifest.
+	/// A placeholder for a downloaded bundle (the art is not part of the project): each asset asked of it is the
+	/// recipe Resources/Bundle/&lt;asset&gt;.prefab where the scripts need one (a monster's model and its skinned mesh),
+	/// else a synthesised prefab named after the asset (see Resources), and "AssetBundleManifest" is a manifest.
 	/// </summary>
 	public class AssetBundle : Object {
 		readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
@@ -30,7 +31,7 @@ namespace UnityEngine {
 		public Object LoadAsset(string name) {
 			if (destroyed) { return null; }
 			if (!assets.TryGetValue(name, out Object asset)) {
-				asset = name == "AssetBundleManifest" ? new AssetBundleManifest { name = name } : (Object)Resources.Prefab(name);
+				asset = name == "AssetBundleManifest" ? new AssetBundleManifest { name = name } : Resources.Load("Bundle/" + name);
 				assets[name] = asset;
 			}
 			return asset;

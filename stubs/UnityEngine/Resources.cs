@@ -84,10 +84,14 @@ namespace UnityEngine {
 		/// <summary>
 		/// A prefab recipe, JSON: {"tag": "T", "layer": n, "trigger": [x, y, z], "components": {"Type": {"member": value,
 		/// ...}, ...}}. The root is named name; each component (and what it requires) is added with its fields or
-		/// properties set: strings, numbers, bools, enums by name, [x, y, z] for a Vector3, and for an array of
+		/// properties set: strings, numbers, bools, enums by name, [x, y, z] for a Vector3, a shader's name for a
+		/// Material (a new material of that shader), a script's name for a component field (a child named after the
+		/// field with that script: the concrete one for a field of an abstract type), and for an array (or list) of
 		/// components an array of objects, each making a child (named after the field and its index) with that
-		/// component and its members. "trigger" adds a trigger BoxCollider of that size. Whatever is not stated is
-		/// synthesised as for any prefab.
+		/// component and its members. "trigger" adds a trigger BoxCollider of that size. "children": {"path/to/part":
+		/// {"Type": {members}, ...}, ...} adds components to a part below the root (as a cell template's own cell
+		/// script), or sets the members of one that the part already holds. "inactive": ["path/to/part", ...] saves those
+		/// parts inactive (a panel's later steps). Whatever is not stated is synthesised as for any prefab.
 		/// </summary>
 		internal static GameObject Recipe(string name, string json) {
 			bool was = FrameLoop.makingAsset;
@@ -98,20 +102,31 @@ namespace UnityEngine {
 				var go = new GameObject(name) { synthesised = true, isCell = cellName(name) };
 				if (r.TryGetProperty("tag", out JsonElement tag)) { go.tag = tag.GetString(); }
 				if (r.TryGetProperty("layer", out JsonElement layer)) { go.layer = layer.GetInt32(); }
-				if (r.TryGetProperty("components", out JsonElement components)) {
-					foreach (JsonProperty c in components.EnumerateObject()) {
-						Type t = componentType(c.Name) ?? throw new ArgumentException("prefab " + name + ": no component " + c.Name);
-						AddFilled(go, t, 0, made => setMembers(made, c.Value));
-					}
+				if (r.TryGetProperty("components", out JsonElement components)) { addComponents(go, components, name); }
+				if (r.TryGetProperty("children", out JsonElement children)) {
+					foreach (JsonProperty c in children.EnumerateObject()) { addComponents(go.tr.Find(c.Name).go, c.Value, name); }
 				}
 				if (r.TryGetProperty("trigger", out JsonElement trigger)) {
 					var box = go.GetComponent<BoxCollider>() ?? (BoxCollider)AddFilled(go, typeof(BoxCollider), 0);
 					box.isTrigger = true;
 					box.size = (Vector3)value(trigger, typeof(Vector3), go, "trigger");
 				}
+				if (r.TryGetProperty("inactive", out JsonElement inactive)) {
+					foreach (JsonElement p in inactive.EnumerateArray()) { go.tr.Find(p.GetString()).go.SetActive(false); }
+				}
 				return go;
 			} finally {
 				FrameLoop.makingAsset = was;
+			}
+		}
+
+		static void addComponents(GameObject go, JsonElement components, string prefab) {
+			foreach (JsonProperty c in components.EnumerateObject()) {
+				Type t = componentType(c.Name) ?? throw new ArgumentException("prefab " + prefab + ": no component " + c.Name);
+				// a part synthesised for a field already holds its component: that one gets the members
+				Component had = go.components.Find(h => h.GetType() == t);
+				if (had != null) { setMembers(had, c.Value); continue; }
+				AddFilled(go, t, 0, made => setMembers(made, c.Value));
 			}
 		}
 
@@ -145,6 +160,15 @@ namespace UnityEngine {
 						: value(items[i], et, owner, name + i), i);
 				}
 				return a;
+			}
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
+				var list = (System.Collections.IList)Activator.CreateInstance(type);
+				foreach (object o in (Array)value(e, type.GetGenericArguments()[0].MakeArrayType(), owner, name)) { list.Add(o); }
+				return list;
+			}
+			if (type == typeof(Material)) { return new Material(Shader.Find(e.GetString())); }
+			if (typeof(Component).IsAssignableFrom(type) && e.ValueKind == JsonValueKind.String) {
+				return AddFilled(NewPart(owner.tr, name), componentType(e.GetString()), 1);
 			}
 			if (type.IsEnum) { return Enum.Parse(type, e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText()); }
 			if (type == typeof(string)) { return e.GetString(); }
@@ -209,7 +233,7 @@ namespace UnityEngine {
 					Type ft = f.FieldType;
 					object v = f.GetValue(c);
 					if (isPart(ft)) {
-						if (v == null || v is Object o && !o) { f.SetValue(c, part(c.go, f.Name, ft, depth)); }
+						if (v == null || v is Object o && !o) { f.SetValue(c, required(c, ft) ?? part(c.go, f.Name, ft, depth)); }
 					} else if (ft.IsArray && isPart(ft.GetElementType())) {
 						var a = v as Array;
 						if (a == null || a.Length == 0) { a = Array.CreateInstance(ft.GetElementType(), arrayParts); }
@@ -229,14 +253,26 @@ namespace UnityEngine {
 			}
 		}
 
+		/// <summary>The component of that type on the script's own object if the script's class itself requires that type
+		/// there (a field of it is that one, as a prefab made with the script wires it), else null.</summary>
+		static Component required(Component c, Type type) {
+			foreach (RequireComponent r in c.GetType().GetCustomAttributes(typeof(RequireComponent), false)) {
+				if (r.m_Type0 == type || r.m_Type1 == type || r.m_Type2 == type) { return c.go.components.Find(h => h.GetType() == type); }
+			}
+			return null;
+		}
+
 		static object part(GameObject owner, string name, Type type, int depth) {
 			GameObject child = NewPart(owner.tr, name);
 			if (type == typeof(GameObject)) { return child; }
 			if (type == typeof(Transform)) { return child.tr; }
-			if (type.IsAbstract || type.IsInterface) { return null; }
+			// a part of a type that an object above has is that one (a step's ParentPanel, a button's rootPanel of an
+			// abstract type); none for the object's own type
 			for (Transform t = owner.tr; t != null && !FrameLoop.AddsMissing(type); t = t.parentTr) {
-				if (t.go.components.Exists(c => c.GetType() == type)) { return null; }
+				Component up = t.go.components.Find(c => c.GetType() == type || type.IsAbstract && type.IsInstanceOfType(c));
+				if (up != null) { return t == owner.tr ? null : up; }
 			}
+			if (type.IsAbstract || type.IsInterface) { return null; }
 			return AddFilled(child, type, depth + 1);
 		}
 

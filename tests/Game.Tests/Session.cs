@@ -12,6 +12,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -176,11 +177,15 @@ sealed class Session : IDisposable {
 
 	/// <summary>
 	/// Answers what the world puts up by itself, if it is on top: a talk (tap on, first answer), an achievement, the
-	/// login bonus, a notice. True if there was one.
+	/// login bonus, a notice, the review asked after the marriage achievement (No). True if there was one.
 	/// </summary>
 	public static bool Dismiss() {
-		AbstractPanel top = AbstractRoot.Find()?.FindPanels<AbstractPanel>().LastOrDefault();
+		AbstractPanel[] open = AbstractRoot.Find()?.FindPanels<AbstractPanel>().ToArray() ?? new AbstractPanel[0];
+		AbstractPanel top = open.LastOrDefault();
 		switch (top) {
+		case AlertPanel review when open.Length > 1 && open[open.Length - 2] is AchievementGetPanel:
+			review.Button1Click();
+			return true;
 		case TalkPanel talk:
 			if (talk.IsWaitChoice) {
 				talk.ChoiceButtons[0].gameObject.SendMessage("OnClick");
@@ -206,9 +211,11 @@ sealed class Session : IDisposable {
 		Until(() => { Dismiss(); return WorldData.SaveData.Today.Value >= until; }, 5 + 2 * koku, 0.25f);
 	}
 
-	// no account remembered from an earlier run in this process
+	// no account remembered from an earlier run in this process, nor the area it was in (a new process reads that from
+	// the device's PlayerPrefs)
 	void freshDevice() {
 		WorldData.CacheClear();
+		typeof(WorldData).GetField("currentAreaName", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, AreaName.unknown);
 	}
 
 	/// <summary>Runs frames (of step seconds) until done() holds; fails after seconds of real time, naming the script errors

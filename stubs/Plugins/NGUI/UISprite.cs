@@ -5,6 +5,13 @@ public class UISprite : UIWidget {
 	[SerializeField] UIAtlas mAtlas;
 	[SerializeField] string mSpriteName;
 
-	public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
+	/// <summary>The sprite's atlas; a prefab's sprite always has one, so one is made where none was set (blank: no art here).</summary>
+	public UIAtlas atlas {
+		get {
+			if (mAtlas == null) { mAtlas = gameObject.AddComponent<UIAtlas>(); }
+			return mAtlas;
+		}
+		set { mAtlas = value; }
+	}
 	public string spriteName { get { return mSpriteName; } set { mSpriteName = value; } }
 }

@@ -1,0 +1,150 @@
+// The battle jobs: a field fight (J31), a dungeon (J32), the limited events (J35).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public partial class JobTests {
+	/// <summary>Walks out through each exit in turn (zone ExitN), waiting each time for the next area (a town's walk, or a
+	/// dungeon's party making) to begin.</summary>
+	static void walk(Session s, params int[] exits) {
+		foreach (int exit in exits) {
+			AreaName from = WorldData.LoadCurrentAreaName;
+			s.Command("zone Exit" + exit);
+			s.Until(() => {
+				Session.Dismiss();
+				return WorldData.LoadCurrentAreaName != from && Session.Idle && (Session.InTown || Session.Panel<DungeonMainPanel>() != null);
+			}, 30);
+		}
+	}
+
+	/// <summary>The player's Slash skills set in their slots, as the profile's skill set does (auto equip).</summary>
+	static void equipSlashSkills(Session s) {
+		AbstractRoot.Find().AddProfilePanel(s.Me);
+		Session.Panel<ProfilePanel>().SkillSetButtonClick();
+		SkillChangePanel slash = Session.Panel<SkillSetPanel>().GetComponentsInChildren<SkillChangePanel>().Single(p => p.Attribute == WeaponAttribute.Slash);
+		slash.OpenListButtonClick();
+		slash.AutoEquipButtonClick();
+		Session.Panel<SkillSetPanel>().CloseButtonClick();
+		Session.Panel<ProfilePanel>().CloseButtonClick();
+		s.Settle();
+	}
+
+	/// <summary>Each of the player's turns, the first command skill until the CP runs out; frames until the battle is decided.</summary>
+	static void fight(Session s, Func<bool> decided) {
+		s.Until(() => {
+			BattlePanel panel = Session.Panel<BattlePanel>();
+			UIButton first = panel?.CommandSkillButtons[0].GetComponent<UIButton>();
+			if (first != null && panel.IsShowAttackMenu && first.isEnabled && first.gameObject.activeInHierarchy) {
+				first.gameObject.SendMessage("OnClick");
+			}
+			return decided();
+		}, 60);
+	}
+
+	[Fact]
+	public void J31_Battle_FieldFightInTheCave_WonWithSkillCombos() {
+		using Session s = Session.Town();
+		// the starting sword and its skill, set in a slot
+		Assert.Equal(WeaponAttribute.Slash, s.Me.WeaponAttribute);
+		equipSlashSkills(s);
+		Assert.Equal(1u, s.Me.GetActiveSkill(SkillSlot.Skill_1).SkillId);
+
+		// harbour, market street, fountain park, gate park, arena square, striker village, mountain path, shallow cave
+		walk(s, 1, 2, 3, 2, 7, 3, 4);
+		Assert.Equal(AreaName.area_cave1, WorldData.LoadCurrentAreaName);
+		// mining there draws an encounter: the cave's monsters
+		s.Command("zone Mine");
+		s.Command("call PlayerNamePlateCell ZoneActionButton1Click");
+		s.Until(() => Session.Panel<BattlePanel>() != null && Session.Panel<BattlePanel>().IsShowAttackMenu);
+		BattleData battle = AreaController.Instance.CurrentBattleData;
+		Assert.Equal(MatchData.Group.Monster, battle.MatchGroup);
+		BattleMember me = battle.AllyMembers.Single();
+		Assert.True(me.IsPlayer);
+		Assert.NotEmpty(battle.EnemyMembers);
+		AnimalData.Param[] before = AnimalData.ParamCodes.Select(c => s.Me.GetParam(c)).ToArray();
+
+		fight(s, () => Session.Panel<BattleResultExpPanel>() != null);
+		Assert.True(battle.IsWin);
+		Assert.All(battle.EnemyMembers, e => Assert.Equal(0, e.NowHP));
+		Assert.True(me.NowHP < me.MaxHP, "the monsters hit back");
+		RewardData reward = battle.GetRewardData();
+		int held = reward != null && reward.Type == ArticleType.Item ? s.Me.CountItem(reward.Id) : 0;
+
+		// the result: experience for the three strengths, then back to walking in the cave
+		s.Command("call BattleResultExpPanel NextButtonClick");
+		s.Until(() => Session.InTown);
+		Assert.Null(AreaController.Instance.CurrentBattleData);
+		Assert.DoesNotContain(WorldData.CurrentAreaAnimals, a => a.IsMonster);
+		Assert.All(AnimalData.ParamCodes, c => {
+			AnimalData.Param now = s.Me.GetParam(c), was = before[(int)c];
+			Assert.True(now.Now > was.Now || now.Exp > was.Exp, c + " gains experience");
+		});
+		if (reward != null && reward.Type == ArticleType.Item) {
+			Assert.Equal(held + reward.Num, s.Me.CountItem(reward.Id));
+		}
+		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
+	}
+
+	/// <summary>A boost item bought at the boost list's shop (coins) and used from the list.</summary>
+	static void buyAndUseBoost(Session s, uint itemId) {
+		s.Command("call DungeonMainPanel BoostItemButtonClick");
+		s.Command("call DungeonBoostItemListPanel ShopButtonClick");
+		Session.Panel<ChargesShopListPanel>().GetComponentsInChildren<ChargesShopListCell>().Single(c => c.Shop.ArticleId == itemId).OnClickButton();
+		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		s.Command("call ChargesShopListPanel CloseButtonClick");
+		DungeonBoostItemListPanel list = Session.Panel<DungeonBoostItemListPanel>();
+		list.SelectCell(list.GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == itemId));
+		s.Command("call ItemUseConfirmPanel UseButtonClick");
+	}
+
+	[Fact]
+	public void J32_Dungeon_PartyBoostItemsStageClearAndResults() {
+		using Session s = Session.Town();
+		equipSlashSkills(s);
+		s.Me.AddMoney(200);   // the player's savings
+		int money = s.Me.Money;
+		// harbour, market street, fountain park, gate park, river, stone bridge, north forest, the cave dungeon
+		walk(s, 1, 2, 3, 4, 2, 2, 3);
+		Assert.Equal(AreaName.dungeon_1, WorldData.LoadCurrentAreaName);
+
+		// the party: nobody to invite yet (no family, no good friends), so the player alone; the formation, then off
+		Assert.Contains("Nothing to show.", s.Command("show"));
+		s.Command("call DungeonPartyMakePanel StartButtonClick");
+		s.Command("call DungeonPartyPanel ConfirmStartButtonClick");
+		PartyManager.PartyData party = DungeonController.Instance.Party;
+		Assert.Equal(PartyManager.PartyData.Result.Explore, party.PartyResult);
+		Assert.Equal(s.Me.AnimalId, party.Members.Single().Who);
+
+		// boost items: a smoke ball and a trap finder, 80 coins each, used at once
+		buyAndUseBoost(s, 3900);
+		buyAndUseBoost(s, 3901);
+		Assert.Equal(money - 160, s.Me.Money);
+		Assert.True(party.Data.IsEnemyAvoid && party.Data.IsTrapAvoid);
+		Assert.Equal(0, s.Me.CountItem(3900) + s.Me.CountItem(3901));
+
+		// the first stage, step by step: the smoke keeps the monsters off; then the stage clear, where the player stops
+		s.Until(() => { Session.Dismiss(); return Session.Panel<DungeonStageClearPanel>() != null; }, 30);
+		Assert.Equal("Entrance", party.Data.StageName);
+		Assert.Contains("Stage cleared. Shall we go on?", s.Command("show"));
+		List<RewardData> rewards = party.Rewards(s.Me.AnimalId).ToList();
+		Dictionary<uint, int> held = rewards.Where(r => r.Type == ArticleType.Item).Select(r => r.Id).Distinct().ToDictionary(id => id, id => s.Me.CountItem(id));
+		s.Command("call DungeonStageClearPanel CloseButtonClick");
+
+		// the results: experience, the spoils, the points; then out to the forest
+		Assert.NotNull(Session.Panel<DungeonResultExpPanel>());
+		s.Command("call DungeonResultExpPanel NextButtonClick");
+		Assert.NotNull(Session.Panel<DungeonResultRewardPanel>());
+		s.Command("call DungeonResultRewardPanel NextButtonClick");
+		Assert.Contains("Stage: 10 pt", s.Command("show"));
+		s.Command("call DungeonResultPointPanel CloseButtonClick");
+		s.Until(() => Session.InTown);
+		Assert.Equal(AreaName.area_forest1_k, WorldData.LoadCurrentAreaName);
+		Assert.Null(WorldData.DungeonPartys.Find(s.Me.AnimalId));
+		foreach (KeyValuePair<uint, int> item in held) {
+			Assert.Equal(item.Value + rewards.Where(r => r.Type == ArticleType.Item && r.Id == item.Key).Sum(r => r.Num), s.Me.CountItem(item.Key));
+		}
+		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
+	}
+}

@@ -1,0 +1,352 @@
+// The jobs among people: talking (J09), profiles, the family tree, friends and residents (J10), courting to the
+// wedding (J11), a baby's name and a new name with the naming brush (J12), switching the player character (J13) and
+// the townsfolk's own lives (B2); then the marriage and birth rules. What only days would bring (the liking that
+// grows between two people, a child on the way) and the items held are the tests' input; the game does the talking,
+// courting, wedding, birth and naming.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public partial class JobTests {
+	[Fact]
+	public void J09_Talk_NpcsTalkFirst_PlayerChoosesLinesAndSetsAMarker() {
+		using Session s = Session.Town();
+		HumanData me = s.Me;
+		// someone in town comes up and speaks first; the player taps on and answers with the first line offered
+		s.Until(() => Session.Panel<TalkPanel>() != null, 60);
+		TalkPanel talk = Session.Panel<TalkPanel>();
+		Assert.NotEqual(me.ManId, talk.RightAnimalId);
+		Assert.Equal(me.ManId, talk.LeftAnimalId);
+		s.Until(() => { if (!talk.IsWaitChoice) { talk.ListBackGroundClick(); } return talk.IsWaitChoice || Session.Panel<TalkPanel>() == null; });
+		Assert.True(talk.IsWaitChoice);
+		s.Command("press ChoiceButtons0");
+		Assert.True(talk.IsAnswerNPC);
+		s.Until(() => { PeopleSteps.Answer(s); return Session.Panel<TalkPanel>() == null && !WorldData.IsPauseWorld; });
+
+		// the player walks up to someone and talks: the player's lines are offered, the answer follows
+		HumanData you = PeopleSteps.Someone(s);
+		string shown = PeopleSteps.Talk(s, you, "Say hello");
+		Assert.Contains("Hello, " + you.Name + ".", shown);
+		Assert.True(me.FindFriend(you.ManId).IsExist && you.FindFriend(me.ManId).IsExist);
+
+		// a marker on them, chosen from the marker panel
+		PeopleSteps.Open(s, you);
+		s.Command("call TalkPanel MarkerSelectOpenButtonClick");
+		s.Command("call TalkPanel Marer3ButtonClick");
+		s.Command("call TalkPanel MarkerSelectCloseButtonClick");
+		Assert.Equal(3, you.Marker);
+		PeopleSteps.Close(s);
+		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
+	}
+
+	[Fact]
+	public void J10_Profiles_FromTalkFamilyTreeFriendsAndResidents() {
+		using Session s = Session.Town();
+		HumanData me = s.Me;
+		// the friend list shows everyone the player knows: not someone they have never talked with
+		HumanData you = PeopleSteps.Someone(s, h => h.IsMarriaged && !me.FindFriend(h.ManId).IsExist);
+		Assert.DoesNotContain(friendCells(s), c => c.Data == you);
+		s.Command("call FriendListPanel CloseButtonClick");
+
+		// a profile from the talk panel, its tabs and the family tree
+		PeopleSteps.Open(s, you);
+		string profile = s.Command("call TalkPanel ProfileLeftButtonClick");
+		Assert.Contains("[ProfilePanel]", profile);
+		Assert.Contains(you.FullName, profile);
+		s.Command("call ProfilePanel Tab2ButtonClick");
+		s.Command("call ProfilePanel Tab3ButtonClick");
+		s.Command("call ProfilePanel Tab4ButtonClick");
+		string tree = s.Command("call ProfilePanel FamilyTreeButtonClick");
+		Assert.Contains("[FamilyTreePanel]", tree);
+		Assert.Contains(you.GetHusband.Name, tree);
+		Assert.All(you.Profile.Children.Select(WorldData.FindProfile).Where(c => !c.IsFetus), c => Assert.Contains(c.Name, tree));
+		s.Command("call FamilyTreePanel CloseButtonClick");
+		s.Command("call ProfilePanel CloseButtonClick");
+		PeopleSteps.Close(s);
+
+		// the talk made them an acquaintance; once they said yes they are friends, on the list
+		Assert.Equal(FriendRank.Acquaintance, me.FindFriend(you.ManId).Rank);
+		PeopleSteps.Fond(me, you);
+		Assert.Contains("Sure! Let's be friends", PeopleSteps.Talk(s, you, "Ask to be friends"));
+		Assert.Equal(FriendRank.Friends, me.FindFriend(you.ManId).Rank);
+		Assert.Contains(friendCells(s), c => c.Data == you);
+		Assert.Contains(you.FullName, s.Command("show"));
+		s.Command("call FriendListPanel CloseButtonClick");
+
+		// the residents: everyone listed; a resident's card, and the full profile from it needs premium (unpaid here)
+		s.Command("call AreaMainPanel HumanListButtonClick");
+		HumanListPanel people = Session.Panel<HumanListPanel>();
+		Assert.Equal(WorldData.GetHumans().Count, people.GetComponentsInChildren<HumanListCell>().Length);
+		HumanListCell first = people.GetComponentsInChildren<HumanListCell>().First();
+		Assert.Contains(first.Human.FullName, PeopleSteps.Tap(s, first));
+		Assert.Contains("[PremiumPanel]", s.Command("call FamilyTreeProfilePanel ProfileButtonClick"));
+		Assert.Null(Session.Panel<ProfilePanel>());
+		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
+	}
+
+	static FriendListCell[] friendCells(Session s) {
+		s.Command("call AreaMainPanel FriendListButtonClick");
+		return Session.Panel<FriendListPanel>().GetComponentsInChildren<FriendListCell>();
+	}
+
+	[Fact]
+	public void J11_Romance_CourtEngageWedAndChooseHomeAndFamilyName() {
+		using Session s = PeopleSteps.Groom();
+		HumanData me = s.Me, bride = PeopleSteps.Bride(me);
+		// courting, a step a talk; each time the liking has grown as days together would make it
+		string[] steps = { "Say hello", "Ask to be friends", "Get closer", "Confess your love", "Hold hands", "Ask for a kiss", "Go steady" };
+		string[] replies = { "", "Let's be friends, Alder.", "You're mine too, Alder!", "I feel the same way!", "I was hoping you'd ask.", "...Yes.", "Yes, let them all know!" };
+		FriendRank[] ranks = { FriendRank.Acquaintance, FriendRank.Friends, FriendRank.GoodFriend, FriendRank.FreshLover, FriendRank.HandLover, FriendRank.KissLover, FriendRank.OldLover };
+		for (int i = 0; i < steps.Length; i++) {
+			PeopleSteps.Fond(me, bride);
+			Assert.Contains(replies[i], PeopleSteps.Talk(s, bride, steps[i]));
+			Assert.Equal((ranks[i], ranks[i]), (me.FindFriend(bride.ManId).Rank, bride.FindFriend(me.ManId).Rank));
+		}
+
+		// the proposal: she says yes and the wedding is booked on the first free day, two days on
+		PeopleSteps.Fond(me, bride);
+		PeopleSteps.Open(s, bride);
+		s.Command("press Propose");
+		s.Command("call TalkPanel ListBackGroundClick");
+		WeddingReservationPanel booking = Session.Panel<WeddingReservationPanel>();
+		Assert.NotNull(booking);
+		WeddingData.Info wedding = WorldData.WeddingSchedules.Find(me);
+		Assert.Equal(WorldData.SaveData.Today.Value / new GameDate(0).AddDay(1) + 2, wedding.Day);
+		Assert.Contains(booking.GetComponentsInChildren<WeddingReservationCell>(), c => c.DateLabel.text == wedding.StrDate && c.GroomNameLabel.text == me.AutoNameLong);
+		Assert.Equal(bride.ManId, me.GetFiance.ManId);
+		s.Command("call WeddingReservationPanel CloseButtonClick");
+		PeopleSteps.Close(s);
+
+		// on the day, at the altar: the ceremony, then the new home and the family name
+		PeopleSteps.Until(s, () => WorldData.WeddingSchedules.Today != null, 60);
+		s.Me.ChangeCurrentArea(AreaName.area_altar, true);
+		s.UntilTown();
+		PeopleSteps.Until(s, () => Session.Panel<HouseSelectListPanel>() != null, 60);
+		AreaName home = WorldData.ScanNewHouseByMarry(me, bride)[0];
+		s.Command("call cell_0 OnClick");
+		MarriageFamilyNameSelectPanel names = Session.Panel<MarriageFamilyNameSelectPanel>();
+		Assert.Equal(("Finch", "Shaw"), (names.MaleFamilyNameLabel.text, names.FemaleFamilyNameLabel.text));
+		s.Command("call MarriageFamilyNameSelectPanel FemaleFamilyNameButtonClick");
+		s.Command("call AlertPanel Button1Click");
+		PeopleSteps.Until(s, () => Session.InTown && !WorldData.IsPauseWorld && Session.Panel<EventPanel>() == null);
+
+		Assert.True(me.IsMarriaged);
+		Assert.Equal(bride.ManId, me.GetHusband.ManId);
+		Assert.Equal(("Alder Shaw", "Olivia Shaw"), (me.FullName, bride.FullName));
+		Assert.Equal((home, home), (me.HomeArea, bride.HomeArea));
+		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
+	}
+
+	[Fact]
+	public void J12_Baby_NameTheNewbornThenRenameWithTheNamingBrush() {
+		using Session s = PeopleSteps.Groom();
+		HumanData me = s.Me, bride = PeopleSteps.Bride(me);
+		WorldData.MarriageHumans(me, bride);
+		// a child conceived twenty-four days ago is due tomorrow
+		GameDate today = WorldData.SaveData.Today;
+		var conceived = new GameDate(new GameDate(today.ValueYear, today.ValueDay, GameDate.Hour.Morning, GameDate.Koku.First).AddDay(1 - GameDate.YearToDay(1) * 10 / 12));
+		var baby = new HumanData(bride, "Bean", conceived, ProfileData.SexCode.Female, false);
+		WorldData.AddAnimal(baby);
+		Assert.True(baby.IsFetus && bride.IsPregnancy);
+
+		// at home on the night of the birth: the event, then the name
+		me.ChangeCurrentArea(me.HomeArea, true);
+		s.UntilTown();
+		PeopleSteps.Until(s, () => Session.Panel<NameInputPanel>() != null, 90);
+		Assert.Contains("A baby (Female) was born.", s.Command("show"));
+		s.Command("input NameInputPanel NameInputField Daisy");
+		s.Command("call NameInputPanel DecisionButtonClick");
+		PeopleSteps.Until(s, () => Session.InTown && !WorldData.IsPauseWorld && Session.Panel<EventPanel>() == null);
+		Assert.Equal("Daisy Finch", baby.FullName);
+		Assert.True(baby.IsBaby && !baby.IsHide && !bride.IsPregnancy);
+		Assert.Contains(baby.ManId, me.Profile.Children);
+
+		// a new name: the naming brush in hand, a talk with the baby
+		me.AddItem(4403, 1);
+		s.Command("call AreaMainPanel ItemBagButtonClick");
+		ItemListCell brush = Session.Panel<ItemBagPanel>().GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 4403);
+		PeopleSteps.Tap(s, brush);
+		s.Command("call ItemBagPanel CloseButtonClick");
+		Assert.Equal(4403u, me.HandItemId);
+		PeopleSteps.Open(s, baby);
+		s.Command("press Rename your baby");
+		s.Command("call TalkPanel ListBackGroundClick");
+		Assert.NotNull(Session.Panel<NameInputPanel>());
+		s.Command("input NameInputPanel NameInputField Poppy");
+		s.Command("call NameInputPanel DecisionButtonClick");
+		PeopleSteps.Close(s);
+		Assert.Equal("Poppy Finch", baby.FullName);
+		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
+	}
+
+	[Fact]
+	public void J13_SwitchPlayer_ToTheWifeKeepingTheHusbandInASlot() {
+		using Session s = PeopleSteps.Groom();
+		HumanData me = s.Me, bride = PeopleSteps.Bride(me);
+		WorldData.MarriageHumans(me, bride);
+		PeopleSteps.Open(s, bride);
+		Assert.Contains("Switch to playing as this person?", s.Command("press Switch to this person"));
+		Assert.Contains("Choose a slot for Current character: Alder Finch.", s.Command("call AlertPanel Button1Click"));
+
+		// another slot needs a slot item: without one the shop opens, and the store is unpaid
+		CharacterSlotListCell add = Session.Panel<CharacterSlotListPanel>().GetComponentsInChildren<CharacterSlotListCell>().Single(c => c.IsAddSlot);
+		PeopleSteps.Tap(s, add);
+		Assert.NotNull(Session.Panel<ChargesShopListPanel>());
+		s.Command("call ChargesShopListPanel CloseButtonClick");
+		Assert.Equal(0, me.CountItem(4022));
+
+		// the first empty slot keeps the husband; then the player is the wife
+		CharacterSlotListCell empty = Session.Panel<CharacterSlotListPanel>().GetComponentsInChildren<CharacterSlotListCell>().First(c => c.IsEmptySlot);
+		Assert.Contains("Saved Current character: Alder Finch.", PeopleSteps.Tap(s, empty));
+		s.Command("call AlertPanel Button1Click");
+		s.Until(() => { PeopleSteps.Answer(s); return Session.InTown && !WorldData.IsPauseWorld && Session.Idle; }, 30);
+		Assert.Equal(bride.ManId, s.Me.ManId);
+		Assert.Equal("Alder Finch", WorldData.SaveData.GetSlotFullName(1));
+		Assert.Contains("Olivia Finch", s.Command("show"));
+		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
+	}
+
+	[Fact]
+	public void B2_Townsfolk_GoAboutTheDayAndExploreDungeonsInParties() {
+		using Session s = Session.Town();
+		var areas = new Dictionary<uint, HashSet<AreaName>>();
+		var actions = new HashSet<ActionData.ActionCode>();
+		var explorers = new HashSet<uint>();
+		bool explored = false, returned = false;
+		for (int koku = 0; koku < 48 && !(explored && returned && actions.Contains(ActionData.ActionCode.Sleep)); koku++) {
+			s.PassKoku(1);
+			foreach (HumanData h in WorldData.GetHumans().Where(h => !h.IsPlayer)) {
+				if (!areas.TryGetValue(h.ManId, out HashSet<AreaName> seen)) { areas[h.ManId] = seen = new HashSet<AreaName>(); }
+				seen.Add(h.NowArea);
+				actions.Add(h.ViewAction);
+				PartyManager.PartyData party = WorldData.DungeonPartys.Find(h.ManId);
+				if (party != null && !party.IsPlayersParty && party.PartyResult == PartyManager.PartyData.Result.Explore) {
+					explorers.Add(h.ManId);
+					explored |= party.Data.Step > 0;
+				} else if (party == null && explorers.Contains(h.ManId) && !AreaData.IsDungeon(h.NowArea)) {
+					returned = true;
+				}
+			}
+		}
+		// most of the town goes about the day in more than one place; work, talk and sleep
+		Assert.True(areas.Values.Count(a => a.Count > 1) > areas.Count / 2);
+		Assert.Contains(ActionData.ActionCode.Talk, actions);
+		Assert.Contains(ActionData.ActionCode.Sleep, actions);
+		// a party of townsfolk went into a dungeon, made their way in, and came back
+		Assert.True(explored, "no party explored");
+		Assert.True(returned, "no explorer came back");
+		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
+	}
+}
+
+/// <summary>Steps the people tests share.</summary>
+static class PeopleSteps {
+	/// <summary>A new game as a man, Alder Finch, who has settled in the town (a traveller may court, not marry).</summary>
+	public static Session Groom() {
+		Session s = Session.CharacterCreate();
+		s.Command("call CharacterCreatePanel AutoButtonClick");
+		s.Command("call AlertPanel Button1Click");
+		s.Command("input CharacterCreatePanel NameInputField Alder");
+		s.Command("input CharacterCreatePanel FamilyInputField Finch");
+		s.Command("call CharacterCreatePanel NextButtonClick");
+		s.Command("call CharacterCreatePanel NextButtonClick");
+		s.UntilTown();
+		WorldData.Companys.Traveler.SetupDefaultLife(s.Me);
+		return s;
+	}
+
+	/// <summary>A single woman of the knights whom he may marry.</summary>
+	public static HumanData Bride(HumanData me) {
+		HumanData bride = WorldData.GetHumans().Single(h => h.FullName == "Olivia Shaw");
+		Assert.True(BloodData.IsCanMarriage(true, me, bride));
+		return bride;
+	}
+
+	/// <summary>An adult townsperson who is about in this area, once one has come.</summary>
+	public static HumanData Someone(Session s, System.Func<HumanData, bool> also = null) {
+		HumanData found = null;
+		Until(s, () => (found = WorldData.CurrentAreaAnimals.Select(a => a.GetHuman)
+			.FirstOrDefault(h => h != null && !h.IsPlayer && h.IsAdult && shown(h) && (also == null || also(h)))) != null, 60);
+		return found;
+	}
+
+	static bool shown(AnimalData a) {
+		return a.ViewObject != null && a.ViewObject.transform.position.y > GameSystem.SubspacePosition1.y;
+	}
+
+	/// <summary>The liking between the two grows by what days of company would bring.</summary>
+	public static void Fond(HumanData me, HumanData you) {
+		me.AddImpression(you, 1000);
+		you.AddImpression(me, 1000);
+	}
+
+	/// <summary>Goes where they are (through the doors), walks up to them and opens a talk. Whoever speaks first on the
+	/// way is answered with the last line offered (a polite no).</summary>
+	public static TalkPanel Open(Session s, HumanData you) {
+		HumanData me = WorldData.PlayerData;
+		for (int tries = 0; tries < 10; tries++) {
+			if (!WorldData.LoadCurrentAreaName.IsEqual(you.NowArea)) {
+				me.ChangeCurrentArea(you.NowArea, true);
+				s.UntilTown();
+			}
+			Until(s, () => shown(you) && !WorldData.IsPauseWorld && Session.Panel<AbstractPanel>() is AreaMainPanel, 30);
+			Assert.DoesNotContain("nobody named", s.Command("walk " + you.FullName));
+			if (Session.Panel<TalkPanel>() == null) { s.Command("call PlayerNamePlateCell TalkButtonClick"); }
+			TalkPanel talk = Session.Panel<TalkPanel>();
+			if (talk != null && talk.RightAnimalId == me.ManId && talk.LeftAnimalId == you.ManId) { return talk; }
+			if (talk != null) { Close(s, true); }
+		}
+		Assert.Fail("no talk with " + you.FullName);
+		return null;
+	}
+
+	/// <summary>A talk with them: the line chosen, tapped through to the end; answers what was said.</summary>
+	public static string Talk(Session s, HumanData you, string line) {
+		Open(s, you);
+		string said = s.Command("press " + line);
+		Assert.DoesNotContain("no button", said);
+		said += s.Command("call TalkPanel ListBackGroundClick");
+		Close(s);
+		return said;
+	}
+
+	/// <summary>Taps the talk on until it ends, choosing the first line offered (or the last).</summary>
+	public static void Close(Session s, bool last = false) {
+		for (int i = 0; i < 8 && Session.Panel<TalkPanel>() != null; i++) {
+			TalkPanel talk = Session.Panel<TalkPanel>();
+			if (talk.IsWaitChoice) {
+				TalkButtonChoice[] offered = talk.ChoiceButtons.Where(c => c.gameObject.activeSelf).ToArray();
+				(last ? offered.Last() : offered.First()).gameObject.SendMessage("OnClick");
+				s.Command("wait 0.1");
+			} else {
+				s.Command("call TalkPanel ListBackGroundClick");
+			}
+		}
+		Assert.Null(Session.Panel<TalkPanel>());
+	}
+
+	/// <summary>Taps a list cell; answers what changed on the screen.</summary>
+	public static string Tap(Session s, AbstractListCell cell) {
+		cell.gameObject.SendMessage("OnClick");
+		return s.Command("wait 0.5");
+	}
+
+	/// <summary>Answers what comes up by itself: what Session.Dismiss answers, a request for a review (no), an event (tap on).</summary>
+	public static void Answer(Session s) {
+		if (Session.Dismiss()) { return; }
+		switch (AbstractRoot.Find()?.FindPanels<AbstractPanel>().LastOrDefault()) {
+		case AlertPanel alert when alert.GetComponentsInChildren<UILabel>().Any(l => l.text.Contains("review")):
+			s.Command("call AlertPanel Button1Click");
+			break;
+		case EventPanel:
+			s.Command("call EventPanel TapButtonClick");
+			break;
+		}
+	}
+
+	/// <summary>Lets the world run in quarter seconds, answering what comes up, until done.</summary>
+	public static void Until(Session s, System.Func<bool> done, double seconds = 30) {
+		s.Until(() => { if (done()) { return true; } Answer(s); FrameLoop.Step(0.25f); return done(); }, seconds);
+	}
+}
