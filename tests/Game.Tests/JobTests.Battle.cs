@@ -128,15 +128,16 @@ public partial class JobTests {
 		s.Until(() => { Session.Dismiss(); return Session.Panel<DungeonStageClearPanel>() != null; }, 30);
 		Assert.Equal("Entrance", party.Data.StageName);
 		Assert.Contains("Stage cleared. Shall we go on?", s.Command("show"));
-		List<RewardData> rewards = party.Rewards(s.Me.AnimalId).ToList();
+		List<RewardData> rewards = (party.Rewards(s.Me.AnimalId) ?? new List<RewardData>()).ToList();   // none found: null
 		Dictionary<uint, int> held = rewards.Where(r => r.Type == ArticleType.Item).Select(r => r.Id).Distinct().ToDictionary(id => id, id => s.Me.CountItem(id));
 		s.Command("call DungeonStageClearPanel CloseButtonClick");
 
 		// the results: experience, the spoils, the points; then out to the forest
-		Assert.NotNull(Session.Panel<DungeonResultExpPanel>());
+		s.Until(() => Session.Panel<DungeonResultExpPanel>() != null);
 		s.Command("call DungeonResultExpPanel NextButtonClick");
-		Assert.NotNull(Session.Panel<DungeonResultRewardPanel>());
-		s.Command("call DungeonResultRewardPanel NextButtonClick");
+		// the spoils, where the stage gave any
+		s.Until(() => Session.Panel<DungeonResultRewardPanel>() != null || Session.Panel<DungeonResultPointPanel>() != null);
+		if (Session.Panel<DungeonResultRewardPanel>() != null) { s.Command("call DungeonResultRewardPanel NextButtonClick"); }
 		Assert.Contains("Stage: 10 pt", s.Command("show"));
 		s.Command("call DungeonResultPointPanel CloseButtonClick");
 		s.Until(() => Session.InTown);

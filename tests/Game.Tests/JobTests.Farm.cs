@@ -1,4 +1,5 @@
-// The farm jobs: animal care (J14), the farm, gathering, fishing, the table and the interior (J28).
+// The farm jobs: animal care and the incubator (J14); fishing, gathering (star flowers, herbs, plants), a meal at the
+// table, the farm and furnishing the home (J28); the incubator kept through a save.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -28,14 +29,17 @@ public partial class JobTests {
 		me.AddItem(103, 1);	// Tulip Bulb
 		me.AddItem(960, 1);	// Feed, from the tavern
 
-		// the ranch: a woolly mofu shorn (its fleece to the bag); the bulb set in the first incubator, an hour to go
+		// the ranch (or the upper ranch, if the mofus roam there): a woolly mofu shorn, its fleece to the bag
+		Func<AnimalData> woolly = () => WorldData.CurrentAreaAnimals.FirstOrDefault(a => a.IsMofu && !a.GetMofu.IsNaked && a.ViewObject != null);
 		Town.WalkTo(s, AreaName.area_ranch);
-		AnimalData mofu = WorldData.CurrentAreaAnimals.First(a => a.IsMofu && !a.GetMofu.IsNaked && a.ViewObject != null);
-		tend(s, mofu, "ShearingButtonClick");
+		if (woolly() == null) { Town.WalkTo(s, AreaName.area_ranch2); }
+		tend(s, woolly(), "ShearingButtonClick");
 		s.Until(() => !me.IsWorkingMotion && me.CountItem(600) == 1);
+		// the bulb set in the ranch's first incubator, an hour to go
+		Town.WalkTo(s, AreaName.area_ranch);
 		use(s, "Incubator", () => Session.Panel<IncubatorPanel>() != null);
 		s.Command("call IncubatorPanel Node1ButtonClick");
-		tap(s, Session.Panel<ItemSelectListPanel>().GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 103));
+		choose(s, 103);
 		Assert.Contains("Tulip Bulb 1:00", s.Command("show"));
 		Assert.Equal(0, me.CountItem(103));
 		s.Command("call IncubatorPanel CloseButtonClick");
@@ -43,14 +47,14 @@ public partial class JobTests {
 		// the cowshed in the morning: feed put out at the trough, a lada brushed; in farm overalls, grass cut for fodder
 		Town.WalkTo(s, AreaName.area_stable);
 		use(s, "Feed", () => Session.Panel<ItemSelectListPanel>() != null);
-		tap(s, Session.Panel<ItemSelectListPanel>().GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 960));
-		s.Command("call ItemUseConfirmPanel UseButtonClick");
+		choose(s, 960);
 		s.Until(() => !me.IsWorkingMotion);
 		Assert.NotNull(((ZoneFeed)me.HumanObject.GetStayZone(WorldData.Tag.Feed)).Info);
 		Assert.Equal(0, me.CountItem(960));
-		tend(s, WorldData.CurrentAreaAnimals.First(a => a.IsLada), "BrushingButtonClick");
+		var happy = WorldData.CurrentAreaAnimals.Where(a => a.IsLada).ToDictionary(a => a, a => a.Happy);
+		tend(s, happy.Keys.First(), "BrushingButtonClick");
 		s.Until(() => !me.IsWorkingMotion);
-		AnimalData lada = WorldData.CurrentAreaAnimals.Single(a => a.IsLada && a.Happy > 0);
+		AnimalData lada = happy.Keys.Single(a => a.Happy > happy[a]);
 		me.AddItem(2003, 1);
 		Assert.True(me.UseItem(2003));
 		use(s, "Fodder", () => me.IsWorkingMotion || me.CountItem(960) == 1);
@@ -84,8 +88,14 @@ public partial class JobTests {
 		if (Session.Panel<ItemUseConfirmPanel>() != null) { s.Command("call ItemUseConfirmPanel UseButtonClick"); }
 	}
 
+	/// <summary>The zone of that tag nearest the player.</summary>
+	static T nearest<T>(HumanData me, string tag) where T : Zone {
+		Vector3 at = me.ViewObject.transform.position;
+		return GameObject.FindGameObjectsWithTag(tag).Select(g => g.GetComponent<T>()).OrderBy(z => Vector3.Distance(z.transform.position, at)).First();
+	}
+
 	[Fact]
-	public void J28_Farm_FishGatherEatAtTheTableSowTendAndHarvest() {
+	public void J28_Farm_FishGatherEatAtTheTableSowTendHarvestAndFurnish() {
 		using Session s = Session.Town();
 		HumanData me = s.Me;
 		GameDate today = WorldData.SaveData.Today;
@@ -103,12 +113,33 @@ public partial class JobTests {
 		Assert.Equal(0, me.CountItem(300));
 		Assert.Contains(me.FindBagItemList(i => i.Item.DictType == DictionaryType.Fish), i => fish == null || i.Name == fish);
 
+		// a star flower in the gate park, touched: it lights up (1 in 20; the dice fixed for the draw), and is gathered
+		Town.WalkTo(s, AreaName.area_gatepark);
+		ZoneStarFlower flower = nearest<ZoneStarFlower>(me, "StarFlower");
+		me.ViewObject.PlayerMove(flower.transform.position);	// a tap on the ground there
+		s.Until(() => { UnityEngine.Random.InitState(21); return !flower.IsIdle; });
+		Assert.True(flower.IsHit);
+		int daisies = me.CountItem(211);
+		s.Settle();
+		s.Command("call PlayerNamePlateCell ZoneActionButton1Click");
+		PeopleSteps.Until(s, () => !me.IsWorkingMotion);
+		Assert.Equal(daisies + 1, me.CountItem(211));	// the flowers' lottery gives a daisy
+
+		// herbs in the woods at the dungeon gate (the dice fixed so that no monsters come this time)
+		Func<int> bag = () => me.FindBagItemList(i => true).Sum(i => i.Count);
+		Town.WalkTo(s, AreaName.area_forest_m);
+		int held = bag();
+		use(s, "Herb", () => me.IsWorkingMotion);
+		s.Until(() => { UnityEngine.Random.InitState(1); return !me.IsWorkingMotion; });
+		Assert.Null(AreaController.Instance.CurrentBattleData);
+		Assert.Equal(held + 1, bag());
+
 		// materials gathered by the river (no monsters come to a plant gatherer)
 		Town.WalkTo(s, AreaName.area_river_k);
-		int held = me.FindBagItemList(i => true).Sum(i => i.Count);
+		held = bag();
 		use(s, "Plant", () => me.IsWorkingMotion);
 		PeopleSteps.Until(s, () => !me.IsWorkingMotion);
-		Assert.True(me.FindBagItemList(i => true).Sum(i => i.Count) > held, "something gathered");
+		Assert.True(bag() > held, "something gathered");
 
 		// a meal at the tavern table, where the player lodges: sat down, bread put out, then eaten at dinner
 		Town.WalkTo(s, AreaName.area_tavern1);
@@ -130,9 +161,7 @@ public partial class JobTests {
 		// the first farm: the family by the gate gives up its block, and the player, settled and single, takes it on
 		// (the game's rule for a free block); a turnip sown there, tended each day it grows, pulled once ripe
 		Town.WalkTo(s, AreaName.area_farm1);
-		Vector3 at = me.ViewObject.transform.position;
-		ZoneGarden plot = GameObject.FindGameObjectsWithTag("Vegetable").Select(g => g.GetComponent<ZoneGarden>())
-			.OrderBy(z => Vector3.Distance(z.transform.position, at)).First();
+		ZoneGarden plot = nearest<ZoneGarden>(me, "Vegetable");
 		FarmData.FarmPlate block = WorldData.FarmDatas.GetFarmPlateFromBlockId(AreaName.area_farm1, (uint)plot.Data.BlockNo);
 		block.FamilyId = 0;
 		me.Company = HumanData.Group.People;	// travelers do no farm work
@@ -153,6 +182,16 @@ public partial class JobTests {
 		Assert.Equal(GardenStage.None, plot.CurrentStage);
 		// two turnips, or a failed crop (the odds rise with care)
 		Assert.True(me.CountItem(210) == 2 || me.CountItem(961) == 1, "harvested");
+
+		// moved into a free house (a gunner's), a potted plant set in its plant spot: kept in the home's interior data
+		me.ChangeNewHouseBySelectPanel(AreaName.area_gunner1, false);
+		me.AddItem(5000, 1);	// Potted Plant
+		Town.WalkTo(s, me.HomeArea);
+		use(s, "InteriorPlant", () => Session.Panel<ItemSelectListPanel>() != null);
+		choose(s, 5000);
+		s.Until(() => !me.IsWorkingMotion);
+		GamePoint spot = ((ZoneInterior)me.HumanObject.GetStayZone(WorldData.Tag.InteriorPlant)).ItemPoint;
+		Assert.Equal((5000u, 0), (WorldData.DropData.Find(spot, DropData.Kind.Interior)?.ItemId, me.CountItem(5000)));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 

@@ -121,7 +121,7 @@ public partial class JobTests {
 		// on the day, at the altar: the ceremony, then the new home and the family name
 		PeopleSteps.Until(s, () => WorldData.WeddingSchedules.Today != null, 60);
 		s.Me.ChangeCurrentArea(AreaName.area_altar, true);
-		s.UntilTown();
+		PeopleSteps.Until(s, () => Session.InTown && !WorldData.IsPauseWorld && Session.Idle, 60);
 		PeopleSteps.Until(s, () => Session.Panel<HouseSelectListPanel>() != null, 60);
 		AreaName home = WorldData.ScanNewHouseByMarry(me, bride)[0];
 		s.Command("call cell_0 OnClick");
@@ -214,8 +214,10 @@ public partial class JobTests {
 		var actions = new HashSet<ActionData.ActionCode>();
 		var explorers = new HashSet<uint>();
 		bool explored = false, returned = false;
-		for (int koku = 0; koku < 48 && !(explored && returned && actions.Contains(ActionData.ActionCode.Sleep)); koku++) {
-			s.PassKoku(1);
+		// a party is in the dungeon only some seconds of a koku, so the town is looked at every frame, up to 48 koku
+		int until = WorldData.SaveData.Today.Value + 48;
+		s.Until(() => {
+			Session.Dismiss();
 			foreach (HumanData h in WorldData.GetHumans().Where(h => !h.IsPlayer)) {
 				if (!areas.TryGetValue(h.ManId, out HashSet<AreaName> seen)) { areas[h.ManId] = seen = new HashSet<AreaName>(); }
 				seen.Add(h.NowArea);
@@ -228,7 +230,8 @@ public partial class JobTests {
 					returned = true;
 				}
 			}
-		}
+			return explored && returned && actions.Contains(ActionData.ActionCode.Sleep) || WorldData.SaveData.Today.Value >= until;
+		}, 120, 0.25f);
 		// most of the town goes about the day in more than one place; work, talk and sleep
 		Assert.True(areas.Values.Count(a => a.Count > 1) > areas.Count / 2);
 		Assert.Contains(ActionData.ActionCode.Talk, actions);
@@ -313,7 +316,7 @@ static class PeopleSteps {
 
 	/// <summary>Taps the talk on until it ends, choosing the first line offered (or the last).</summary>
 	public static void Close(Session s, bool last = false) {
-		for (int i = 0; i < 8 && Session.Panel<TalkPanel>() != null; i++) {
+		for (int i = 0; i < 30 && Session.Panel<TalkPanel>() != null; i++) {
 			TalkPanel talk = Session.Panel<TalkPanel>();
 			if (talk.IsWaitChoice) {
 				TalkButtonChoice[] offered = talk.ChoiceButtons.Where(c => c.gameObject.activeSelf).ToArray();
@@ -332,8 +335,15 @@ static class PeopleSteps {
 		return s.Command("wait 0.5");
 	}
 
-	/// <summary>Answers what comes up by itself: what Session.Dismiss answers, a request for a review (no), an event (tap on).</summary>
+	/// <summary>Answers what comes up by itself: a question in a talk with the last line offered (a polite no: the first may
+	/// be "Count me in!" or "Let's go!", which takes the player off to a dungeon or a date), what Session.Dismiss answers, a
+	/// request for a review (no), an event (tap on).</summary>
 	public static void Answer(Session s) {
+		AbstractPanel top = AbstractRoot.Find()?.FindPanels<AbstractPanel>().LastOrDefault();
+		if (top is TalkPanel talk && talk.IsWaitChoice) {
+			talk.ChoiceButtons.Last(c => c.gameObject.activeSelf).gameObject.SendMessage("OnClick");
+			return;
+		}
 		if (Session.Dismiss()) { return; }
 		switch (AbstractRoot.Find()?.FindPanels<AbstractPanel>().LastOrDefault()) {
 		case AlertPanel alert when alert.GetComponentsInChildren<UILabel>().Any(l => l.text.Contains("review")):

@@ -318,6 +318,7 @@ public partial class JobTests {
 
 		// the funeral ends the story (as its event does): the life record, the town's history, "The End"
 		s.Me.IsDeadEndPcFlag = true;
+		WorldData.SetDisableSimleSavePC();
 		AreaController.Instance.PlayerDeadEnding();
 		string record = panel(s, "PlayerLogPanel");
 		Assert.Contains("Generation 1", record);
@@ -327,6 +328,11 @@ public partial class JobTests {
 		Assert.Contains("The kingdom was founded.", panel(s, "HistoryLogPanel"));
 		s.Command("call HistoryLogPanel CloseButtonClick");
 		s.Until(() => Session.Panel<TheEndPanel>() != null);
+		// nothing in the game saves the ended story but going to the background in the area (the title saves nothing),
+		// so the player puts the phone away at "The End" and comes back
+		s.Until(() => Session.Idle);
+		FrameLoop.Pause(true);
+		FrameLoop.Pause(false);
 		s.Command("call TheEndPanel ScreenButtonClick");
 		s.Until(() => Session.Panel<TitlePanel>() != null);
 
