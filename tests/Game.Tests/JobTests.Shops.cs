@@ -55,10 +55,10 @@ public partial class JobTests {
 		using Session s = Session.Town();
 		HumanData me = s.Me;
 		me.AddMoney(500 - me.Money);
-		walkTo(s, AreaName.area_marketstreet);
+		Town.WalkTo(s, AreaName.area_marketstreet);
 
 		// the grocer: three vegetable soups at 20 G
-		zoneAction(s, "Shop4");
+		useZone(s, "Shop4");
 		ChargesShopListPanel shop = Session.Panel<ChargesShopListPanel>();
 		Assert.Contains("Grocer", s.Command("show"));
 		tap(s, shop.GetComponentsInChildren<ChargesShopListCell>().Single(c => c.ArticleId == 1301));
@@ -90,10 +90,10 @@ public partial class JobTests {
 		using Session s = Session.Town();
 		HumanData me = s.Me;
 		me.AddItem(3200, 20);
-		walkTo(s, AreaName.area_marketstreet);
+		Town.WalkTo(s, AreaName.area_marketstreet);
 
 		// the exchange: a music box for 5 amber
-		zoneAction(s, "TradeShop1");
+		useZone(s, "TradeShop1");
 		TradeShopListPanel trade = Session.Panel<TradeShopListPanel>();
 		Assert.Equal("Amber: 20", trade.CurrencyLabel.text);
 		tap(s, trade.GetComponentsInChildren<TradeShopListCell>().Single(c => c.Shop.ArticleId == 2800));
@@ -122,10 +122,10 @@ public partial class JobTests {
 		using Session s = Session.Town();
 		HumanData me = s.Me;
 		me.AddItem(402, 5);	// Old Coin, 4 amber each
-		walkTo(s, AreaName.area_marketstreet);
+		Town.WalkTo(s, AreaName.area_marketstreet);
 
 		// all five coins for 20 amber, received when the counter is left
-		zoneAction(s, "ItemRecycle");
+		useZone(s, "ItemRecycle");
 		ItemToAmberListPanel recycle = Session.Panel<ItemToAmberListPanel>();
 		tap(s, recycle.GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 402));
 		s.Command("call ItemDeliveryConfirmPanel AllButtonClick");
@@ -143,8 +143,8 @@ public partial class JobTests {
 		WeaponData worn = User.EquippedWeapon;
 		uint spare = new uint[] { 101, 102, 103, 301, 302, 501, 502 }.First(w => !me.IsHaveWeapon(w) && new WeaponData(w).Attribute == worn.Attribute);
 		me.AddWeapon(spare);
-		walkTo(s, AreaName.area_workshop_s);
-		zoneAction(s, "WeaponRecycle");
+		Town.WalkTo(s, AreaName.area_workshop_s);
+		useZone(s, "WeaponRecycle");
 		s.Command("call WeaponRecycleListPanel Tab" + (int)worn.Attribute + "ButtonClick");
 		WeaponRecycleListPanel scrap = Session.Panel<WeaponRecycleListPanel>();
 		tap(s, scrap.GetComponentsInChildren<WeaponListCell>().Single(c => c.Data.WeaponId == worn.WeaponId));
@@ -166,10 +166,10 @@ public partial class JobTests {
 		HumanData me = s.Me;
 		me.AddMoney(-me.Money);
 		me.AddItem(2800, 1);	// Music Box, 80 G
-		walkTo(s, AreaName.area_fountainpark);
+		Town.WalkTo(s, AreaName.area_fountainpark);
 
 		// the stall: the music box is laid out; a townsperson buys it and the player is paid
-		zoneAction(s, "Bazaar");
+		useZone(s, "Bazaar");
 		tap(s, Session.Panel<ItemSelectListPanel>().GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 2800));
 		ZoneBazaar stall = (ZoneBazaar)me.HumanObject.GetStayZone(WorldData.Tag.Bazaar);
 		until(s, () => stall.Info != null);
@@ -186,8 +186,8 @@ public partial class JobTests {
 		today.Set(new GameDate(today.ValueYear, 4, GameDate.Hour.Morning, GameDate.Koku.First).Value);
 		me.AddItem(201, 1);	// Barley, 8 G
 		me.AddItem(200, 2);	// Wheat
-		walkTo(s, AreaName.area_farm1);
-		zoneAction(s, "FarmTable");
+		Town.WalkTo(s, AreaName.area_farm1);
+		useZone(s, "FarmTable");
 		tap(s, Session.Panel<ItemSelectListPanel>().GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 201));
 		s.Command("call ItemUseConfirmPanel UseButtonClick");
 		until(s, () => me.Money == 88);
@@ -198,16 +198,16 @@ public partial class JobTests {
 		today.Set(new GameDate(today.ValueYear, 21, GameDate.Hour.Afternoon, GameDate.Koku.First).Value);
 		me.AddItem(2003, 1);
 		Assert.True(me.UseItem(2003));
-		zoneAction(s, "Granary");
+		useZone(s, "Granary");
 		until(s, () => Session.Panel<DeliveryResultPanel>() != null);
 		Assert.Equal(0, me.CountItem(200));
 		s.Command("call DeliveryResultPanel CloseButtonClick");
-		walkTo(s, AreaName.area_orchard);
-		zoneAction(s, "Basket");
+		Town.WalkTo(s, AreaName.area_orchard);
+		useZone(s, "Basket");
 		until(s, () => me.CountItem(940) == 1);
-		zoneAction(s, "Fruit");
+		useZone(s, "Fruit");
 		until(s, () => me.CountItem(941) == 1);
-		zoneAction(s, "StockApple");
+		useZone(s, "StockApple");
 		until(s, () => Session.Panel<DeliveryResultPanel>() != null);
 		Assert.Equal(0, me.CountItem(941));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
@@ -218,11 +218,11 @@ public partial class JobTests {
 		using Session s = Session.Town();
 		HumanData me = s.Me;
 		me.AddItem(318, 3);	// Trout, 8 job points each
-		walkTo(s, AreaName.area_marketstreet);
+		Town.WalkTo(s, AreaName.area_marketstreet);
 
 		// two trout, the count chosen on the number pad, for 16 points (on top of what the year has brought so far)
 		int points = me.JobPoint.Local;
-		zoneAction(s, "Delivery");
+		useZone(s, "Delivery");
 		tap(s, Session.Panel<ItemDeliveryListPanel>().GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 318));
 		s.Command("call ItemDeliveryConfirmPanel NumButtonClick");
 		s.Command("call NumInputPanel PlusButtonClick");
@@ -238,7 +238,7 @@ public partial class JobTests {
 		today.Set(new GameDate(today.ValueYear, 6, GameDate.Hour.Night, GameDate.Koku.Fourth).Value);
 		s.PassKoku(1);
 		Assert.True(today.IsFishingCompetition);
-		zoneAction(s, "Delivery");
+		useZone(s, "Delivery");
 		tap(s, Session.Panel<ItemDeliveryListPanel>().GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 318));
 		s.Command("call ItemDeliveryConfirmPanel DeliveryButtonClick");
 		until(s, () => Session.Panel<FishingRankingListPanel>() != null);
@@ -254,10 +254,10 @@ public partial class JobTests {
 		using Session s = Session.Town();
 		HumanData me = s.Me;
 		me.AddItem(3201, 2);	// Battle Token, won in the dungeons
-		walkTo(s, AreaName.area_marketstreet);
+		Town.WalkTo(s, AreaName.area_marketstreet);
 
 		// the costume gacha takes gacha tickets, sold only for gems: none, so no draw
-		zoneAction(s, "CostumeGacha");
+		useZone(s, "CostumeGacha");
 		CostumeGachaPanel costume = Session.Panel<CostumeGachaPanel>();
 		Assert.Equal(("Gacha Ticket: 0", false), (costume.TicketLabel.text, costume.DrawButton.isEnabled));
 		s.Command("call CostumeGachaPanel DrawButtonClick");
@@ -265,8 +265,8 @@ public partial class JobTests {
 		s.Command("call CostumeGachaPanel CloseButtonClick");
 
 		// the battle gacha by the arena: a token for one of the battle items
-		walkTo(s, AreaName.area_outsidearena);
-		zoneAction(s, "FightGacha");
+		Town.WalkTo(s, AreaName.area_outsidearena);
+		useZone(s, "FightGacha");
 		FightGachaPanel fight = Session.Panel<FightGachaPanel>();
 		Assert.Equal("Battle Token: 2", fight.TicketLabel.text);
 		uint[] prizes = { 3900, 3901, 3902, 3903 };
@@ -282,10 +282,10 @@ public partial class JobTests {
 		using Session s = Session.Town();
 		HumanData me = s.Me;
 		me.AddMoney(100 - me.Money);
-		walkTo(s, AreaName.area_port1);
+		Town.WalkTo(s, AreaName.area_port1);
 
 		// at the harbour's caravan: gather herbs for an hour, 50 G
-		zoneAction(s, "Shop6");
+		useZone(s, "Shop6");
 		OfflineActionListPanel list = Session.Panel<OfflineActionListPanel>();
 		tap(s, list.GetComponentsInChildren<OfflineActionListCell>().Single(c => c.Info.Name == "Gather herbs"));
 		s.Command("call AlertPanel Button2Click");
@@ -329,32 +329,6 @@ public partial class JobTests {
 
 	static IEnumerable<uint> bagIds(ItemBagPanel bag) {
 		return bag.GetComponentsInChildren<ItemBagListCell>().Select(c => c.Item.Id);
-	}
-
-	/// <summary>Stands the player in the nearest zone of the tag and taps the zone's action on the name plate.</summary>
-	static void zoneAction(Session s, string tag) {
-		s.Command("zone " + tag);
-		s.Command("call PlayerNamePlateCell ZoneActionButton1Click");
-	}
-
-	/// <summary>Walks the player out through the exits, area by area, the shortest way to the area.</summary>
-	static void walkTo(Session s, AreaName to) {
-		AreaName at = WorldData.LoadCurrentAreaName;
-		var came = new Dictionary<AreaName, (AreaName from, int exit)> { [at] = (at, 0) };
-		var queue = new Queue<AreaName>(new[] { at });
-		while (queue.Count > 0 && !came.ContainsKey(to)) {
-			AreaName a = queue.Dequeue();
-			AreaName[] links = a.GetAdjoin();
-			for (int i = 0; i < links.Length; i++) {
-				if (came.TryAdd(links[i], (a, i + 1))) { queue.Enqueue(links[i]); }
-			}
-		}
-		var exits = new Stack<(AreaName area, int exit)>();
-		for (AreaName a = to; a != at; a = came[a].from) { exits.Push((a, came[a].exit)); }
-		foreach ((AreaName area, int exit) in exits) {
-			s.Command("zone Exit" + exit);
-			s.Until(() => { Session.Dismiss(); return WorldData.LoadCurrentAreaName == area && Session.InTown && Session.Idle; }, 30);
-		}
 	}
 }
 

@@ -109,7 +109,7 @@ public partial class JobTests {
 		s.Command("call AreaMainPanel SkipButtonClick");
 		Assert.Equal(GameDate.Hour.Morning, today.ValueHour);
 		s.Command("call SkipItemListPanel ShopButtonClick");
-		tapTown(s, Session.Panel<ChargesShopListPanel>().GetComponentsInChildren<ChargesShopListCell>().Single(c => c.ArticleId == 4100));
+		tap(s, Session.Panel<ChargesShopListPanel>().GetComponentsInChildren<ChargesShopListCell>().Single(c => c.ArticleId == 4100));
 		Assert.False(Session.Panel<ShopBuyConfirmPanel>().BuyButton.isEnabled);
 		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
 		Assert.Equal((0, 0, 0), (s.Me.CountItem(4100), ValbenixGem.GetGemCount(), WorldData.GetLeftSkipCount));
@@ -117,7 +117,7 @@ public partial class JobTests {
 		// a charm that came to the bag: the list shows it once the shop closes; used, it gives back a skip
 		s.Me.AddItem(4100, 1);
 		Session.Panel<ChargesShopListPanel>().CloseButtonClick();
-		tapTown(s, Session.Panel<SkipItemListPanel>().GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 4100));
+		tap(s, Session.Panel<SkipItemListPanel>().GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 4100));
 		s.Command("call ItemUseConfirmPanel UseButtonClick");
 		Assert.Equal((0, 1), (s.Me.CountItem(4100), WorldData.GetLeftSkipCount));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
@@ -136,12 +136,6 @@ public partial class JobTests {
 		s.Command("call AlertPanel Button1Click");
 		s.Until(() => { Session.Dismiss(); return WorldData.LoadCurrentAreaName == AreaName.area_port3 && Session.InTown; });
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
-	}
-
-	/// <summary>Taps a list cell (its button calls OnClick) and lets the game answer.</summary>
-	static void tapTown(Session s, AbstractListCell cell) {
-		cell.OnClick();
-		s.Command("wait 0.1");
 	}
 }
 
