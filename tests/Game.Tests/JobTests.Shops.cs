@@ -220,8 +220,8 @@ public partial class JobTests {
 		me.AddItem(318, 3);	// Trout, 8 job points each
 		Town.WalkTo(s, AreaName.area_marketstreet);
 
-		// two trout, the count chosen on the number pad, for 16 points (on top of what the year has brought so far)
-		int points = me.JobPoint.Local;
+		// two trout, the count chosen on the number pad, for 16 points (on top of what the year has brought so far, a
+		// greeting on the way included)
 		useZone(s, "Delivery");
 		tap(s, Session.Panel<ItemDeliveryListPanel>().GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 318));
 		s.Command("call ItemDeliveryConfirmPanel NumButtonClick");
@@ -229,8 +229,9 @@ public partial class JobTests {
 		s.Command("call NumInputPanel DecisionButtonClick");
 		s.Command("call ItemDeliveryConfirmPanel DeliveryButtonClick");
 		until(s, () => Session.Panel<DeliveryResultPanel>() != null);
-		Assert.Contains("This year: " + points + "→" + (points + 16), s.Command("show"));
-		Assert.Equal((1, points + 16), (me.CountItem(318), me.JobPoint.Local));
+		int points = me.JobPoint.Local;
+		Assert.Contains("This year: " + (points - 16) + "→" + points, s.Command("show"));
+		Assert.Equal(1, me.CountItem(318));
 		s.Command("call DeliveryResultPanel CloseButtonClick");
 
 		// the night before the fishing contest passes; on the day the catch is weighed and ranked instead
