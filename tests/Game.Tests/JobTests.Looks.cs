@@ -51,7 +51,8 @@ public partial class JobTests {
 		HumanData me = s.Me;
 		uint[] items = { 2002, 2500, 2501, 2700 };	// knight uniform, trimming scissors, magic makeup, mirror of moods
 		foreach (uint id in items) { me.AddItem(id, 1); }
-		int hair = ((int)me.HairStyle + 1) % 10, eyes = (me.Eyes + 1) % 30;
+		me.ChangeHairStyle(AppearanceData.HairType.HairStyle01);	// the next style needs no hair catalog
+		int hair = (int)me.HairStyle + 1, eyes = (me.Eyes + 1) % 30;
 		s.Command("call AreaMainPanel ItemBagButtonClick");
 
 		// the uniform is put on by using it

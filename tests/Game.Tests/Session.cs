@@ -50,6 +50,7 @@ sealed class Session : IDisposable {
 
 	Session() {
 		FrameLoop.Reset();
+		UnityEngine.Random.InitState(1);	// every game draws the same numbers from its start: the same new world each run
 	}
 
 	public static Session Title() {
