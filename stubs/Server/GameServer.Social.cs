@@ -218,11 +218,53 @@ public partial class GameServer
 
 	/// <summary>
 	/// The user's arena record: every parameter the client sends but the session pair is kept, and
-	/// the whole record is answered.
+	/// the whole record is answered, with the run's status for the event asked about: entry makes
+	/// it Entry with no battles; pay (from Entry) draws an opponent from the other users' entries
+	/// for the event and makes it Start with that copy as enemy (nobody else entered: it stays
+	/// Entry); win counts a battle and makes it Next; next goes back to Entry; lose and abort end
+	/// the run (Unknown). The enemy is answered only while a battle is on.
 	/// </summary>
 	object pvp(Dictionary<string, string> p, ServerUser user)
 	{
 		Dictionary<string, object> arena = user.Read("arena");
+		string eventId = get(p, "event_id");
+		string status = (arena.ContainsKey("status") && Equals(arena.ContainsKey("event_id") ? arena["event_id"] : null, eventId)) ? (string)arena["status"] : "Unknown";
+		string cmd = get(p, "pvp_cmd");
+		if (cmd == "entry")
+		{
+			status = "Entry";
+			arena["battles"] = "0";
+		}
+		else if (cmd == "pay" && status == "Entry")
+		{
+			List<Dictionary<string, object>> entries = users.All().Where(u => u.Id != user.Id).Select(u => u.Read("arena"))
+				.Where(a => Equals(a.ContainsKey("event_id") ? a["event_id"] : null, eventId) && a.ContainsKey("player"))
+				.Select(a => (Dictionary<string, object>)Json.Deserialize((string)a["player"])).ToList();
+			if (entries.Count > 0)
+			{
+				Dictionary<string, object> enemy = entries[random.Next(entries.Count)];
+				enemy["migrant_id"] = "0";	// a copy for the arena, no migrant
+				status = "Start";
+				arena["enemy"] = enemy;
+			}
+		}
+		else if (cmd == "win" && status == "Start")
+		{
+			status = "Next";
+			arena["battles"] = (int.Parse((string)arena["battles"]) + 1).ToString();
+		}
+		else if (cmd == "next" && status == "Next")
+		{
+			status = "Entry";
+		}
+		else if (cmd == "lose" || cmd == "abort")
+		{
+			status = "Unknown";
+		}
+		if (status != "Start")
+		{
+			arena.Remove("enemy");
+		}
 		foreach (KeyValuePair<string, string> kv in p)
 		{
 			if (kv.Key != "user_id" && kv.Key != "crypt_key" && !kv.Key.StartsWith("$_sys"))
@@ -230,6 +272,7 @@ public partial class GameServer
 				arena[kv.Key] = kv.Value;
 			}
 		}
+		arena["status"] = status;
 		user.Write("arena", arena);
 		return arena;
 	}

@@ -1,4 +1,5 @@
-// The limited-time events (J35): the event's ranking, the PvP arena's portal, the event stage (premium only).
+// The limited-time events (J35): the event's ranking, the PvP arena (entry, a paid battle, the result), the event stage
+// (premium only).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -6,8 +7,9 @@ using Xunit;
 
 public partial class JobTests {
 	[Fact]
-	public void J35_LimitedEvents_RankingPvpPortalAndThePremiumOnlyStage() {
+	public void J35_LimitedEvents_RankingPvpArenaBattleAndThePremiumOnlyStage() {
 		using Session s = Session.Town();
+		equipSlashSkills(s);
 		Assert.False(PremiumData.IsPremium);
 
 		// the event running (Challenge Ruins; its stage listed with no GO without premium, J07), and its ranking from the
@@ -36,17 +38,36 @@ public partial class JobTests {
 		Assert.Equal(AreaName.area_pvp_arena, WorldData.LoadCurrentAreaName);
 		Assert.Equal(0, Session.Panel<LimitedEventPortalPanel>().GetComponentsInChildren<LimitedEventPortalCell>().Single().SlotNo);
 
-		// the entry goes to the server; with no arena ticket the player can only leave, out to the arena square
+		// the entry goes to the server, a copy of the player's character; no arena ticket yet
 		s.Command("call LimitedEventPortalCell DecisionButtonClick");
 		s.Settle();
-		Dictionary<string, object> arena = s.ServerUsers.All().Single().Read("arena");
-		Assert.Equal(("entry", "2"), (arena["pvp_cmd"], arena["event_id"]));
+		ServerUser user = s.ServerUsers.All().Single();
+		Dictionary<string, object> arena = user.Read("arena");
+		Assert.Equal(("entry", "2", "Entry"), (arena["pvp_cmd"], arena["event_id"], arena["status"]));
 		Assert.Contains(Session.First, (string)arena["player"]);
 		Assert.Equal("0", Session.Panel<PvpPreparePanel>().TicketLabel.text);
-		s.Command("call PvpPreparePanel QuitButtonClick");
-		s.Until(() => Session.InTown && Session.Idle, 30);
-		Assert.Equal(AreaName.area_outsidearena, WorldData.LoadCurrentAreaName);
-		Assert.Equal("abort", s.ServerUsers.All().Single().Read("arena")["pvp_cmd"]);
+
+		// another player has entered the cup with a weaker character; with an arena ticket the player pays, meets that
+		// character in the arena and wins: one battle won, the next offered
+		ServerUser other = s.ServerUsers.Create("Rival", null);
+		var rival = (Dictionary<string, object>)MiniJSON.Json.Deserialize((string)arena["player"]);
+		(rival["user_id"], rival["name_first"], rival["speed"], rival["stamina"], rival["spirit"]) = (other.Id, "Rival", "1", "1", "1");
+		other.Write("arena", new Dictionary<string, object> { { "event_id", "2" }, { "player", MiniJSON.Json.Serialize(rival) } });
+		s.Me.AddItem(4700, 1);
+		s.Command("call PvpPreparePanel TicketButtonClick");
+		PeopleSteps.Until(s, () => Session.Panel<BattlePanel>() != null);
+		Assert.Equal(0, UserArenaData.CountTickets);
+		Assert.Equal("Rival", AreaController.Instance.CurrentBattleData.EnemyMembers.Single().Data.Name);
+		fight(s, () => Session.Panel<BattlePanel>() == null || Session.Panel<EventPanel>() != null);
+		PeopleSteps.Until(s, () => Session.Panel<PvpPreparePanel>() != null);
+		Assert.Equal("1", Session.Panel<PvpPreparePanel>().BattleCountLabel.text);
+		Assert.Equal(("Entry", "1"), (user.Read("arena")["status"], user.Read("arena")["battles"]));
+
+		// the player leaves with the result, out to the arena square
+		Assert.Contains("[PvpResultPanel]", s.Command("call PvpPreparePanel QuitButtonClick"));
+		s.Command("call PvpResultPanel CloseButtonClick");
+		s.Until(() => Session.InTown && Session.Idle && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "area_outsidearena", 30);
+		Assert.Equal(("abort", "Unknown"), (user.Read("arena")["pvp_cmd"], user.Read("arena")["status"]));
 
 		// on foot to the huge rock (striker village, mountain path): its exit to the ruins lets nobody through without premium
 		walk(s, 7, 3, 2);
