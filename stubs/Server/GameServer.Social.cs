@@ -228,7 +228,8 @@ public partial class GameServer
 	{
 		Dictionary<string, object> arena = user.Read("arena");
 		string eventId = get(p, "event_id");
-		string status = (arena.ContainsKey("status") && Equals(arena.ContainsKey("event_id") ? arena["event_id"] : null, eventId)) ? (string)arena["status"] : "Unknown";
+		Func<Dictionary<string, object>, bool> forEvent = a => a.ContainsKey("event_id") && (string)a["event_id"] == eventId;
+		string status = (arena.ContainsKey("status") && forEvent(arena)) ? (string)arena["status"] : "Unknown";
 		string cmd = get(p, "pvp_cmd");
 		if (cmd == "entry")
 		{
@@ -238,7 +239,7 @@ public partial class GameServer
 		else if (cmd == "pay" && status == "Entry")
 		{
 			List<Dictionary<string, object>> entries = users.All().Where(u => u.Id != user.Id).Select(u => u.Read("arena"))
-				.Where(a => Equals(a.ContainsKey("event_id") ? a["event_id"] : null, eventId) && a.ContainsKey("player"))
+				.Where(a => forEvent(a) && a.ContainsKey("player"))
 				.Select(a => (Dictionary<string, object>)Json.Deserialize((string)a["player"])).ToList();
 			if (entries.Count > 0)
 			{

@@ -61,13 +61,15 @@ public partial class JobTests {
 		fight(s, () => Session.Panel<BattlePanel>() == null || Session.Panel<EventPanel>() != null);
 		PeopleSteps.Until(s, () => Session.Panel<PvpPreparePanel>() != null);
 		Assert.Equal("1", Session.Panel<PvpPreparePanel>().BattleCountLabel.text);
-		Assert.Equal(("Entry", "1"), (user.Read("arena")["status"], user.Read("arena")["battles"]));
+		arena = user.Read("arena");
+		Assert.Equal(("Entry", "1"), (arena["status"], arena["battles"]));
 
 		// the player leaves with the result, out to the arena square
 		Assert.Contains("[PvpResultPanel]", s.Command("call PvpPreparePanel QuitButtonClick"));
 		s.Command("call PvpResultPanel CloseButtonClick");
 		s.Until(() => Session.InTown && Session.Idle && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "area_outsidearena", 30);
-		Assert.Equal(("abort", "Unknown"), (user.Read("arena")["pvp_cmd"], user.Read("arena")["status"]));
+		arena = user.Read("arena");
+		Assert.Equal(("abort", "Unknown"), (arena["pvp_cmd"], arena["status"]));
 
 		// on foot to the huge rock (striker village, mountain path): its exit to the ruins lets nobody through without premium
 		walk(s, 7, 3, 2);

@@ -220,8 +220,8 @@ public partial class JobTests {
 		me.AddItem(318, 3);	// Trout, 8 job points each
 		Town.WalkTo(s, AreaName.area_marketstreet);
 
-		// two trout, the count chosen on the number pad, for 16 points (on top of what the year has brought so far, a
-		// greeting on the way included)
+		// two trout, the count chosen on the number pad, for 16 points (on top of what the year has brought so far, the
+		// walk there included)
 		useZone(s, "Delivery");
 		tap(s, Session.Panel<ItemDeliveryListPanel>().GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 318));
 		s.Command("call ItemDeliveryConfirmPanel NumButtonClick");
