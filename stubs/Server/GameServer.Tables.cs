@@ -26,8 +26,9 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// Rows "1".."n", each JSON text, replace the rows with the same key; a row with delete_flag "1"
-	/// is removed. The answer is the rows written. The reported gem balance ("zandaka") is not kept.
+	/// Rows keyed by number (the client's list positions of the changed rows, so not always from "1"),
+	/// each JSON text, replace the rows with the same key; a row with delete_flag "1" is removed. The
+	/// answer is the rows written. The reported gem balance ("zandaka") is not kept.
 	/// </summary>
 	object writeTable(Dictionary<string, string> p, ServerUser user)
 	{
@@ -38,9 +39,10 @@ public partial class GameServer
 		}
 		Dictionary<string, object> table = user.Read(target);
 		List<object> written = new List<object>();
-		for (int i = 1; p.ContainsKey(i.ToString()); i++)
+		foreach (string i in p.Keys)
 		{
-			Dictionary<string, object> row = Json.Deserialize(p[i.ToString()]) as Dictionary<string, object>;
+			if (!Regex.IsMatch(i, "^[0-9]+$")) continue;
+			Dictionary<string, object> row = Json.Deserialize(p[i]) as Dictionary<string, object>;
 			if (row == null)
 			{
 				return "bad row " + i;

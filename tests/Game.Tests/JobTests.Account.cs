@@ -297,7 +297,7 @@ public partial class JobTests {
 		// the operator sends gifts: a paid item, a herb for the encyclopedia, a weapon and a skill book
 		ServerUser user = s.ServerUsers.FindByName(account);
 		Dictionary<string, object> box = user.Read("mail");
-		foreach ((string kind, string id, string count) in new[] { ("Item", "4100", "2"), ("Item", "400", "1"), ("Weapon", "101", "1"), ("Skill", "1", "1") }) {
+		foreach ((string kind, string id, string count) in new[] { ("Item", "4100", "2"), ("Item", "400", "1"), ("Weapon", "102", "1"), ("Skill", "2", "1") }) {
 			string n = (box.Count + 1).ToString();
 			box[n] = new Dictionary<string, object> { ["mail_id"] = n, ["message"] = "\nA gift\nFor you.", ["item_id"] = id, ["item_count"] = count,
 				["kind"] = kind, ["readonly"] = "1", ["date"] = "2024-01-01 00:00:00", ["limit_date"] = "2037-12-31 23:59:59" };
@@ -317,14 +317,15 @@ public partial class JobTests {
 		Assert.Empty(user.Read("mail"));
 		Assert.Contains(rows(user, "user_item"), r => r["item_id"] == "4100" && r["count"] == "2");
 		Assert.Contains(rows(user, "user_dict"), r => r["item_id"] == "400");
-		Assert.Contains(rows(user, "user_weapon"), r => r["weapon_id"] == "101");
-		Assert.Contains(rows(user, "user_skill"), r => r["skill_id"] == "1");
+		Assert.Contains(rows(user, "user_weapon"), r => r["weapon_id"] == "102");
+		Assert.Contains(rows(user, "user_skill"), r => r["skill_id"] == "2");
 
-		// started again, the account's paid items and encyclopedia are read from the server
+		// started again, the account's paid items, encyclopedia, weapons and skills are read from the server
 		s.Restart();
 		s.Continue();
 		Assert.Equal(2, User.Item.Single(i => i.ItemId == 4100).Count);
 		Assert.Contains(User.DictItem, d => d.ItemId == 400);
+		Assert.True(s.Me.IsHaveWeapon(102) && s.Me.IsHaveSkill(2));
 		Assert.Equal(2, s.Me.CountItem(4100));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
