@@ -29,12 +29,35 @@ public class SerialCodeInputPanel : AbstractPanel
 		if (string.IsNullOrEmpty(code))
 		{
 			playSE("se_cancel");
+			showAlert(SystemText.SerialCodeEmpty);
 			return;
 		}
 		playSE("se_ok");
-		// 特典はギフトボックスで受け取るので, 届いたものを確かめに行く
+		addNowLoadingPanel();
+		new SerialCodeRequest(code, serialCodeSuccess, serialCodeError);
+	}
+
+	private void serialCodeSuccess(HttpRequest request)
+	{
+		removeNowLoadingPanel();
+		// 特典はギフトボックスに届いたので, 受け取りに行く
 		Root.AddMailPanel();
 		Close();
+	}
+
+	/// <summary>
+	/// An unknown or used code, or a failed request, gets the same alert.
+	/// </summary>
+	private void serialCodeError(HttpRequest request)
+	{
+		removeNowLoadingPanel();
+		showAlert(SystemText.SerialCodeError);
+	}
+
+	private void showAlert(SystemText text)
+	{
+		Root.AddAlertPanel(AbstractRoot.AlertType.Normal, text.GetText(),
+			new AlertPanel.ButtonParam(SystemText.OK.GetText(), null, null, true, AtlasImage.button_foot_green));
 	}
 
 	public override void Close()

@@ -768,6 +768,8 @@ public enum SystemText
 	SchoolP,
 	SchoolPoint,
 	Seed,
+	SerialCodeEmpty,
+	SerialCodeError,
 	ServerSaveConfirm,
 	ServerSaveError,
 	ServerSaveGuestWarning,

@@ -1,7 +1,8 @@
 // Part of the game server stand-in (see GameServer.cs): the user tables (skills, weapons, items,
-// rights, renames, dictionary) and the gift box mail.
+// rights, renames, dictionary), the gift box mail and the serial codes.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text.RegularExpressions;
 using MiniJSON;
 
@@ -109,5 +110,31 @@ public partial class GameServer
 		box.Remove(get(p, "mail_id") ?? "");
 		user.Write("mail", box);
 		return new Dictionary<string, object>();
+	}
+
+	/// <summary>
+	/// A serial code of data/serial_code.json (beside the master folder) puts its reward in the
+	/// user's gift box, once per user; an unknown or used code is answered with an error.
+	/// </summary>
+	object serial(Dictionary<string, string> p, ServerUser user)
+	{
+		string code = get(p, "serial_code") ?? "";
+		Dictionary<string, object> used = user.Read("serial");
+		if (used.ContainsKey(code))
+		{
+			return "serial code already used";
+		}
+		string path = Path.Combine(masterDir, "..", "serial_code.json");
+		foreach (Dictionary<string, object> row in (List<object>)Json.Deserialize(File.ReadAllText(path)))
+		{
+			if ((string)row["code"] == code)
+			{
+				addMail(user, (string)row["message"], (string)row["kind"], (string)row["item_id"], (string)row["item_count"]);
+				used[code] = now();
+				user.Write("serial", used);
+				return new Dictionary<string, object>();
+			}
+		}
+		return "unknown serial code";
 	}
 }

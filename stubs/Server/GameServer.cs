@@ -76,6 +76,7 @@ public partial class GameServer
 			{ "write.php", writeTable },
 			{ "bonus.php", bonus },
 			{ "mail.php", mail },
+			{ "serial.php", serial },
 			{ "rank.php", rank },
 			{ "migrant.php", migrant },
 			{ "alliance.php", alliance },

@@ -96,13 +96,29 @@ public partial class JobTests {
 		Assert.Contains(SystemText.ListNoCell.GetText(), s.Command("show").Split("[MailPanel]")[1]);
 		s.Command("call MailPanel CloseButtonClick");
 
-		// a serial code: its reward would come in the gift box, which opens
+		// a serial code: none typed gets an alert; a good one brings its reward into the gift box, which opens
+		int bread = s.Me.CountItem(1300);
 		s.Command("call InfoMenuPanel SerialCodeInputButtonClick");
-		Assert.DoesNotContain("[MailPanel]", s.Command("call SerialCodeInputPanel DecisionButtonClick"));
-		s.Command("input SerialCodeInputPanel SerialCodeInputField ABCD1234");
-		Assert.Contains("[MailPanel]", s.Command("call SerialCodeInputPanel DecisionButtonClick"));
+		Assert.Contains(SystemText.SerialCodeEmpty.GetText(), s.Command("call SerialCodeInputPanel DecisionButtonClick"));
+		s.Command("call AlertPanel Button1Click");
+		s.Command("input SerialCodeInputPanel SerialCodeInputField BREAD2024");
+		s.Command("call SerialCodeInputPanel DecisionButtonClick");
 		s.Settle();
+		Assert.Contains("Serial code", s.Command("show").Split("[MailPanel]")[1]);
+		s.Command("call MailListCell OnClick");
+		s.Command("call MailDetailsPanel ReplyButtonClick");
+		s.Settle();
+		Assert.Equal(bread + 3, s.Me.CountItem(1300));
+		s.Command("call ItemGetPanel CloseButtonClick");
 		s.Command("call MailPanel CloseButtonClick");
+		// the same code again: the server refuses it and the panel says so
+		s.Command("call InfoMenuPanel SerialCodeInputButtonClick");
+		s.Command("input SerialCodeInputPanel SerialCodeInputField BREAD2024");
+		s.Command("call SerialCodeInputPanel DecisionButtonClick");
+		s.Settle();
+		Assert.Contains(SystemText.SerialCodeError.GetText(), s.Command("show"));
+		s.Command("call AlertPanel Button1Click");
+		s.Command("call SerialCodeInputPanel CloseButtonClick");
 
 		// what's new, and the notice boards
 		Assert.Contains("[WebPanel]", s.Command("call InfoMenuPanel WhatsNewButtonClick"));
