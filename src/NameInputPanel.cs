@@ -30,16 +30,16 @@ public class NameInputPanel : AbstractPanel
 	/// </summary>
 	public static string CheckCharacterName(string name, out string errorMessage)
 	{
-		return checkName(name, WorldData.CharacterNameLimit, out errorMessage);
+		return checkName(name, WorldData.CharacterNameLimit, SystemText.CharacterNameEmpty, out errorMessage);
 	}
 
-	private static string checkName(string name, int limit, out string errorMessage)
+	private static string checkName(string name, int limit, SystemText empty, out string errorMessage)
 	{
 		errorMessage = null;
 		string result = (name != null) ? name.Trim() : null;
 		if (string.IsNullOrEmpty(result))
 		{
-			errorMessage = SystemText.AccountInputNameEmpty.GetText();
+			errorMessage = empty.GetText();
 		}
 		else if (result.Length > limit)
 		{
@@ -77,7 +77,8 @@ public class NameInputPanel : AbstractPanel
 	{
 		string errorMessage;
 		string inputName = checkName(NameInputField != null ? NameInputField.value : null,
-			(mode == Modes.ItemName) ? WorldData.ItemNameLimit : WorldData.CharacterNameLimit, out errorMessage);
+			(mode == Modes.ItemName) ? WorldData.ItemNameLimit : WorldData.CharacterNameLimit,
+			(mode == Modes.ItemName) ? SystemText.ItemNameInputMessage : SystemText.CharacterNameEmpty, out errorMessage);
 		if (errorMessage != null)
 		{
 			playSE("se_cancel");

@@ -29,7 +29,7 @@ public class NicknameSettingPanel : AbstractPanel
 		string errorMessage = null;
 		if (string.IsNullOrEmpty(inputNickname))
 		{
-			errorMessage = SystemText.AccountInputNameEmpty.GetText();
+			errorMessage = SystemText.NicknameEmpty.GetText();
 		}
 		else if (inputNickname.Length > WorldData.NicknameLimit)
 		{
