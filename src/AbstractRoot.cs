@@ -859,6 +859,17 @@ public abstract class AbstractRoot : MonoBehaviour {
 		return objectOf(panel);
 	}
 
+	/// <summary>
+	/// 広告を見ている間の画面. 広告ネットワークの答えで閉じる
+	/// </summary>
+	public GameObject AddAdPanel(AdPanel.Modes mode, AbstractPanel.CloseDelegate closeDelegate = null) {
+		AdPanel panel = AddPanel<AdPanel>();
+		if(panel != null) {
+			panel.Initialize(mode, closeDelegate);
+		}
+		return objectOf(panel);
+	}
+
 	public GameObject AddSkipItemListPanel(AbstractPanel.CloseDelegate closeDelegate = null) {
 		SkipItemListPanel panel = AddPanel<SkipItemListPanel>();
 		if(panel != null) {

@@ -168,6 +168,7 @@ public class GameSystem : MonoBehaviour
 		ScheduleManager = gameObject.AddComponent<ScheduleSystem>();
 
 		SceneManager.sceneLoaded += onSceneLoaded;
+		Unity5Purchase.PurchaseFailed = onPurchaseFailed;
 	}
 
 	void OnDestroy()
@@ -443,13 +444,24 @@ public class GameSystem : MonoBehaviour
 	public void SetDisableAutoBattle() { isAutoBattle = false; }
 	public void SetDisableAutoExplore() { isAutoExplore = false; }
 
-	// 広告ネットワーク（AdManager）は広告を埋めないので、表示は始まってすぐに終わる
+	// 広告ネットワーク（AdManager）に広告を頼んでいる間だけ立ち、その答えで下りる
 	private bool isAdListFlg = false;
 	private bool isAdCutInFlg = false;
 	public bool IsAdListFlg { get { return isAdListFlg; } }
 	public bool IsAdCutInFlg { get { return isAdCutInFlg; } }
-	public void AdListView() { isAdListFlg = false; }
-	public void AdCutIn() { isAdCutInFlg = false; }
+	public void AdListView() { isAdListFlg = true; AdManager.ShowAd(shown => isAdListFlg = false); }
+	public void AdCutIn() { isAdCutInFlg = true; AdManager.ShowAd(shown => isAdCutInFlg = false); }
+
+	/// <summary>ストアが GEM を売らなかった：購入の間のロード中表示を下ろす</summary>
+	private static void onPurchaseFailed(Unity5Purchase.GemPack pack)
+	{
+		AbstractRoot root = AbstractRoot.Find();
+		if (root != null)
+		{
+			root.RemoveNowLoadingPanel();
+			root.AutoNowLoading = true;
+		}
+	}
 	#endregion
 
 	#region フェード

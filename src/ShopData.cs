@@ -158,14 +158,20 @@ public class ShopData
 	#endregion
 
 	#region 買う・売る
-	/// <summary>買う（お金か素材で払う。ジェムと広告の品はここでは買えない）</summary>
+	/// <summary>買う（お金・ジェム・素材で払う。広告の品は広告を見せる）</summary>
 	public static bool Buy(HumanData man, MasterShop shop, int num = 1)
 	{
-		if (!IsBuy(man, shop, num, true) || shop.IsChargesPay) {
+		if (!IsBuy(man, shop, num, true)) {
 			return false;
+		}
+		if (shop.Currency == CurrencyUnit.Ad) {
+			return showAd();
 		}
 		if (shop.Currency == CurrencyUnit.Gold) {
 			man.AddMoney(-GetBuyPrice(man, shop, num));
+		}
+		if (shop.Currency == CurrencyUnit.Gem) {
+			ValbenixGem.UseGem(GetBuyPrice(man, shop, num), shop.ArticleType, shop.ArticleId, shop.Num * num);
 		}
 		if (IsNeedMaterial_1(shop)) {
 			man.AddItem(shop.MaterialItemId_1, -NeedMaterialNum_1(shop, num), false);
@@ -182,6 +188,17 @@ public class ShopData
 			ValbenixKPI.SendBuy(shop.ArticleType, shop.ArticleId, shop.Num * num, GetBuyPrice(man, shop, num));
 		}
 		return true;
+	}
+
+	/// <summary>広告の品：広告ネットワークに広告を頼む（AdPanel）。広告が出なければ、その答えでもうフラグが下りていて買えない</summary>
+	private static bool showAd()
+	{
+		AbstractRoot root = AbstractRoot.Find();
+		if (root == null) {
+			return false;
+		}
+		root.AddAdPanel(AdPanel.Modes.ListView);
+		return GameSystem.Instance.IsAdListFlg;
 	}
 
 	/// <summary>NPC：店の品からお金で買える物を一つ選んで買い、手に持つ</summary>

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -50,6 +51,22 @@ public static class ValbenixGem
 		GemValOriginalForKPI = original;
 		GemValCheatForKPI = stored;
 		return stored != original;
+	}
+
+	/// <summary>
+	/// GEM で品を買う：残高から引き、gem.php に使った数と品を送る（サーバーは自分の残高を越える分を断る）
+	/// </summary>
+	public static void UseGem(int price, ArticleType type, uint what, int count)
+	{
+		cache = GetGemCount() - price;
+		new UserGemRequest(new Dictionary<string, object> {
+			{ "action", "use" },
+			{ "gem", price.ToString() },
+			{ "article_type", type.ToString() },
+			{ "article_id", what.ToString() },
+			{ "count", count.ToString() },
+		});
+		ValbenixKPI.SendGem(type, what, price);
 	}
 
 	/// <summary>サーバーへの保存が通った：今の残高を確定する</summary>

@@ -73,6 +73,7 @@ public partial class GameServer
 			{ "boost", user["boost"] ?? "0000-00-00 00:00:00" },
 		};
 		addSkip(user, result);
+		if (user["premium"] != null) result["premium"] = user["premium"];
 		return result;
 	}
 

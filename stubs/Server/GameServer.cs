@@ -68,8 +68,8 @@ public partial class GameServer
 			{ "rename.php", rename },
 			{ "skip.php", skip },
 			{ "boost.php", boost },
-			{ "premium.php", (p, u) => new Dictionary<string, object>() },
-			{ "gem.php", (p, u) => new Dictionary<string, object>() },
+			{ "premium.php", premium },
+			{ "gem.php", gem },
 			{ "save2.php", save },
 			{ "recov2.php", recover },
 			{ "user.php", readTable },
@@ -165,6 +165,7 @@ public partial class GameServer
 		}
 		Handler handler;
 		object result;
+		ServerUser user = null;
 		if (acc == null)
 		{
 			context.Response.StatusCode = 404;
@@ -177,7 +178,7 @@ public partial class GameServer
 		else if (handlers.TryGetValue(file, out handler))
 		{
 			Dictionary<string, string> param = decode(acc);
-			ServerUser user = users.FindSession(get(param, "user_id"), get(param, "crypt_key"));
+			user = users.FindSession(get(param, "user_id"), get(param, "crypt_key"));
 			result = (user != null) ? handler(param, user) : "invalid session";
 		}
 		else
@@ -185,7 +186,7 @@ public partial class GameServer
 			context.Response.StatusCode = 404;
 			result = new PlainText("not found: " + file);
 		}
-		byte[] bytes = Encoding.UTF8.GetBytes(result is PlainText ? ((PlainText)result).Text : encode(result));
+		byte[] bytes = Encoding.UTF8.GetBytes(result is PlainText ? ((PlainText)result).Text : encode(result, user));
 		context.Response.ContentType = "text/plain; charset=utf-8";
 		context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 	}
@@ -205,9 +206,9 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// result: an object, or a string for an error message.
+	/// result: an object, or a string for an error message; user: the session's, whose ad views left are told.
 	/// </summary>
-	static string encode(object result)
+	static string encode(object result, ServerUser user)
 	{
 		Dictionary<string, object> info = new Dictionary<string, object>
 		{
@@ -215,8 +216,8 @@ public partial class GameServer
 			{ "$_sys_time_$", DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString() },
 			{ "$_sys_result_$", "Done." },
 			{ "$_sys_service_$", "Release" },
-			{ "$_sys_ad_left_$", "0" },
 		};
+		if (user != null) info["$_sys_ad_left_$"] = adsLeft(user);
 		string json = Json.Serialize(new Dictionary<string, object> { { "info", info }, { "result", result } });
 		return "." + Cipher.EncryptRJ256("response[JSON]=" + json);
 	}

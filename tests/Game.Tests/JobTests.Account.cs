@@ -200,61 +200,83 @@ public partial class JobTests {
 	}
 
 	[Fact]
-	public void J18_BuyGems_TheStoreSellsNothing_GemsUnchanged() {
+	public void J18_BuyGems_TheStoreOffersTheMasterPacks_NothingIsBought() {
 		using Session s = Session.Town();
-		var pack = new Unity5Purchase.GemPack { ProductId = "gem100", Name = "100 Gems", StringPrice = "$0.99" };
-		try {
-			s.Command("call AreaMainPanel ShopMenuButtonClick");
-			s.Command("call ShopMenuPanel ChargesShopButtonClick");
-			Assert.Contains("Gems: 0", s.Command("call ChargesShopListPanel GemBuyButtonClick").Split("[GemBuyListPanel]")[1]);
-			Assert.Empty(Session.Panel<GemBuyListPanel>().GetComponentsInChildren<GemBuyListCell>());
-			s.Command("call GemBuyListPanel CloseButtonClick");
+		s.Command("call AreaMainPanel ShopMenuButtonClick");
+		s.Command("call ShopMenuPanel ChargesShopButtonClick");
+		string list = s.Command("call ChargesShopListPanel GemBuyButtonClick").Split("[GemBuyListPanel]")[1];
+		Assert.True(list.Contains("Gems: 0") && list.Contains("Gem Pouch") && list.Contains("Gem Chest"), list);
+		Assert.Contains("Buy Gem Pouch for 120?", s.Command("call GemBuyListCell BuyButtonClick"));
+		// yes: the loading panel stays until the store answers, which is that nothing was bought
+		Session.Panel<AlertPanel>().Button2Click();
+		Assert.True(AbstractRoot.Find().IsNowLoadingPanel);
+		s.Until(() => !AbstractRoot.Find().IsNowLoadingPanel);
+		Assert.Equal(0, ValbenixGem.GetGemCount());
+		Assert.Contains("Gems: 0", s.Command("show").Split("[GemBuyListPanel]")[1]);
+		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
+	}
 
-			// a pack on offer (the test's own): asked to buy it, the store buys nothing
-			Unity5Purchase.OfferForTest(pack);
-			Assert.Contains("100 Gems", s.Command("call ChargesShopListPanel GemBuyButtonClick"));
-			Assert.Contains("$0.99", s.Command("call GemBuyListCell BuyButtonClick"));
-			s.Command("call AlertPanel Button2Click");
-			s.Command("wait 1");
-			Assert.Equal((0, false), (ValbenixGem.GetGemCount(), AbstractRoot.Find().IsNowLoadingPanel));
-			Assert.Contains("Gems: 0", s.Command("show").Split("[GemBuyListPanel]")[1]);
-			Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
-		} finally {
-			Unity5Purchase.ListGems.Remove(pack);
-		}
+	/// <summary>The test's own gift of gems: the server's balance and the device's.</summary>
+	static ServerUser giveGems(Session s, int server, int device) {
+		ServerUser user = s.ServerUsers.FindByName(WorldData.MyAccountName);
+		user["gem"] = server.ToString();
+		user.Save();
+		PlayerPrefs.SetInt("gem_count", device);
+		ValbenixGem.ResetGemCache();
+		return user;
 	}
 
 	[Fact]
-	public void J19_Premium_StatusShown_ThePurchaseNeedsGems_NeverGranted() {
+	public void J19_Premium_NeededForProfiles_TheLegendBookBoughtWithGemsGivesPremium() {
 		using Session s = Session.Town();
 		// someone's full profile needs premium: the panel says so and offers the premium shop
 		s.Command("call AreaMainPanel HumanListButtonClick");
 		s.Command("call HumanListCell OnClick");
 		Assert.Contains(SystemText.PremiumNotMemberInductionCaution.GetText(), s.Command("call FamilyTreeProfilePanel ProfileButtonClick"));
 		Assert.DoesNotContain("[ProfilePanel]", s.Command("show"));
-		// the premium book costs gems, and there are none: it cannot be bought
+		// the premium book costs 300 gems: with none it cannot be bought
 		Assert.Contains("Legend Book", s.Command("call PremiumPanel ShopButtonClick"));
 		Assert.Contains("<BuyButton (off)>", s.Command("call ChargesShopListCell OnClick"));
+		s.Command("call ShopBuyConfirmPanel CloseButtonClick");
+		// with 500 gems: the server takes 300 and the held book gives 30 days of premium
+		ServerUser user = giveGems(s, 500, 500);
+		Assert.Contains("<BuyButton>", s.Command("call ChargesShopListCell OnClick"));
 		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
-		s.Command("wait 1");
-		Assert.Equal((false, 0, 0), (PremiumData.IsPremium, s.Me.CountItem(4420), ValbenixGem.GetGemCount()));
+		s.Settle();
+		user = s.ServerUsers.FindByName(WorldData.MyAccountName);
+		Assert.Equal((true, 29, 200, 0), (PremiumData.IsPremium, PremiumData.RemainTotalDays, ValbenixGem.GetGemCount(), s.Me.CountItem(4420)));
+		Assert.Equal(("200", "0", GameSystem.Date2String(PremiumData.LimitDate)), (user["gem"], (string)user.Read("held")["4420"], user["premium"]));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 
 	[Fact]
-	public void J25_WatchAnAd_NoAdIsFilled_NoReward() {
+	public void Gems_TheServerRefusesASpendPastItsBalance_NoPremiumWithoutAHeldTicket() {
+		using Session s = Session.Town();
+		// the device says 300 gems, the server keeps 100: the spend is refused and the device's count goes back
+		ServerUser user = giveGems(s, 100, 300);
+		Assert.True(ShopData.Buy(s.Me, Master.GetShopRecords(101).Single()));
+		Assert.Equal(0, ValbenixGem.GetGemCount());
+		s.Settle();
+		user = s.ServerUsers.FindByName(WorldData.MyAccountName);
+		Assert.Equal((300, false, "100", null), (ValbenixGem.GetGemCount(), PremiumData.IsPremium, user["gem"], user["premium"]));
+		Assert.Empty(user.Read("held"));
+	}
+
+	[Fact]
+	public void J25_WatchAnAd_TheViewsLeftFromTheServer_NoAdIsFilled() {
 		using Session s = Session.Town();
 		int smoke = s.Me.CountItem(3900);
+		Assert.Equal(("3", 3), (s.ServerUsers.FindByName(WorldData.MyAccountName)["ad_left"], AdManager.LeftCount));
 		s.Command("call AreaMainPanel ShopMenuButtonClick");
 		s.Command("call ShopMenuPanel ChargesShopButtonClick");
 		s.Command("call ChargesShopListPanel Tab2ButtonClick");
-		// the ad row: no views left, and choosing it says no ad can be shown
+		// the ad row: the ad network is asked (the ad panel) and fills none, so no ad can be shown
 		ChargesShopListCell adRow = Session.Panel<ChargesShopListPanel>().GetComponentsInChildren<ChargesShopListCell>().Single(c => c.Shop.IsAdCurrency);
 		adRow.OnClick();
+		Assert.Equal((AdPanel.Modes.ListView, false), (Session.Panel<AdPanel>().Mode, GameSystem.Instance.IsAdListFlg));
 		Assert.Contains(SystemText.CannotAdShow.GetText(), s.Command("show"));
-		Assert.Equal((smoke, 0), (s.Me.CountItem(3900), AdManager.LeftCount));
-		// nor does an ad item lie anywhere in town
-		Assert.Empty(GameObject.FindGameObjectsWithTag(WorldData.Tag.AdsItem.ToString()));
+		s.Until(() => Session.Panel<AdPanel>() == null);
+		Assert.Equal((smoke, 3), (s.Me.CountItem(3900), AdManager.LeftCount));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 

@@ -51,6 +51,7 @@ sealed class Session : IDisposable {
 	Session() {
 		FrameLoop.Reset();
 		UnityEngine.Random.InitState(1);	// every game draws the same numbers from its start: the same new world each run
+		ValbenixGem.ResetGemCache();	// the device's gem count is read from this session's folder
 	}
 
 	public static Session Title() {
