@@ -75,6 +75,8 @@ public class CompanyDDCup
 
 	public List<HumanData> GetPairFighter(int day) { return (tournament != null) ? tournament.GetPairFighter(day) : new List<HumanData>(); }
 
+	public TournamentData.Index GetTargetGame(int day) { return (tournament != null) ? tournament.GetGameData(day) : TournamentData.Index.Unknown; }
+
 	private static bool same(HumanData a, HumanData b) { return a != null && b != null && a.ManId == b.ManId; }
 
 	public bool IsTodayFighter(HumanData man)

@@ -1711,22 +1711,8 @@ public class EventData : MonoBehaviour
 				}
 			}
 		}
-		// Every ordered pair of living non-player humans gains 25 impression, once in each
-		// direction. For example, 3 members make 6 AddImpression calls. The player is added only
-		// afterwards, so the player gets no impression change.
-		if (2 <= members.Count)
-		{
-			foreach (HumanData member in members)
-			{
-				foreach (HumanData member2 in members)
-				{
-					if (member.ManId != member2.ManId)
-					{
-						member.AddImpression(member2, 25);
-					}
-				}
-			}
-		}
+		// The player is added only afterwards, so the player gets no impression change.
+		ActorsImpression(members);
 		if (pcHuman != null)
 		{
 			members.Add(pcHuman);
@@ -2054,6 +2040,27 @@ public class EventData : MonoBehaviour
 			}
 		}
 		return null;
+	}
+
+	/// <summary>
+	/// Every ordered pair of the living non-player humans that played an event gains 25 impression, once in each
+	/// direction. For example, 3 members make 6 AddImpression calls.
+	/// </summary>
+	public static void ActorsImpression(List<HumanData> members)
+	{
+		if (2 <= members.Count)
+		{
+			foreach (HumanData member in members)
+			{
+				foreach (HumanData member2 in members)
+				{
+					if (member.ManId != member2.ManId)
+					{
+						member.AddImpression(member2, 25);
+					}
+				}
+			}
+		}
 	}
 
 	/// <summary>

@@ -95,6 +95,33 @@ public class ScheduleData
 	}
 
 	/// <summary>
+	/// 暦に載る日か：日の決まった行はその日、騎士の大会とドラゴンドロップカップは試合の組まれた日（出場者は勝ち上がりで決まる）、
+	/// ほかはその日に出る人がいれば
+	/// </summary>
+	public bool TestCalendarHeld(int year, int day)
+	{
+		if (!TestCalendarYear(year) || !TestCalendarDay(day))
+		{
+			return false;
+		}
+		switch (label)
+		{
+		case ScheduleSystem.EventLabel.KnightCup1:
+			return WorldData.Companys.Knights.GetTargetGame(CompanyKnight.Category.Chivalric, day) != TournamentData.Index.Unknown;
+		case ScheduleSystem.EventLabel.ChooseCup1:
+			return WorldData.Companys.Knights.GetTargetGame(CompanyKnight.Category.Choose, day) != TournamentData.Index.Unknown;
+		case ScheduleSystem.EventLabel.DragonDropCup1:
+			return WorldData.Companys.DDCup.GetTargetGame(day) != TournamentData.Index.Unknown;
+		}
+		if (days != null)
+		{
+			return true;
+		}
+		List<HumanData> who = TestEnvironment(year, day);
+		return who != null && who.Count > 0;
+	}
+
+	/// <summary>
 	/// その日にこの行のイベントに出る人（誰もいなければ開かれない）
 	/// </summary>
 	public List<HumanData> TestEnvironment(int year, int day)

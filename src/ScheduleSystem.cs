@@ -230,17 +230,9 @@ public class ScheduleSystem : MonoBehaviour
 		var days = new List<string>();
 		for (int day = 0; day < GameDate.LimitDay; ++day)
 		{
-			foreach (ScheduleData sd in ListEventsAll)
+			if (ListEventsAll.Exists(sd => sd.GetLabel == label && sd.TestCalendarHeld(year, day)))
 			{
-				if (sd.GetLabel == label && sd.TestCalendarYear(year) && sd.TestCalendarDay(day))
-				{
-					List<HumanData> who = sd.TestEnvironment(year, day);
-					if (who != null && who.Count > 0)
-					{
-						days.Add(string.Format(SystemText.DayFormat.GetText(), day + 1));
-						break;
-					}
-				}
+				days.Add(string.Format(SystemText.DayFormat.GetText(), day + 1));
 			}
 		}
 		return string.Join(", ", days);
@@ -538,11 +530,33 @@ public class ScheduleSystem : MonoBehaviour
 	private void silentEventStrikersLeague1() { WorldData.Companys.Matches.UpdateMatch(EventLabel.StrikersLeague1, false); }
 	private void silentEventDragonDropCup1() { WorldData.Companys.Matches.UpdateMatch(EventLabel.DragonDropCup1, false); }
 	private void silentEventDragonBattle1() { WorldData.Companys.Matches.UpdateMatch(EventLabel.DragonBattle1, false); }
-	private void silentEventKnightCup2() { }
-	private void silentEventChooseCup2() { }
-	private void silentEventStrikersLeague2() { }
-	private void silentEventDragonDropCup2() { }
+	// 勝ち名乗り（見せた時と同じく、その日の二人と優勝者が互いに親しくなる）
+	private void silentEventKnightCup2() { knightCup2(CompanyKnight.Category.Chivalric); }
+	private void silentEventChooseCup2() { knightCup2(CompanyKnight.Category.Choose); }
+	private void silentEventStrikersLeague2()
+	{
+		CompanyStriker strikers = WorldData.Companys.Strikers;
+		matchActors(strikers.TodayLeftFighter, strikers.TodayRightFighter, strikers.LeagueWinner);
+	}
+	private void silentEventDragonDropCup2()
+	{
+		CompanyDDCup cup = WorldData.Companys.DDCup;
+		matchActors(cup.TodayLeft, cup.TodayRight, cup.TournamentWinner);
+	}
+	// ドラゴン戦の第二部は役者のいない語りだけ（勝敗は第一部で決まっている）
 	private void silentEventDragonBattle2() { }
+
+	private void knightCup2(CompanyKnight.Category cat)
+	{
+		CompanyKnight knights = WorldData.Companys.Knights;
+		matchActors(knights.GetTodayLeftFighter(cat), knights.GetTodayRightFighter(cat), knights.GetTournamentWinner(cat));
+	}
+
+	/// <summary>イベントの役者（左・右の出場者、優勝者）のうち、生きている人（プレイヤーでない）同士</summary>
+	private static void matchActors(params HumanData[] actors)
+	{
+		EventData.ActorsImpression(new List<HumanData>(Array.FindAll(actors, h => h != null && h.IsLiving && !h.IsPlayer)));
+	}
 
 	private void silentEventCoronation()
 	{
