@@ -11,10 +11,11 @@ public partial class GameServer
 	static readonly Random random = new Random();
 
 	/// <summary>
-	/// Event points per user (rank.json: event id -> point, received). One of view, rename,
-	/// append (points, or "enable" to ask), receive, rollback, fixedPoint; every answer carries the
-	/// top 30, the player's own row and point, whether points may be added and whether the
-	/// reward may be received (after the event's period date, once).
+	/// Event points per user (rank.json: event id -> point, received, fixed). One of view, rename,
+	/// append (points, or "enable" to ask), receive, rollback (the point back to the one last fixed),
+	/// fixedPoint (the point as it is now fixed); every answer carries the top 30, the player's own
+	/// row and point, whether points may be added (while the event runs, before its period date)
+	/// and whether the reward may be received (after the period date, once).
 	/// </summary>
 	object rank(Dictionary<string, string> p, ServerUser user)
 	{
@@ -28,13 +29,21 @@ public partial class GameServer
 			user["nick_name"] = get(p, "rename");
 			user.Save();
 		}
-		else if (uint.TryParse(get(p, "append"), out add))
+		else if (uint.TryParse(get(p, "append"), out add) && canAdd(eventId))
 		{
 			mine["point"] = (uint.Parse((string)mine["point"]) + add).ToString();
 		}
 		else if (get(p, "receive") != null && canReceive(eventId, mine))
 		{
 			mine["received"] = "1";
+		}
+		else if (get(p, "rollback") != null)
+		{
+			mine["point"] = mine.ContainsKey("fixed") ? mine["fixed"] : "0";
+		}
+		else if (get(p, "fixedPoint") != null)
+		{
+			mine["fixed"] = mine["point"];
 		}
 		ranks[eventId] = mine;
 		user.Write("rank", ranks);
@@ -65,22 +74,33 @@ public partial class GameServer
 			{ "top30", rows(top) },
 			{ "myRank", rows(me) },
 			{ "myPoint", (string)mine["point"] },
-			{ "enableAdd", "enable" },
+			{ "enableAdd", canAdd(eventId) ? "enable" : "disable" },
 			{ "receive", canReceive(eventId, mine) ? "enable" : "disable" },
 		};
 	}
 
 	bool canReceive(string eventId, Dictionary<string, object> mine)
 	{
-		if ((string)mine["received"] == "1" || (string)mine["point"] == "0" || masterDir == null) return false;
-		string path = Path.Combine(masterDir, "master_limited_event.json");
-		if (!File.Exists(path)) return false;
+		if ((string)mine["received"] == "1" || (string)mine["point"] == "0") return false;
+		return inEvent(eventId, "period_date", "end_date");
+	}
+
+	bool canAdd(string eventId)
+	{
+		return inEvent(eventId, "beg_date", "period_date");
+	}
+
+	/// <summary>Now lies between two dates of the event's master record (from included).</summary>
+	bool inEvent(string eventId, string from, string to)
+	{
+		string path = masterDir == null ? null : Path.Combine(masterDir, "master_limited_event.json");
+		if (path == null || !File.Exists(path)) return false;
 		string today = now();
 		foreach (Dictionary<string, object> e in (List<object>)Json.Deserialize(File.ReadAllText(path)))
 		{
 			if ((string)e["event_id"] == eventId)
 			{
-				return string.CompareOrdinal((string)e["period_date"], today) <= 0 && string.CompareOrdinal(today, (string)e["end_date"]) < 0;
+				return string.CompareOrdinal((string)e[from], today) <= 0 && string.CompareOrdinal(today, (string)e[to]) < 0;
 			}
 		}
 		return false;

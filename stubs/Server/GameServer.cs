@@ -213,7 +213,7 @@ public partial class GameServer
 		{
 			{ "$_sys_ver_$", ServerVersion },
 			{ "$_sys_time_$", DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString() },
-			{ "$_sys_result_$", "Done." },
+			{ "$_sys_result_$", result as string ?? "Done." },
 			{ "$_sys_service_$", "Release" },
 			{ "$_sys_ad_left_$", "0" },
 		};

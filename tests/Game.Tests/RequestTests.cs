@@ -1,5 +1,5 @@
 // The game's requests through HttpSystem on the engine stand-in, against the server stand-in: the title's requests
-// in order, and what a request does on an error reply or with no server to reach.
+// in order, what a request does on an error reply or with no server to reach, and the event ranking's points.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,6 +61,7 @@ public class RequestTests {
 		s.Until(() => login.IsFinished && check.IsFinished);
 		Assert.False(succeeded);
 		Assert.Equal("login error", failed);
+		Assert.Equal("login error", login.ResultCode);
 		Assert.Null(WorldData.MyAccountName);
 		Assert.False(check.IsError, check.ErrorMessage);
 	}
@@ -82,5 +83,38 @@ public class RequestTests {
 		Assert.Equal(HttpRequest.ErrorNetwork, check.ResultCode);
 		Assert.True(failed);
 		Assert.Null(WorldData.MyAccountName);
+	}
+
+	[Fact]
+	public void RankPoints_FixedThenRolledBack_AddedOnlyWhileTheServersEventRuns() {
+		using Session s = Session.Bare();
+		var login = new LoginRequest(WorldData.LoadGuestAccount(), null, null);
+		s.Until(() => login.IsFinished);
+		s.LoadMasters();
+		// Challenge Ruins runs: points go in, the repayment fixes them, later ones are rolled back to the fixed point (the
+		// requests go out in turn)
+		Assert.True(rank(s, (ok, ng) => RankingData.PointRequest(5, ok, ng)).IsEnableAddPoint());
+		RankingData.FixedPointRequest();
+		Assert.Equal(8u, rank(s, (ok, ng) => RankingData.PointRequest(3, ok, ng)).GetPoint(0));
+		RankingData.RollbackRequest();
+		Assert.Equal(5u, rank(s, RankingData.ViewRequest).GetPoint(0));
+
+		// an event the server does not hold: no adding
+		Master.LimitedEvent.Clear();
+		Master.AddLimitedEventRecord(new MasterLimitedEvent(new Dictionary<string, object> { { "event_id", "2" }, { "name", "Arena Cup" },
+			{ "type", "PvP" }, { "description", "Win in a row." }, { "beg_date", "2024-01-01 00:00:00" }, { "period_date", "2037-12-24 00:00:00" },
+			{ "end_date", "2037-12-31 23:59:59" }, { "url", "event/2" }, { "banner", "banner_event_2" }, { "date", "2024-01-01 00:00:00" } }));
+		RankingData refused = rank(s, (ok, ng) => RankingData.PointRequest(4, ok, ng));
+		Assert.False(refused.IsEnableAddPoint());
+		Assert.Equal(0u, refused.GetPoint(0));
+		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
+	}
+
+	static RankingData rank(Session s, Func<RankingData.OkCB, RankingData.NgCB, RankingData> request) {
+		bool ok = false, ng = false;
+		RankingData r = request(() => ok = true, () => ng = true);
+		s.Until(() => ok || ng);
+		Assert.True(ok);
+		return r;
 	}
 }
