@@ -1,5 +1,5 @@
 // Walking the town and the houses (J06), auto-move (J07), sleeping and skipping the day (J08) and the area rules
-// (B9); then the rules of the houses and of sleeping. The world's clock and the skip itself are JobTests.World's (B1,
+// (B9); then the rules of the exits, the houses and sleeping. The world's clock and the skip itself are JobTests.World's (B1,
 // B4). The Guide Wing and the Sleep Charm a test gives are its input (they are sold for gems, which are never granted).
 using System;
 using System.Collections.Generic;
@@ -181,6 +181,21 @@ public class SleepRules {
 		s.Command("wait 0.5");
 		Assert.Null(Session.Panel<AlertPanel>());
 		Assert.Equal((day, GameDate.Hour.Morning, AccountData.LimitSkipCount), (today.ValueDay, today.ValueHour, WorldData.GetLeftSkipCount));
+		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
+	}
+}
+
+/// <summary>The exits: each leads on to the area its link names.</summary>
+public class ExitRules {
+	[Fact]
+	public void Exits_OfRiversideWoodenBridgeAndArenaSquare_LeadOn() {
+		using Session s = Session.Town();
+		// riverside back to gate park (its first exit), the wooden bridge on to suburb street (its second), arena square
+		// into the knights' arena (its third), each the next step of the walk
+		foreach (AreaName area in new[] { AreaName.area_river_m, AreaName.area_gatepark, AreaName.area_woodenbridge, AreaName.area_suburbstreet,
+			AreaName.area_outsidearena, AreaName.area_arena2 }) {
+			Town.WalkTo(s, area);
+		}
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 }
