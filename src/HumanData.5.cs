@@ -722,6 +722,10 @@ public partial class HumanData : AnimalData
         {
             this.peopleDays--;
         }
+        if (this.IsNewPeople)
+        {
+            WorldData.Companys.Traveler.SetupDefaultLife(this);
+        }
         if (this.TodayDate != null)
         {
             if (this.IsDateLeader)

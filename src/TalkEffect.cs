@@ -122,7 +122,10 @@ public static class TalkEffect
 		if (spk != null && lsn != null)
 		{
 			spk.AddImpression(lsn, 100);
-			spk.SetLover(lsn);
+			if (spk.SetLover(lsn) && spk.IsTraveler)
+			{
+				spk.IsNewPeople = true;
+			}
 		}
 	}
 

@@ -92,17 +92,12 @@ public partial class JobTests {
 
 	[Fact]
 	public void J11_Romance_CourtEngageWedAndChooseHomeAndFamilyName() {
+		// courted to lovers and settled at the day's turn (Groom), then on, a step a talk
 		using Session s = PeopleSteps.Groom();
 		HumanData me = s.Me, bride = PeopleSteps.Bride(me);
-		// courting, a step a talk; each time the liking has grown as days together would make it
-		string[] steps = { "Say hello", "Ask to be friends", "Get closer", "Confess your love", "Hold hands", "Ask for a kiss", "Go steady" };
-		string[] replies = { "", "Let's be friends, Alder.", "You're mine too, Alder!", "I feel the same way!", "I was hoping you'd ask.", "...Yes.", "Yes, let them all know!" };
-		FriendRank[] ranks = { FriendRank.Acquaintance, FriendRank.Friends, FriendRank.GoodFriend, FriendRank.FreshLover, FriendRank.HandLover, FriendRank.KissLover, FriendRank.OldLover };
-		for (int i = 0; i < steps.Length; i++) {
-			PeopleSteps.Fond(me, bride);
-			Assert.Contains(replies[i], PeopleSteps.Talk(s, bride, steps[i]));
-			Assert.Equal((ranks[i], ranks[i]), (me.FindFriend(bride.ManId).Rank, bride.FindFriend(me.ManId).Rank));
-		}
+		Assert.Equal((HumanData.Group.People, JobTitle.Index.People), (me.Company, me.CurrentJob));
+		Assert.True(me.HomeArea.IsEnable() && !AreaData.TravelerHomes.Any(h => h.IsEqual(me.HomeArea)));
+		PeopleSteps.Court(s, me, bride, 4, PeopleSteps.Steps.Length);
 
 		// the proposal: she says yes and the wedding is booked on the first free day, two days on
 		PeopleSteps.Fond(me, bride);
@@ -245,7 +240,22 @@ public partial class JobTests {
 
 /// <summary>Steps the people tests share.</summary>
 static class PeopleSteps {
-	/// <summary>A new game as a man, Alder Finch, who has settled in the town (a traveller may court, not marry).</summary>
+	// courting, a step a talk; each time the liking has grown as days together would make it
+	public static readonly string[] Steps = { "Say hello", "Ask to be friends", "Get closer", "Confess your love", "Hold hands", "Ask for a kiss", "Go steady" };
+	static readonly string[] replies = { "", "Let's be friends, Alder.", "You're mine too, Alder!", "I feel the same way!", "I was hoping you'd ask.", "...Yes.", "Yes, let them all know!" };
+	static readonly FriendRank[] ranks = { FriendRank.Acquaintance, FriendRank.Friends, FriendRank.GoodFriend, FriendRank.FreshLover, FriendRank.HandLover, FriendRank.KissLover, FriendRank.OldLover };
+
+	/// <summary>Courts them with the steps from to until (not included).</summary>
+	public static void Court(Session s, HumanData me, HumanData you, int from, int until) {
+		for (int i = from; i < until; i++) {
+			Fond(me, you);
+			Assert.Contains(replies[i], Talk(s, you, Steps[i]));
+			Assert.Equal((ranks[i], ranks[i]), (me.FindFriend(you.ManId).Rank, you.FindFriend(me.ManId).Rank));
+		}
+	}
+
+	/// <summary>A new game as a man, Alder Finch, a traveller who courts Olivia Shaw until they are lovers, and so settles
+	/// in the town at the day's turn (a traveller may court, not marry).</summary>
 	public static Session Groom() {
 		Session s = Session.CharacterCreate();
 		s.Command("call CharacterCreatePanel AutoButtonClick");
@@ -255,7 +265,10 @@ static class PeopleSteps {
 		s.Command("call CharacterCreatePanel NextButtonClick");
 		s.Command("call CharacterCreatePanel NextButtonClick");
 		s.UntilTown();
-		WorldData.Companys.Traveler.SetupDefaultLife(s.Me);
+		HumanData me = s.Me, bride = WorldData.GetHumans().Single(h => h.FullName == "Olivia Shaw");
+		Court(s, me, bride, 0, 4);
+		Assert.True(me.IsTraveler && me.IsNewPeople);
+		Until(s, () => !me.IsTraveler, 90);
 		return s;
 	}
 
