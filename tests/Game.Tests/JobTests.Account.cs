@@ -334,8 +334,9 @@ public partial class JobTests {
 	}
 
 	[Fact]
-	public void B7_RankingPointsSentAfterAnInterruption_TelemetryKept() {
+	public void B7_RankingPointsEarnedSentAndKeptThroughAnInterruption_TelemetryKept() {
 		using Session s = Session.Town();
+		HumanData me = s.Me;
 		string account = WorldData.MyAccountName;
 		// the login told the telemetry server of the start, with the gems held
 		List<Dictionary<string, string>> kpi = rows(s.ServerUsers.FindByName(account), "kpi");
@@ -349,15 +350,36 @@ public partial class JobTests {
 		s.Settle();
 		kpi = rows(s.ServerUsers.FindByName(account), "kpi");
 		Assert.Contains(kpi, e => e["action"] == "Achievement" && e["guid"] == account);
+		s.Command("call GuideListPanel CloseButtonClick");
+		s.Command("call InfoMenuPanel CloseButtonClick");
 
-		// event points earned but not yet sent when the game stopped are sent when the town starts again
-		GameSystem.Instance.SaveLocalEventPoint(30);
-		GameSystem.Instance.ChangeServerSaveCondition(GameSystem.ServerSaveCondition.AddPointStart);
+		// the flower festival: a daisy picked by the river earns 10 points, sent to the event's ranking at once
+		string festival = Master.GetLimitedEventRecord().EventId.ToString();
+		System.Func<string> sent = () => (string)((Dictionary<string, object>)s.ServerUsers.FindByName(account).Read("rank")[festival])["point"];
+		int daisies = me.CountItem(211);
+		while (me.CountItem(211) == daisies) { pickPlants(s, AreaName.area_river_k); }
+		s.Settle();
+		Assert.Equal(("10", 0), (sent(), GameSystem.Instance.LoadLocalEventPoint()));
+
+		// the game stops as another daisy is picked: its points are kept on the device, and sent with the next ones
+		do {
+			use(s, "Plant", () => me.IsWorkingMotion);
+			s.Until(() => GameSystem.Instance.LoadLocalEventPoint() > 0 || !me.IsWorkingMotion);
+		} while (GameSystem.Instance.LoadLocalEventPoint() == 0);
 		s.Restart();
 		s.Continue();
-		Dictionary<string, object> rank = (Dictionary<string, object>)s.ServerUsers.FindByName(account).Read("rank")[Master.GetLimitedEventRecord().EventId.ToString()];
-		Assert.Equal("30", rank["point"]);
-		Assert.Equal((0, GameSystem.ServerSaveCondition.AddPointEnd), (GameSystem.Instance.LoadLocalEventPoint(), GameSystem.Instance.GetServerSaveCondition()));
+		me = s.Me;
+		Assert.Equal(("10", 10), (sent(), GameSystem.Instance.LoadLocalEventPoint()));
+		daisies = me.CountItem(211);
+		while (me.CountItem(211) == daisies) { pickPlants(s, AreaName.area_river_k); }
+		s.Settle();
+		Assert.Equal(("30", 0, GameSystem.ServerSaveCondition.AddPointEnd), (sent(), GameSystem.Instance.LoadLocalEventPoint(), GameSystem.Instance.GetServerSaveCondition()));
+
+		// the event's ranking lists the player with them
+		s.Command("call AreaMainPanel LimitedEventButtonClick");
+		s.Command("call LimitedEventAutoMoveListPanel RankingButtonClick");
+		s.Settle();
+		Assert.Contains("30 pt", s.Command("show"));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 }

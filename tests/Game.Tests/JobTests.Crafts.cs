@@ -65,34 +65,38 @@ public partial class JobTests {
 	}
 
 	[Fact]
-	public void J27_WeaponFusion_FuseWhetstonesIntoTheSwordAtTheSmith() {
+	public void J27_WeaponFusion_FuseAWhetstoneIntoTheSwordAtTheSmith() {
 		using Session s = Session.Town();
 		HumanData me = s.Me;
-		me.AddMoney(500 - me.Money);
-		me.AddItem(4200, 3);	// Whetstone: 100 exp and 50 G a stone
+		// the tutorial mission's 100 G; a whetstone bought for 50 at the smith's shop in the market
+		earnFirstMoney(s);
+		Town.WalkTo(s, AreaName.area_marketstreet);
+		useZone(s, "Shop3");
+		tap(s, Session.Panel<ChargesShopListPanel>().GetComponentsInChildren<ChargesShopListCell>().Single(c => c.ArticleId == 4200));
+		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		Assert.Equal((50, 1), (me.Money, me.CountItem(4200)));
+		s.Command("call ChargesShopListPanel CloseButtonClick");
 		Town.WalkTo(s, AreaName.area_workshop_s);
 		Town.Use(s, "Smith");
 
-		// the starting sword as the base, two stones on it: level 1 to 3 for 100 G
+		// the starting sword as the base, the stone on it (100 exp, 50 G): level 1 to 2
 		WeaponFusionPanel panel = Session.Panel<WeaponFusionPanel>();
 		tap(s, panel.BaseSelectPanel.GetComponentsInChildren<WeaponListCell>().Single(c => c.Data.WeaponId == 101));
 		s.Command("call WeaponFusionBaseSelectPanel DecisionButtonClick");
-		WeaponFusionItemSelectCell stone = panel.ItemSelectPanel.GetComponentsInChildren<WeaponFusionItemSelectCell>().Single(c => c.Item.Id == 4200);
-		stone.AddButtonClick();
-		stone.AddButtonClick();
+		panel.ItemSelectPanel.GetComponentsInChildren<WeaponFusionItemSelectCell>().Single(c => c.Item.Id == 4200).AddButtonClick();
 		s.Command("call WeaponFusionItemSelectPanel DecisionButtonClick");
 		WeaponFusionConfirmPanel confirm = panel.ConfirmPanel;
-		Assert.Equal(("Lv 1 > 3", "Money 500 > 400"), (confirm.LevelLabel.text, confirm.MoneyLabel.text.Replace(AbstractRoot.DefaultTextColorHex, "").Replace("[-]", "")));
+		Assert.Equal(("Lv 1 > 2", "Money 50 > 0"), (confirm.LevelLabel.text, confirm.MoneyLabel.text.Replace(AbstractRoot.DefaultTextColorHex, "").Replace("[-]", "")));
 		s.Command("call WeaponFusionConfirmPanel DecisionButtonClick");
 		s.Until(() => panel.BaseSelectPanel.gameObject.activeSelf);
-		Assert.Equal(3, User.Weapon.Single(w => w.WeaponId == 101).Level);
-		// money and stones are taken as the smith is left, and the weapon is written to the server
-		Assert.Equal((500, 3), (me.Money, me.CountItem(4200)));
+		Assert.Equal(2, User.Weapon.Single(w => w.WeaponId == 101).Level);
+		// money and stone are taken as the smith is left, and the weapon is written to the server
+		Assert.Equal((50, 1), (me.Money, me.CountItem(4200)));
 		s.Command("call WeaponFusionPanel CloseButtonClick");
 		s.Settle();
-		Assert.Equal((400, 1), (me.Money, me.CountItem(4200)));
+		Assert.Equal((0, 0), (me.Money, me.CountItem(4200)));
 		Dictionary<string, string> sword = rows(s.ServerUsers.All().Single(), "user_weapon").Single(r => r["weapon_id"] == "101");
-		Assert.Equal("200", sword["exp"]);
+		Assert.Equal("100", sword["exp"]);
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 

@@ -12,8 +12,8 @@ public partial class JobTests {
 		equipSlashSkills(s);
 		Assert.False(PremiumData.IsPremium);
 
-		// the event running (Challenge Ruins; its stage listed with no GO without premium, J07), and its ranking from the
-		// server: nobody has points yet
+		// the event running (the flower festival; the ruins' stage listed with no GO without premium, J07), and its ranking
+		// from the server: nobody has points yet
 		s.Command("call AreaMainPanel LimitedEventButtonClick");
 		s.Command("call LimitedEventAutoMoveListPanel RankingButtonClick");
 		s.Settle();
@@ -21,17 +21,15 @@ public partial class JobTests {
 		Assert.Contains("Current Ranking", ranking);
 		Assert.Contains("Unranked", ranking);
 		Assert.Contains("0 pt", ranking);
-		Assert.True(s.ServerUsers.All().Single().Read("rank").ContainsKey("1"));
+		Assert.True(s.ServerUsers.All().Single().Read("rank").ContainsKey("3"));
 		s.Command("call LimitedEventRankingListPanel CloseButtonClick");
 		s.Command("call LimitedEventAutoMoveListPanel CloseButtonClick");
 		Assert.False(WorldData.IsPauseWorld);
 
-		// the server's calendar turns to an arena event: the list's GO takes the player to the arena, whose portal offers
-		// the player's own character
-		Master.LimitedEvent.Clear();
-		Master.AddLimitedEventRecord(new MasterLimitedEvent(new Dictionary<string, object> { { "event_id", "2" }, { "name", "Arena Cup" },
-			{ "type", "PvP" }, { "description", "Win in a row." }, { "beg_date", "2024-01-01 00:00:00" }, { "period_date", "2037-12-24 00:00:00" },
-			{ "end_date", "2037-12-31 23:59:59" }, { "url", "event/2" }, { "banner", "banner_event_2" }, { "date", "2024-01-01 00:00:00" } }));
+		// the calendar turns to the master's arena cup: the game reads one event at a time (the first listed whose dates
+		// hold), so the events before it are taken off the list, as when they end. The list's GO takes the player to the
+		// arena, whose portal offers the player's own character
+		Master.LimitedEvent.RemoveAll(e => !e.IsPvp);
 		s.Command("call AreaMainPanel LimitedEventButtonClick");
 		s.Command("call LimitedEventAutoMoveListCell GoButtonClick");
 		s.Until(() => { Session.Dismiss(); return Session.Panel<LimitedEventPortalPanel>() != null && Session.Idle; }, 30);

@@ -50,7 +50,25 @@ public partial class JobTests {
 		using Session s = Session.Town();
 		HumanData me = s.Me;
 		uint[] items = { 2002, 2500, 2501, 2700 };	// knight uniform, trimming scissors, magic makeup, mirror of moods
-		foreach (uint id in items) { me.AddItem(id, 1); }
+		// the scissors bought at the tailor with the tutorial mission's 100 G, the mirror at the second amber gacha for the
+		// flower festival mission's amber; the uniform and the makeup (600 G more than a new player has earned) given
+		earnFirstMoney(s);
+		pickPlants(s, AreaName.area_river_k);
+		reportMission(s, 500);
+		Town.WalkTo(s, AreaName.area_marketstreet);
+		useZone(s, "Shop2");
+		tap(s, Session.Panel<ChargesShopListPanel>().GetComponentsInChildren<ChargesShopListCell>().Single(c => c.ArticleId == 2500));
+		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		s.Command("call ChargesShopListPanel CloseButtonClick");
+		s.Command("call AreaMainPanel ShopMenuButtonClick");
+		s.Command("call ShopMenuPanel TradeAmberShop2ButtonClick");
+		tap(s, Session.Panel<TradeShopListPanel>().GetComponentsInChildren<TradeShopListCell>().Single(c => c.Shop.ArticleId == 2700));
+		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		s.Command("call TradeShopListPanel CloseButtonClick");
+		s.Command("call ShopMenuPanel CloseButtonClick");
+		Assert.Equal((0, 1, 1), (me.Money, me.CountItem(2500), me.CountItem(2700)));
+		me.AddItem(2002, 1);
+		me.AddItem(2501, 1);
 		me.ChangeHairStyle(AppearanceData.HairType.HairStyle01);	// the next style needs no hair catalog
 		int hair = (int)me.HairStyle + 1, eyes = (me.Eyes + 1) % 30;
 		s.Command("call AreaMainPanel ItemBagButtonClick");

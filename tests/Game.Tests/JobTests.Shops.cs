@@ -1,7 +1,8 @@
 // The jobs of the item bag, the shops and what goes with them: the bag (J15), town and special shops (J16), exchange
 // shops and the amber gacha (J17), recycling (J20), the stall and the farm table (J21), the delivery desk and the
 // fishing contest (J22), the gachas (J23) and the offline-action list (J24). The money and items a test starts with
-// are its input; the game does the buying, selling and paying.
+// are its input, or earned as a new player earns them (the helpers at the end); the game does the buying, selling and
+// paying.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -89,31 +90,40 @@ public partial class JobTests {
 	public void J17_ExchangeShops_TradeAmberForGoodsAndAtTheAmberGacha() {
 		using Session s = Session.Town();
 		HumanData me = s.Me;
-		me.AddItem(3200, 20);
+		// amber earned as the flower festival's mission pays it: 20 job points (plants picked by the river), 10 amber
+		takeMissions(s);
+		pickPlants(s, AreaName.area_river_k);
+		reportMission(s, 500);
 		Town.WalkTo(s, AreaName.area_marketstreet);
 
 		// the exchange: a music box for 5 amber
 		useZone(s, "TradeShop1");
 		TradeShopListPanel trade = Session.Panel<TradeShopListPanel>();
-		Assert.Equal("Amber: 20", trade.CurrencyLabel.text);
+		Assert.Equal("Amber: 10", trade.CurrencyLabel.text);
 		tap(s, trade.GetComponentsInChildren<TradeShopListCell>().Single(c => c.Shop.ArticleId == 2800));
 		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
-		Assert.Equal((15, 1), (me.CountItem(3200), me.CountItem(2800)));
-		Assert.Equal("Amber: 15", trade.CurrencyLabel.text);
+		Assert.Equal((5, 1), (me.CountItem(3200), me.CountItem(2800)));
+		Assert.Equal("Amber: 5", trade.CurrencyLabel.text);
 		s.Command("call TradeShopListPanel CloseButtonClick");
 
-		// the amber gacha of the shop menu: a tonic for 10; then 5 left, too few for another
+		// the amber gacha of the shop menu: a tonic for 10, too many for the 5 left
 		s.Command("call AreaMainPanel ShopMenuButtonClick");
 		s.Command("call ShopMenuPanel TradeAmberShop1ButtonClick");
 		Assert.Contains("Amber exchange", s.Command("show"));
 		trade = Session.Panel<TradeShopListPanel>();
 		tap(s, trade.GetComponentsInChildren<TradeShopListCell>().Single(c => c.Shop.ArticleId == 1400));
-		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
-		Assert.Equal((5, 1), (me.CountItem(3200), me.CountItem(1400)));
-		tap(s, trade.GetComponentsInChildren<TradeShopListCell>().Single(c => c.Shop.ArticleId == 1400));
 		Assert.False(Session.Panel<ShopBuyConfirmPanel>().BuyButton.isEnabled);
 		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
-		Assert.Equal((5, 1), (me.CountItem(3200), me.CountItem(1400)));
+		Assert.Equal((5, 0), (me.CountItem(3200), me.CountItem(1400)));
+		s.Command("call ShopBuyConfirmPanel CloseButtonClick");
+		s.Command("call TradeShopListPanel CloseButtonClick");
+
+		// the second amber gacha: a mirror of moods for the 5
+		s.Command("call ShopMenuPanel TradeAmberShop2ButtonClick");
+		trade = Session.Panel<TradeShopListPanel>();
+		tap(s, trade.GetComponentsInChildren<TradeShopListCell>().Single(c => c.Shop.ArticleId == 2700));
+		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		Assert.Equal((0, 1), (me.CountItem(3200), me.CountItem(2700)));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 
@@ -315,6 +325,51 @@ public partial class JobTests {
 	/// <summary>Runs frames until done() holds, answering whoever comes to talk meanwhile (a working motion takes 5 s).</summary>
 	static void until(Session s, System.Func<bool> done) {
 		s.Until(() => { Session.Dismiss(); return done(); });
+	}
+
+	/// <summary>The mission book's new missions taken (the tutorial's and the festival's among them), the first guide
+	/// read.</summary>
+	static void takeMissions(Session s) {
+		Town.Quiet(s);
+		s.Command("call AreaMainPanel MissionListButtonClick");
+		s.Command("call MissionListPanel UpdateButtonClick");
+		s.Command("call AlertPanel Button1Click");
+		s.Command("call MissionListPanel CloseButtonClick");
+		readGuide(s);
+		s.Until(() => Session.Panel<MissionDetailsPanel>() != null);
+		s.Command("call MissionDetailsPanel CloseButtonClick");
+	}
+
+	/// <summary>A mission done, reported from the book: its reward paid; the guides that follow read.</summary>
+	static void reportMission(Session s, uint quest) {
+		Town.Quiet(s);
+		s.Command("call AreaMainPanel MissionListButtonClick");
+		missionDetails(s, quest);
+		Assert.Contains("[MissionReportPanel]", s.Command("call MissionDetailsPanel ReportButtonClick"));
+		s.Command("call MissionReportPanel CloseButtonClick");
+		s.Command("call MissionListPanel CloseButtonClick");
+		s.Until(() => {
+			GuidePanel guide = Session.Panel<GuidePanel>();
+			guide?.ScreenButtonClick();
+			Session.Panel<MissionDetailsPanel>()?.CloseButtonClick();
+			return guide == null && !Session.Dismiss() && Session.InTown && !WorldData.IsPauseWorld && Session.Idle;
+		}, 30);
+	}
+
+	/// <summary>A new player's first 100 G, as the tutorial mission pays it: someone in town talked to.</summary>
+	static void earnFirstMoney(Session s) {
+		takeMissions(s);
+		talkToSomeone(s);
+		s.Until(() => Session.Panel<AchievementGetPanel>() != null);
+		s.Command("call AchievementGetPanel CloseButtonClick");
+		reportMission(s, 1);
+	}
+
+	/// <summary>Plants gathered at a river or forest spot (a daisy, mostly; 20 job points a time).</summary>
+	static void pickPlants(Session s, AreaName area) {
+		Town.WalkTo(s, area);
+		use(s, "Plant", () => s.Me.IsWorkingMotion);
+		PeopleSteps.Until(s, () => !s.Me.IsWorkingMotion);
 	}
 
 	/// <summary>Taps a list cell (its button calls OnClick) and lets the game answer.</summary>
