@@ -357,7 +357,7 @@ public partial class JobTests {
 		string festival = Master.GetLimitedEventRecord().EventId.ToString();
 		System.Func<string> sent = () => (string)((Dictionary<string, object>)s.ServerUsers.FindByName(account).Read("rank")[festival])["point"];
 		int daisies = me.CountItem(211);
-		while (me.CountItem(211) == daisies) { pickPlants(s, AreaName.area_river_k); }
+		while (me.CountItem(211) == daisies) { pickByTheRiver(s); }
 		s.Settle();
 		Assert.Equal(("10", 0), (sent(), GameSystem.Instance.LoadLocalEventPoint()));
 
@@ -371,7 +371,7 @@ public partial class JobTests {
 		me = s.Me;
 		Assert.Equal(("10", 10), (sent(), GameSystem.Instance.LoadLocalEventPoint()));
 		daisies = me.CountItem(211);
-		while (me.CountItem(211) == daisies) { pickPlants(s, AreaName.area_river_k); }
+		while (me.CountItem(211) == daisies) { pickByTheRiver(s); }
 		s.Settle();
 		Assert.Equal(("30", 0, GameSystem.ServerSaveCondition.AddPointEnd), (sent(), GameSystem.Instance.LoadLocalEventPoint(), GameSystem.Instance.GetServerSaveCondition()));
 

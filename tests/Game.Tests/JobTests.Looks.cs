@@ -53,7 +53,7 @@ public partial class JobTests {
 		// the scissors bought at the tailor with the tutorial mission's 100 G, the mirror at the second amber gacha for the
 		// flower festival mission's amber; the uniform and the makeup (600 G more than a new player has earned) given
 		earnFirstMoney(s);
-		pickPlants(s, AreaName.area_river_k);
+		pickByTheRiver(s);
 		reportMission(s, 500);
 		Town.WalkTo(s, AreaName.area_marketstreet);
 		useZone(s, "Shop2");

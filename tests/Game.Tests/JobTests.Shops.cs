@@ -92,7 +92,7 @@ public partial class JobTests {
 		HumanData me = s.Me;
 		// amber earned as the flower festival's mission pays it: 20 job points (plants picked by the river), 10 amber
 		takeMissions(s);
-		pickPlants(s, AreaName.area_river_k);
+		pickByTheRiver(s);
 		reportMission(s, 500);
 		Town.WalkTo(s, AreaName.area_marketstreet);
 
@@ -365,9 +365,9 @@ public partial class JobTests {
 		reportMission(s, 1);
 	}
 
-	/// <summary>Plants gathered at a river or forest spot (a daisy, mostly; 20 job points a time).</summary>
-	static void pickPlants(Session s, AreaName area) {
-		Town.WalkTo(s, area);
+	/// <summary>Plants gathered by the river (a daisy, mostly; 20 job points a time).</summary>
+	static void pickByTheRiver(Session s) {
+		Town.WalkTo(s, AreaName.area_river_k);
 		use(s, "Plant", () => s.Me.IsWorkingMotion);
 		PeopleSteps.Until(s, () => !s.Me.IsWorkingMotion);
 	}
