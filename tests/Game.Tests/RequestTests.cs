@@ -91,7 +91,7 @@ public class RequestTests {
 		var login = new LoginRequest(WorldData.LoadGuestAccount(), null, null);
 		s.Until(() => login.IsFinished);
 		s.LoadMasters();
-		// Challenge Ruins runs: points go in, the repayment fixes them, later ones are rolled back to the fixed point (the
+		// the server's current event runs: points go in, the repayment fixes them, later ones are rolled back to the fixed point (the
 		// requests go out in turn)
 		Assert.True(rank(s, (ok, ng) => RankingData.PointRequest(5, ok, ng)).IsEnableAddPoint());
 		RankingData.FixedPointRequest();
@@ -101,7 +101,7 @@ public class RequestTests {
 
 		// an event the server does not hold: no adding
 		Master.LimitedEvent.Clear();
-		Master.AddLimitedEventRecord(new MasterLimitedEvent(new Dictionary<string, object> { { "event_id", "2" }, { "name", "Arena Cup" },
+		Master.AddLimitedEventRecord(new MasterLimitedEvent(new Dictionary<string, object> { { "event_id", "99" }, { "name", "Old Cup" },
 			{ "type", "PvP" }, { "description", "Win in a row." }, { "beg_date", "2024-01-01 00:00:00" }, { "period_date", "2037-12-24 00:00:00" },
 			{ "end_date", "2037-12-31 23:59:59" }, { "url", "event/2" }, { "banner", "banner_event_2" }, { "date", "2024-01-01 00:00:00" } }));
 		RankingData refused = rank(s, (ok, ng) => RankingData.PointRequest(4, ok, ng));
