@@ -86,9 +86,11 @@ namespace UnityEngine {
 		/// ...}, ...}}. The root is named name; each component (and what it requires) is added with its fields or
 		/// properties set: strings, numbers, bools, enums by name, [x, y, z] for a Vector3, a shader's name for a
 		/// Material (a new material of that shader), a script's name for a component field (a child named after the
-		/// field with that script: the concrete one for a field of an abstract type), and for an array (or list) of
-		/// components an array of objects, each making a child (named after the field and its index) with that
-		/// component and its members. "trigger" adds a trigger BoxCollider of that size. "children": {"path/to/part":
+		/// field with that script: the concrete one for a field of an abstract type) or a path from the root
+		/// ("/Part/Sub": that part's component of the field's type, added if missing), "Script.Method" for a handler
+		/// (NGUI's EventDelegate: that method of the nearest such script on the part or above it), and for an array
+		/// (or list) of components an array of objects, each making a child (named after the field and its index) with
+		/// that component and its members. "trigger" adds a trigger BoxCollider of that size. "children": {"path/to/part":
 		/// {"Type": {members}, ...}, ...} adds components to a part below the root (as a cell template's own cell
 		/// script), or sets the members of one that the part already holds. "inactive": ["path/to/part", ...] saves those
 		/// parts inactive (a panel's later steps). Whatever is not stated is synthesised as for any prefab.
@@ -167,8 +169,21 @@ namespace UnityEngine {
 				return list;
 			}
 			if (type == typeof(Material)) { return new Material(Shader.Find(e.GetString())); }
+			if (typeof(Component).IsAssignableFrom(type) && e.ValueKind == JsonValueKind.String && e.GetString().StartsWith("/")) {
+				GameObject at = owner.tr.root.Find(e.GetString().Substring(1)).go;
+				return at.components.Find(type.IsInstanceOfType) ?? AddFilled(at, type, 1);
+			}
 			if (typeof(Component).IsAssignableFrom(type) && e.ValueKind == JsonValueKind.String) {
 				return AddFilled(NewPart(owner.tr, name), componentType(e.GetString()), 1);
+			}
+			ConstructorInfo handler = type.GetConstructor(new[] { typeof(MonoBehaviour), typeof(string) });
+			if (handler != null && e.ValueKind == JsonValueKind.String) {
+				string[] call = e.GetString().Split('.');
+				Type script = componentType(call[0]);
+				Transform t = owner.tr;
+				while (t != null && !t.go.components.Exists(script.IsInstanceOfType)) { t = t.parentTr; }
+				if (t == null) { throw new ArgumentException("no " + call[0] + " on or above " + owner.name + " for " + name); }
+				return handler.Invoke(new object[] { t.go.components.Find(script.IsInstanceOfType), call[1] });
 			}
 			if (type.IsEnum) { return Enum.Parse(type, e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText()); }
 			if (type == typeof(string)) { return e.GetString(); }
