@@ -4,10 +4,11 @@
 // in "<that folder>-server" beside it), creates the GameSystem object, fills the scene table and loads "Title".
 // Frames run in real time (30 a second) while Wait or Command lets the game run. Command(line) runs one command
 // (blank lines and "#" lines do nothing):
-//   show                      the open panels, top first, with their labels and <button: label>s
-//   press TEXT                taps the reachable button whose label or name is TEXT
-//   call PANEL METHOD [ARGS]  calls a public handler of a reachable panel, as a button wired in the prefab would
-//   input PANEL FIELD TEXT    types TEXT into the panel's UIInput named FIELD and submits it
+//   show                      the open panels, top first, with their labels, <slider = value>s and <button: label>s
+//   press TEXT                taps the reachable button whose label or name is TEXT, or that TEXT names as a path
+//   call PART METHOD [ARGS]   calls a public handler of a part of a reachable panel, as a button wired in the prefab would
+//   input PANEL FIELD TEXT    types TEXT into the panel's text field FIELD and submits it, or moves its slider to TEXT
+//                             (0 to 1), or picks the item TEXT of its pull-down
 //   zone TAG                  stands the player in the nearest zone of that tag, as walking there would
 //   walk NAME                 walks the player up to the person or animal of that name in this area
 //   wait SECONDS              lets the game run
@@ -16,6 +17,8 @@
 // and answers what the player sees: the command's own output, then, after letting the game run half a second (or
 // the wait), what changed on the screen: the scene, the date, closed panels, new or changed panels. Script errors
 // go to ErrorOut (standard error by default).
+// A part is named by a path (PanelView.Find): PANEL, or PANEL/PART/..., or a part of any reachable panel by its name
+// (cell_0); NAME:TEXT is the one named NAME that shows TEXT (SkillChangePanel:Slash).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -163,11 +166,10 @@ public static class Player {
 			case "call":
 				return call(w, o) ? settleTime : null;
 			case "input":
-				AbstractPanel panel = PanelView.FindPanel(w.Length > 1 ? w[1] : "", out string why);
-				UIInput field = panel != null && w.Length > 2 ? PanelView.FindInput(panel, w[2]) : null;
-				if (field == null) { o.AppendLine(why ?? "no input field " + (w.Length > 2 ? w[2] : "") + " on " + w[1]); return null; }
-				field.value = rest(3);
-				field.Submit();
+				string why = "input PANEL FIELD TEXT";
+				GameObject control = w.Length > 2 ? PanelView.Find(w[1] + "/" + w[2], out why) : null;
+				string wrong = control != null ? PanelView.Input(control, rest(3)) : why;
+				if (wrong != null) { o.AppendLine(wrong); return null; }
 				return settleTime;
 			case "zone":
 				string missing = zone(rest(1));
@@ -189,7 +191,7 @@ public static class Player {
 				HasQuit = true;
 				return null;
 			default:
-				o.AppendLine("commands: show, press TEXT, call PANEL METHOD [ARGS], input PANEL FIELD TEXT, zone TAG, walk NAME, wait SECONDS, state, quit");
+				o.AppendLine("commands: show, press TEXT, call PART METHOD [ARGS], input PANEL FIELD TEXT, zone TAG, walk NAME, wait SECONDS, state, quit");
 				return null;
 			}
 		} catch (Exception e) {
@@ -200,12 +202,12 @@ public static class Player {
 		}
 	}
 
-	/// <summary>call PANEL METHOD [ARGS]: the first public method of the game's own of that name on the panel's (or on-screen widget's) scripts that takes the args.</summary>
+	/// <summary>call PART METHOD [ARGS]: the first public method of the game's own of that name on the part's scripts that takes the args.</summary>
 	static bool call(string[] w, StringBuilder o) {
-		AbstractWidget panel = PanelView.FindWidget(w.Length > 1 ? w[1] : "", out string why);
-		if (panel == null || w.Length < 3) { o.AppendLine(why ?? "call PANEL METHOD [ARGS]"); return false; }
+		GameObject part = PanelView.Find(w.Length > 1 ? w[1] : "", out string why);
+		if (part == null || w.Length < 3) { o.AppendLine(why ?? "call PART METHOD [ARGS]"); return false; }
 		string[] args = w.Skip(3).ToArray();
-		foreach (MonoBehaviour mb in panel.GetComponents<MonoBehaviour>()) {
+		foreach (MonoBehaviour mb in part.GetComponents<MonoBehaviour>()) {
 			foreach (MethodInfo m in mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)) {
 				ParameterInfo[] ps = m.GetParameters();
 				if (m.Name != w[2] || m.DeclaringType.Assembly != typeof(AbstractPanel).Assembly
