@@ -236,7 +236,9 @@ public static class Player {
 		if (target == null) { return "no zone " + tag + " here"; }
 		Collider volume = PanelView.Get<Collider>(target.gameObject);
 		if (volume == null) { return "zone " + tag + " has no trigger volume"; }
-		Vector3 outside = volume.bounds.center + new Vector3(volume.bounds.extents.x + 0.5f, 0f, 0f);
+		// clear of the volume with the player's own collider, so that a player who stood in the zone leaves it first
+		float clear = volume.bounds.extents.x + (player.Collider != null ? player.Collider.bounds.extents.x : 0f) + 0.5f;
+		Vector3 outside = volume.bounds.center + new Vector3(clear, 0f, 0f);
 		if (player.Agent != null) {
 			player.Agent.Warp(outside);
 			player.PlayerMove(volume.bounds.center);
