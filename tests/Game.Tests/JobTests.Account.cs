@@ -17,15 +17,12 @@ public partial class JobTests {
 		s.Command("call AreaMainPanel ConfigButtonClick");
 		ConfigPanel config = Session.Panel<ConfigPanel>();
 		// the sliders, the name plate pull-down and the animation checks, as the player moves them
-		config.BGMVolumeSlider.value = 0.4f;
-		config.OnValueChangeBGMVolumeSlider();
-		config.SEVolumeSlider.value = 0.25f;
-		config.OnValueChangeSEVolumeSlider();
+		s.Command("input ConfigPanel BGMVolumeSlider 0.4");
+		s.Command("input ConfigPanel SEVolumeSlider 0.25");
 		Assert.Equal(("40", "25"), (config.BGMVolumeLabel.text, config.SEVolumeLabel.text));
-		config.NamePlatePullDown.value = NamePlateCell.GetShowCategoryText(NamePlateCell.ShowCategory.BestFriend);
-		config.OnValueChangeNamePlatePullDown();
-		config.ExploreAnimationToggle.Check3ButtonClick();
-		config.BattleAnimationToggle.Check2ButtonClick();
+		s.Command("input ConfigPanel NamePlatePullDown " + NamePlateCell.GetShowCategoryText(NamePlateCell.ShowCategory.BestFriend));
+		Assert.Contains("<ExploreAnimationToggle/Checks2 (checked)>", s.Command("press ConfigPanel/ExploreAnimationToggle/Checks2"));
+		s.Command("call ConfigPanel/BattleAnimationToggle Check2ButtonClick");
 		s.Command("call ConfigPanel CloseButtonClick");
 		// kept on the device; only the player's own plate is shown (no sweetheart in town yet)
 		GameSystem.LocalSaveData kept = GameSystem.LocalSaveData.Load();

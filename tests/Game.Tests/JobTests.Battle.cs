@@ -19,15 +19,16 @@ public partial class JobTests {
 		}
 	}
 
-	/// <summary>The player's Slash skills set in their slots, as the profile's skill set does (auto equip).</summary>
+	/// <summary>The player's Slash skills set in their slots from the profile's skill set, the Slash panel's auto equip.</summary>
 	static void equipSlashSkills(Session s) {
-		AbstractRoot.Find().AddProfilePanel(s.Me);
-		Session.Panel<ProfilePanel>().SkillSetButtonClick();
-		SkillChangePanel slash = Session.Panel<SkillSetPanel>().GetComponentsInChildren<SkillChangePanel>().Single(p => p.Attribute == WeaponAttribute.Slash);
-		slash.OpenListButtonClick();
-		slash.AutoEquipButtonClick();
-		Session.Panel<SkillSetPanel>().CloseButtonClick();
-		Session.Panel<ProfilePanel>().CloseButtonClick();
+		Town.Quiet(s);
+		s.Command("call AreaMainPanel ProfileButtonClick");
+		s.Settle();
+		s.Command("call ProfilePanel SkillSetButtonClick");
+		s.Command("press SkillChangePanel:Slash/OpenListButton");
+		s.Command("press SkillChangePanel:Slash/AutoEquipButton");
+		s.Command("call SkillSetPanel CloseButtonClick");
+		s.Command("call ProfilePanel CloseButtonClick");
 		s.Settle();
 	}
 
@@ -37,7 +38,7 @@ public partial class JobTests {
 			BattlePanel panel = Session.Panel<BattlePanel>();
 			UIButton first = panel?.CommandSkillButtons[0].GetComponent<UIButton>();
 			if (first != null && panel.IsShowAttackMenu && first.isEnabled && first.gameObject.activeInHierarchy) {
-				first.gameObject.SendMessage("OnClick");
+				s.Command("press CommandSkillButtons0");
 			}
 			return decided();
 		}, 60);

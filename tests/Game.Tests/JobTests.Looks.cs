@@ -23,12 +23,16 @@ public partial class JobTests {
 		s.Settle();
 		Assert.Equal((102u, WeaponAttribute.Slash), (me.Weapon.WeaponId, me.WeaponAttribute));
 		Assert.Equal("Long Sword", Session.Panel<ProfilePanel>().WeaponInfo.NameLabel.text);
-		s.Command("call ProfilePanel CloseButtonClick");
 
-		// the skill set: the slash skills in their slots
-		equipSlashSkills(s);
+		// the skill set: on the Slash panel the first slot, then the Slash skill from the list, decided
+		s.Command("call ProfilePanel SkillSetButtonClick");
+		Assert.Contains("[SkillChangeListPanel]", s.Command("press SkillChangePanel:Slash/OpenListButton"));
+		s.Command("call SkillChangePanel:Slash/Skill_1 OnClick");
+		s.Command("press SkillChangeListPanel/cell_1");
+		s.Command("call SkillChangeListPanel DecisionButtonClick");
+		s.Settle();
 		SkillData skill = me.GetActiveSkill(SkillSlot.Skill_1);
-		Assert.True(skill.IsExist);
+		Assert.Equal((1u, WeaponAttribute.Slash), (skill.SkillId, skill.WeaponAttribute));
 
 		// the server keeps the weapon worn and the skill's slot
 		ServerUser user = s.ServerUsers.All().Single();

@@ -20,25 +20,25 @@ public partial class JobTests {
 		ItemBagPanel bag = Session.Panel<ItemBagPanel>();
 		Assert.DoesNotContain(5100u, bagIds(bag));
 
-		// hold the perfume and use it: one is used up
-		tap(s, bagCell(bag, 2600));
+		// hold the perfume and use it: one is used up (a row is named by its list: the worn list has rows of the same names)
+		s.Command("call ItemBagPanel/" + bagCell(bag, 2600).name + " OnClick");
 		Assert.Equal(2600u, me.HandItemId);
 		s.Command("call ItemBagPanel HandItemUseButtonClick");
 		Assert.Equal(1, me.CountItem(2600));
 
 		// hold the candy and put it down at the player's feet
-		tap(s, bagCell(bag, 1600));
+		s.Command("call ItemBagPanel/" + bagCell(bag, 1600).name + " OnClick");
 		Assert.Equal(1600u, me.HandItemId);
 		s.Command("call HandItemDrawer PutButtonClick");
 		until(s, () => me.CountItem(1600) == 1);
 		Assert.Contains(WorldData.DropData.ListNormal(WorldData.LoadCurrentAreaName), d => d.ItemId == 1600 && d.Owner == me.ManId);
 
 		// the hat is equipped by using it and listed with what the player wears; taken off from there
-		tap(s, bagCell(bag, 2402));
+		s.Command("call ItemBagPanel/" + bagCell(bag, 2402).name + " OnClick");
 		s.Command("call ItemBagPanel HandItemUseButtonClick");
 		Assert.Equal(2402u, me.GetCurrentAccessory(AccessoryType.Head));
 		EquipItemListPanel worn = bag.EquipItemPanel;
-		tap(s, worn.GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 2402));
+		s.Command("call EquipItemPanel/" + worn.GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 2402).name + " OnClick");
 		s.Command("call ItemBagPanel EquipItemRemoveButtonClick");
 		Assert.Equal(0u, me.GetCurrentAccessory(AccessoryType.Head));
 		Assert.DoesNotContain(2402u, worn.GetComponentsInChildren<ItemListCell>().Select(c => c.Item.Id));

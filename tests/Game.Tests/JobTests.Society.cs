@@ -217,9 +217,18 @@ public partial class JobTests {
 		using Session s = Session.Town();
 		List<HumanData> people = WorldData.GetHumans();
 		int richest = people.Max(h => h.Money);
-		string ranking = s.Command("call AreaMainPanel KingdomRankingButtonClick");
+		// the list opens at the player's row; Top goes up to the first ranks, Myself back down to the player
+		string shown() { string all = s.Command("show"); return all.Substring(0, all.IndexOf("[AreaMainPanel]")); }
+		s.Command("call AreaMainPanel KingdomRankingButtonClick");
+		string ranking = shown();
 		Assert.Contains("Ranking by earnings", ranking);
-		Assert.Contains("Rank 1\n  " + people.First(h => h.Money == richest).FullName + "\n  Earnings\n  " + richest.ToString("N0"), ranking);
+		Assert.Contains(s.Me.FullName, ranking);
+		s.Command("press TopButton");
+		string top = shown();
+		Assert.Contains("Rank 1\n  " + people.First(h => h.Money == richest).FullName + "\n  Earnings\n  " + richest.ToString("N0"), top);
+		Assert.DoesNotContain(s.Me.FullName, top);
+		s.Command("press MyselfButton");
+		Assert.Contains(s.Me.FullName, shown());
 		Assert.Contains("Ranking by job points", s.Command("call KingdomRankingPanel Tab2ButtonClick"));
 		s.Command("call KingdomRankingPanel CloseButtonClick");
 

@@ -10,8 +10,12 @@ public partial class JobTests {
 	public void J01_Title_TermsMastersLogin_ReachCharacterCreate() {
 		using Session s = Session.Title();
 		s.Until(() => AbstractRoot.Find()?.FindPanels<TitlePanel>().Count > 0);
-		Assert.Contains("[TermsOfServicePanel]", s.Command("press MaskCollider"));
-		s.Command("call TermsOfServicePanel AgreeButtonClick");
+		// the title's options: account entry, cache clear, save delete
+		Assert.Contains("<AccountInputButton>\n  <CacheClearButton>", s.Command("press OptionButton"));
+		s.Command("press OptionPanel/CloseButton");
+		Assert.DoesNotContain("<AccountInputButton>", s.Command("show"));
+		Assert.Contains("<AgreeButton>", s.Command("press MaskCollider"));
+		s.Command("press AgreeButton");
 		s.Until(() => SceneManager.GetActiveScene().name == "CharacterCreate" && AbstractRoot.Find()?.FindPanels<CharacterCreatePanel>().Count > 0);
 
 		Assert.Contains("[CharacterCreatePanel]", s.Command("show"));
