@@ -236,8 +236,10 @@ public static class Player {
 		if (target == null) { return "no zone " + tag + " here"; }
 		Collider volume = PanelView.Get<Collider>(target.gameObject);
 		if (volume == null) { return "zone " + tag + " has no trigger volume"; }
-		// clear of the volume with the player's own collider, so that a player who stood in the zone leaves it first
-		float clear = volume.bounds.extents.x + (player.Collider != null ? player.Collider.bounds.extents.x : 0f) + 0.5f;
+		// a player who stands in the zone (a walk-in that a talk stopped, or saved there) is put clear of it with its own
+		// collider, so that it leaves the zone and enters it again
+		bool inside = player.IsStayZone(target) && player.Collider != null;
+		float clear = volume.bounds.extents.x + (inside ? player.Collider.bounds.extents.x : 0f) + 0.5f;
 		Vector3 outside = volume.bounds.center + new Vector3(clear, 0f, 0f);
 		if (player.Agent != null) {
 			player.Agent.Warp(outside);
