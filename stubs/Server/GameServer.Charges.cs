@@ -61,7 +61,7 @@ public partial class GameServer
 		{
 			return "no premium ticket";
 		}
-		DateTime today = DateTime.UtcNow.AddHours(9);
+		DateTime today = utcNow().AddHours(9);
 		DateTime end;
 		if (!DateTime.TryParseExact(user["premium"], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out end) || end < today)
 		{

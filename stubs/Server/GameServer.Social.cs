@@ -29,7 +29,7 @@ public partial class GameServer
 			user["nick_name"] = get(p, "rename");
 			user.Save();
 		}
-		else if (uint.TryParse(get(p, "append"), out add) && canAdd(eventId))
+		else if (uint.TryParse(get(p, "append"), out add) && isHeld(eventId))
 		{
 			mine["point"] = (uint.Parse((string)mine["point"]) + add).ToString();
 		}
@@ -74,7 +74,7 @@ public partial class GameServer
 			{ "top30", rows(top) },
 			{ "myRank", rows(me) },
 			{ "myPoint", (string)mine["point"] },
-			{ "enableAdd", canAdd(eventId) ? "enable" : "disable" },
+			{ "enableAdd", isHeld(eventId) ? "enable" : "disable" },
 			{ "receive", canReceive(eventId, mine) ? "enable" : "disable" },
 		};
 	}
@@ -85,7 +85,8 @@ public partial class GameServer
 		return inEvent(eventId, "period_date", "end_date");
 	}
 
-	bool canAdd(string eventId)
+	/// <summary>The event's holding period runs: points may be added, the arena is open.</summary>
+	bool isHeld(string eventId)
 	{
 		return inEvent(eventId, "beg_date", "period_date");
 	}
@@ -242,15 +243,17 @@ public partial class GameServer
 	/// it Entry with no battles; pay (from Entry) draws an opponent from the other users' entries
 	/// for the event and makes it Start with that copy as enemy (nobody else entered: it stays
 	/// Entry); win counts a battle and makes it Next; next goes back to Entry; lose and abort end
-	/// the run (Unknown). The enemy is answered only while a battle is on.
+	/// the run (Unknown). The enemy is answered only while a battle is on. An event that is not in its holding period
+	/// (by the master table) is over: Wait, and no command acts.
 	/// </summary>
 	object pvp(Dictionary<string, string> p, ServerUser user)
 	{
 		Dictionary<string, object> arena = user.Read("arena");
 		string eventId = get(p, "event_id");
+		bool held = isHeld(eventId);
 		Func<Dictionary<string, object>, bool> forEvent = a => a.ContainsKey("event_id") && (string)a["event_id"] == eventId;
-		string status = (arena.ContainsKey("status") && forEvent(arena)) ? (string)arena["status"] : "Unknown";
-		string cmd = get(p, "pvp_cmd");
+		string status = !held ? "Wait" : (arena.ContainsKey("status") && forEvent(arena)) ? (string)arena["status"] : "Unknown";
+		string cmd = held ? get(p, "pvp_cmd") : null;
 		if (cmd == "entry")
 		{
 			status = "Entry";

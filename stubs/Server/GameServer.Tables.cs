@@ -88,7 +88,7 @@ public partial class GameServer
 			{ "kind", kind },
 			{ "readonly", "1" },
 			{ "date", now() },
-			{ "limit_date", date(DateTime.UtcNow.AddDays(30)) },
+			{ "limit_date", date(utcNow().AddDays(30)) },
 		};
 		user.Write("mail", box);
 	}

@@ -44,6 +44,12 @@ public partial class GameServer
 	public int Port { get; private set; }
 
 	/// <summary>
+	/// How far the stand-in's clock runs ahead of the machine's (hastened time; none unless a test sets it): every time
+	/// it reports ($_sys_time_$) or stores.
+	/// </summary>
+	public static TimeSpan Ahead;
+
+	/// <summary>
 	/// The base URL for GAME_SERVER_URL.
 	/// </summary>
 	public string Url { get { return "http://127.0.0.1:" + Port + "/sns04/"; } }
@@ -214,7 +220,7 @@ public partial class GameServer
 		Dictionary<string, object> info = new Dictionary<string, object>
 		{
 			{ "$_sys_ver_$", ServerVersion },
-			{ "$_sys_time_$", DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString() },
+			{ "$_sys_time_$", new DateTimeOffset(utcNow()).ToUnixTimeSeconds().ToString() },
 			{ "$_sys_result_$", result as string ?? "Done." },
 			{ "$_sys_service_$", "Release" },
 		};
@@ -239,7 +245,12 @@ public partial class GameServer
 
 	static string now()
 	{
-		return date(DateTime.UtcNow);
+		return date(utcNow());
+	}
+
+	static DateTime utcNow()
+	{
+		return DateTime.UtcNow + Ahead;
 	}
 
 	/// <summary>
