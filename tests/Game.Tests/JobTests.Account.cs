@@ -371,7 +371,8 @@ public partial class JobTests {
 
 	[Fact]
 	public void B7_RankingPointsEarnedSentAndKeptThroughAnInterruption_TelemetryKept() {
-		using Session s = Session.Town();
+		// a week of the flower festival
+		using Session s = Session.Town(LimitedEventType.Job);
 		HumanData me = s.Me;
 		string account = WorldData.MyAccountName;
 		// the login told the telemetry server of the start, with the gems held

@@ -1,5 +1,5 @@
-// The limited-time events (J35): the event's ranking, the PvP arena (entry, a paid battle, the result), the event stage
-// (premium only).
+// The limited-time events (J35): the event's ranking, the PvP arena (a ticket bought, entry, a paid battle, the result), the
+// event stage (premium only).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -8,12 +8,13 @@ using Xunit;
 public partial class JobTests {
 	[Fact]
 	public void J35_LimitedEvents_RankingPvpArenaBattleAndThePremiumOnlyStage() {
-		using Session s = Session.Town();
+		// a week of the arena cup
+		using Session s = Session.Town(LimitedEventType.PvP);
 		equipSlashSkills(s);
 		Assert.False(PremiumData.IsPremium);
+		string cup = Master.GetLimitedEventRecord().EventId.ToString();
 
-		// the event running (the flower festival; the ruins' stage listed with no GO without premium, J07), and its ranking
-		// from the server: nobody has points yet
+		// the event running, and its ranking from the server: nobody has points yet
 		s.Command("call AreaMainPanel LimitedEventButtonClick");
 		s.Command("call LimitedEventAutoMoveListPanel RankingButtonClick");
 		s.Settle();
@@ -21,37 +22,44 @@ public partial class JobTests {
 		Assert.Contains("Current Ranking", ranking);
 		Assert.Contains("Unranked", ranking);
 		Assert.Contains("0 pt", ranking);
-		Assert.True(s.ServerUsers.All().Single().Read("rank").ContainsKey("3"));
+		Assert.True(s.ServerUsers.All().Single().Read("rank").ContainsKey(cup));
 		s.Command("call LimitedEventRankingListPanel CloseButtonClick");
 		s.Command("call LimitedEventAutoMoveListPanel CloseButtonClick");
 		Assert.False(WorldData.IsPauseWorld);
 
-		// the calendar turns to the master's arena cup: the game reads one event at a time (the first listed whose dates
-		// hold), so the events before it are taken off the list, as when they end. The list's GO takes the player to the
-		// arena, whose portal offers the player's own character
-		Master.LimitedEvent.RemoveAll(e => !e.IsPvp);
+		// an arena ticket from the charges shop, for 10 gems (the test's own gift)
+		giveGems(s, 10, 10);
+		s.Command("call AreaMainPanel ShopMenuButtonClick");
+		s.Command("call ShopMenuPanel ChargesShopButtonClick");
+		s.Command("call ChargesShopListCell:Arena OnClick");
+		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		s.Settle();
+		Assert.Equal((1, 0, "0"), (UserArenaData.CountTickets, ValbenixGem.GetGemCount(), s.ServerUsers.All().Single()["gem"]));
+		s.Command("call ChargesShopListPanel CloseButtonClick");
+		s.Command("call ShopMenuPanel CloseButtonClick");
+
+		// the list's GO takes the player to the arena, whose portal offers the player's own character
 		s.Command("call AreaMainPanel LimitedEventButtonClick");
 		s.Command("call LimitedEventAutoMoveListCell GoButtonClick");
 		s.Until(() => { Session.Dismiss(); return Session.Panel<LimitedEventPortalPanel>() != null && Session.Idle; }, 30);
 		Assert.Equal(AreaName.area_pvp_arena, WorldData.LoadCurrentAreaName);
 		Assert.Equal(0, Session.Panel<LimitedEventPortalPanel>().GetComponentsInChildren<LimitedEventPortalCell>().Single().SlotNo);
 
-		// the entry goes to the server, a copy of the player's character; no arena ticket yet
+		// the entry goes to the server, a copy of the player's character; the ticket held
 		s.Command("call LimitedEventPortalCell DecisionButtonClick");
 		s.Settle();
 		ServerUser user = s.ServerUsers.All().Single();
 		Dictionary<string, object> arena = user.Read("arena");
-		Assert.Equal(("entry", "2", "Entry"), (arena["pvp_cmd"], arena["event_id"], arena["status"]));
+		Assert.Equal(("entry", cup, "Entry"), (arena["pvp_cmd"], arena["event_id"], arena["status"]));
 		Assert.Contains(Session.First, (string)arena["player"]);
-		Assert.Equal("0", Session.Panel<PvpPreparePanel>().TicketLabel.text);
+		Assert.Equal("1", Session.Panel<PvpPreparePanel>().TicketLabel.text);
 
-		// another player has entered the cup with a weaker character; with an arena ticket the player pays, meets that
-		// character in the arena and wins: one battle won, the next offered
+		// another player has entered the cup with a weaker character; the player pays the ticket, meets that character in
+		// the arena and wins: one battle won, the next offered
 		ServerUser other = s.ServerUsers.Create("Rival", null);
 		var rival = (Dictionary<string, object>)MiniJSON.Json.Deserialize((string)arena["player"]);
 		(rival["user_id"], rival["name_first"], rival["speed"], rival["stamina"], rival["spirit"]) = (other.Id, "Rival", "1", "1", "1");
-		other.Write("arena", new Dictionary<string, object> { { "event_id", "2" }, { "player", MiniJSON.Json.Serialize(rival) } });
-		s.Me.AddItem(4700, 1);
+		other.Write("arena", new Dictionary<string, object> { { "event_id", cup }, { "player", MiniJSON.Json.Serialize(rival) } });
 		s.Command("call PvpPreparePanel TicketButtonClick");
 		PeopleSteps.Until(s, () => Session.Panel<BattlePanel>() != null);
 		Assert.Equal(0, UserArenaData.CountTickets);

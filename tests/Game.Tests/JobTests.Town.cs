@@ -40,8 +40,9 @@ public partial class JobTests {
 
 	[Fact]
 	public void J07_AutoMove_ToADungeonAnEventStageAndAFriend() {
-		using Session s = Session.Town();
-		// the limited event's stage is a premium area: listed, with no Go for a player who is not premium
+		using Session s = Session.Town(LimitedEventType.Dungeon);
+		// the limited event's stage (a week of the challenge ruins) is a premium area: listed, with no Go for a player who
+		// is not premium
 		Town.Quiet(s);
 		s.Command("call AreaMainPanel LimitedEventButtonClick");
 		LimitedEventAutoMoveListPanel stages = Session.Panel<LimitedEventAutoMoveListPanel>();

@@ -87,7 +87,7 @@ public class RequestTests {
 
 	[Fact]
 	public void RankPoints_FixedThenRolledBack_AddedOnlyWhileTheServersEventRuns() {
-		using Session s = Session.Bare();
+		using Session s = Session.Bare(LimitedEventType.Job);
 		var login = new LoginRequest(WorldData.LoadGuestAccount(), null, null);
 		s.Until(() => login.IsFinished);
 		s.LoadMasters();
@@ -99,14 +99,11 @@ public class RequestTests {
 		RankingData.RollbackRequest();
 		Assert.Equal(5u, rank(s, RankingData.ViewRequest).GetPoint(0));
 
-		// an event the server does not hold: no adding
-		Master.LimitedEvent.Clear();
-		Master.AddLimitedEventRecord(new MasterLimitedEvent(new Dictionary<string, object> { { "event_id", "99" }, { "name", "Old Cup" },
-			{ "type", "PvP" }, { "description", "Win in a row." }, { "beg_date", "2024-01-01 00:00:00" }, { "period_date", "2037-12-24 00:00:00" },
-			{ "end_date", "2037-12-31 23:59:59" }, { "url", "event/2" }, { "banner", "banner_event_2" }, { "date", "2024-01-01 00:00:00" } }));
+		// the holding period over (the results'), no adding
+		Session.HastenTo(Master.GetLimitedEventRecord().PeriodDate);
 		RankingData refused = rank(s, (ok, ng) => RankingData.PointRequest(4, ok, ng));
 		Assert.False(refused.IsEnableAddPoint());
-		Assert.Equal(0u, refused.GetPoint(0));
+		Assert.Equal(5u, refused.GetPoint(0));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 

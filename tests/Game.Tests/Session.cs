@@ -7,8 +7,10 @@
 //   using Session s = Session.Town();  then s.Me (the player), Session.Panel<T>(), s.Command("zone TAG" / "call PANEL
 //   METHOD" / "press TEXT" / "show"; an alert's buttons are "call AlertPanel Button1Click"...), s.Settle() after a
 //   command that asks the server, s.PassKoku(n); Restart() and NewDevice() close the game and start it again.
+//   Session.Town(LimitedEventType.PvP) plays at hastened time, in the next holding period of an event of that kind.
 // Job tests are `public partial class JobTests`, one file per cluster (JobTests.Shops.cs...).
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -61,8 +63,11 @@ sealed class Session : IDisposable {
 		return s;
 	}
 
-	public static Session Bare() {
+	/// <summary>The server stand-in and the GameSystem object; during: at hastened time, in the next holding period of a
+	/// limited event of that kind.</summary>
+	public static Session Bare(LimitedEventType during = LimitedEventType.Unknown) {
 		var s = new Session();
+		hastenTo(during);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", s.DataDir);
 		s.server = GameServer.Start(0, s.DataDir + "-server");
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", s.server.Url);
@@ -96,15 +101,32 @@ sealed class Session : IDisposable {
 		return s;
 	}
 
-	/// <summary>A copy of the template's new game, continued from the title to the town.</summary>
-	public static Session Town() {
+	/// <summary>A copy of the template's new game, continued from the title to the town; during: at hastened time, in the
+	/// next holding period of a limited event of that kind.</summary>
+	public static Session Town(LimitedEventType during = LimitedEventType.Unknown) {
 		var s = new Session();
 		copy(template.Value, s.DataDir);
 		copy(template.Value + "-server", s.DataDir + "-server");
+		hastenTo(during);
 		Player.Start(s.DataDir);
 		s.freshDevice();
 		s.Continue();
 		return s;
+	}
+
+	/// <summary>Hastens the server stand-in's clock to an hour past a date (Japan time, as the master tables write it); the
+	/// game hears it with the next reply.</summary>
+	public static void HastenTo(string date) {
+		GameServer.Ahead = GameSystem.DateString2Time(date, DateTime.MinValue).AddHours(1) - DateTime.UtcNow.AddHours(9);
+	}
+
+	// the start of the next holding period of that kind in the server's events table (the tables beside the tests)
+	static void hastenTo(LimitedEventType kind) {
+		if (kind == LimitedEventType.Unknown) { return; }
+		string now = GameSystem.Date2String(DateTime.UtcNow.AddHours(9));
+		var table = (List<object>)MiniJSON.Json.Deserialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "master", "master_limited_event.json")));
+		HastenTo(table.Cast<Dictionary<string, object>>().Select(row => (type: (string)row["type"], beg: (string)row["beg_date"]))
+			.First(e => e.type == kind.ToString() && string.CompareOrdinal(e.beg, now) > 0).beg);
 	}
 
 	// beside the tests (one run at a time uses a build), made again by each run
@@ -269,6 +291,7 @@ sealed class Session : IDisposable {
 	public void Dispose() {
 		Close();
 		FrameLoop.Reset();
+		GameServer.Ahead = TimeSpan.Zero;
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
 		foreach (string dir in new[] { DataDir, DataDir + "-server" }) {
