@@ -1,7 +1,7 @@
 // The jobs among people: talking (J09), profiles, the family tree, friends and residents (J10), courting to the
 // wedding (J11), a baby's name and a new name with the naming brush (J12), switching the player character (J13) and
 // the townsfolk's own lives (B2); then the marriage and birth rules. What only days would bring (the liking that
-// grows between two people, a child on the way) and the items held are the tests' input; the game does the talking,
+// grows between two people, the months a child is carried) and the items held are the tests' input; the game does the talking,
 // courting, wedding, birth and naming.
 using System.Collections.Generic;
 using System.Linq;
@@ -97,13 +97,9 @@ public partial class JobTests {
 		HumanData me = s.Me, bride = PeopleSteps.Bride(me);
 		Assert.Equal((HumanData.Group.People, JobTitle.Index.People), (me.Company, me.CurrentJob));
 		Assert.True(me.HomeArea.IsEnable() && !AreaData.TravelerHomes.Any(h => h.IsEqual(me.HomeArea)));
-		PeopleSteps.Court(s, me, bride, 4, PeopleSteps.Steps.Length);
 
-		// the proposal: she says yes and the wedding is booked on the first free day, two days on
-		PeopleSteps.Fond(me, bride);
-		PeopleSteps.Open(s, bride);
-		s.Command("press Propose");
-		s.Command("call TalkPanel ListBackGroundClick");
+		// courted on to going steady, then the proposal: she says yes and the wedding is booked on the first free day, two days on
+		PeopleSteps.Propose(s, me, bride);
 		WeddingReservationPanel booking = Session.Panel<WeddingReservationPanel>();
 		Assert.NotNull(booking);
 		WeddingData.Info wedding = WorldData.WeddingSchedules.Find(me);
@@ -114,12 +110,7 @@ public partial class JobTests {
 		PeopleSteps.Close(s);
 
 		// on the day, at the altar: the ceremony, then the new home and the family name
-		PeopleSteps.Until(s, () => WorldData.WeddingSchedules.Today != null, 60);
-		s.Me.ChangeCurrentArea(AreaName.area_altar, true);
-		PeopleSteps.Until(s, () => Session.InTown && !WorldData.IsPauseWorld && Session.Idle, 60);
-		PeopleSteps.Until(s, () => Session.Panel<HouseSelectListPanel>() != null, 60);
-		AreaName home = WorldData.ScanNewHouseByMarry(me, bride)[0];
-		s.Command("call cell_0 OnClick");
+		AreaName home = PeopleSteps.Altar(s, me, bride);
 		MarriageFamilyNameSelectPanel names = Session.Panel<MarriageFamilyNameSelectPanel>();
 		Assert.Equal(("Finch", "Shaw"), (names.MaleFamilyNameLabel.text, names.FemaleFamilyNameLabel.text));
 		s.Command("call MarriageFamilyNameSelectPanel FemaleFamilyNameButtonClick");
@@ -135,26 +126,28 @@ public partial class JobTests {
 
 	[Fact]
 	public void J12_Baby_NameTheNewbornThenRenameWithTheNamingBrush() {
-		using Session s = PeopleSteps.Groom();
-		HumanData me = s.Me, bride = PeopleSteps.Bride(me);
-		WorldData.MarriageHumans(me, bride);
-		// a child conceived twenty-four days ago is due tomorrow
+		using Session s = PeopleSteps.Married();
+		HumanData me = s.Me, wife = me.GetHusband;
+		// the couple talk about children (again, if no child came of it) until one is on the way; the test hastens its
+		// months to a day, due tomorrow
+		for (int i = 0; i < 5 && !wife.IsPregnancy; i++) {
+			Assert.Contains("Let's start a family.", PeopleSteps.Talk(s, wife, "Talk about children"));
+		}
+		HumanData baby = wife.GetBabys(true).Single();
+		Assert.True(baby.IsFetus && wife.IsPregnancy);
 		GameDate today = WorldData.SaveData.Today;
-		var conceived = new GameDate(new GameDate(today.ValueYear, today.ValueDay, GameDate.Hour.Morning, GameDate.Koku.First).AddDay(1 - GameDate.YearToDay(1) * 10 / 12));
-		var baby = new HumanData(bride, "Bean", conceived, ProfileData.SexCode.Female, false);
-		WorldData.AddAnimal(baby);
-		Assert.True(baby.IsFetus && bride.IsPregnancy);
+		baby.Profile.BirthDay.Set(new GameDate(today.ValueYear, today.ValueDay, GameDate.Hour.Morning, GameDate.Koku.First).AddDay(1));
 
 		// at home on the night of the birth: the event, then the name
 		me.ChangeCurrentArea(me.HomeArea, true);
 		s.UntilTown();
 		PeopleSteps.Until(s, () => Session.Panel<NameInputPanel>() != null, 90);
-		Assert.Contains("A baby (Female) was born.", s.Command("show"));
+		Assert.Contains("A baby (" + (baby.IsFemale ? "Female" : "Male") + ") was born.", s.Command("show"));
 		s.Command("input NameInputPanel NameInputField Daisy");
 		s.Command("call NameInputPanel DecisionButtonClick");
 		PeopleSteps.Until(s, () => Session.InTown && !WorldData.IsPauseWorld && Session.Panel<EventPanel>() == null);
 		Assert.Equal("Daisy Finch", baby.FullName);
-		Assert.True(baby.IsBaby && !baby.IsHide && !bride.IsPregnancy);
+		Assert.True(baby.IsBaby && !baby.IsHide && !wife.IsPregnancy);
 		Assert.Contains(baby.ManId, me.Profile.Children);
 
 		// a new name: the naming brush in hand, a talk with the baby
@@ -177,9 +170,8 @@ public partial class JobTests {
 
 	[Fact]
 	public void J13_SwitchPlayer_ToTheWifeKeepingTheHusbandInASlot() {
-		using Session s = PeopleSteps.Groom();
-		HumanData me = s.Me, bride = PeopleSteps.Bride(me);
-		WorldData.MarriageHumans(me, bride);
+		using Session s = PeopleSteps.Married();
+		HumanData me = s.Me, bride = me.GetHusband;
 		PeopleSteps.Open(s, bride);
 		Assert.Contains("Switch to playing as this person?", s.Command("press Switch to this person"));
 		Assert.Contains("Choose a slot for Current character: Alder Finch.", s.Command("call AlertPanel Button1Click"));
@@ -272,6 +264,42 @@ static class PeopleSteps {
 		return s;
 	}
 
+	/// <summary>Courts her on to going steady and proposes; she says yes, and the wedding booking is shown.</summary>
+	public static void Propose(Session s, HumanData me, HumanData bride) {
+		Court(s, me, bride, 4, Steps.Length);
+		Fond(me, bride);
+		Open(s, bride);
+		s.Command("press Propose");
+		s.Command("call TalkPanel ListBackGroundClick");
+	}
+
+	/// <summary>On the wedding day, at the altar: the ceremony, then the first new home offered is chosen (answered), and
+	/// the family names are offered.</summary>
+	public static AreaName Altar(Session s, HumanData me, HumanData bride) {
+		Until(s, () => WorldData.WeddingSchedules.Today != null, 60);
+		me.ChangeCurrentArea(AreaName.area_altar, true);
+		Until(s, () => Session.InTown && !WorldData.IsPauseWorld && Session.Idle, 60);
+		Until(s, () => Session.Panel<HouseSelectListPanel>() != null, 60);
+		AreaName home = WorldData.ScanNewHouseByMarry(me, bride)[0];
+		s.Command("call cell_0 OnClick");
+		return home;
+	}
+
+	/// <summary>Groom, then engaged and wed the same way, the couple in their new home under his family name.</summary>
+	public static Session Married() {
+		Session s = Groom();
+		HumanData me = s.Me, bride = Bride(me);
+		Propose(s, me, bride);
+		s.Command("call WeddingReservationPanel CloseButtonClick");
+		Close(s);
+		Altar(s, me, bride);
+		s.Command("call MarriageFamilyNameSelectPanel MaleFamilyNameButtonClick");
+		s.Command("call AlertPanel Button1Click");
+		Until(s, () => Session.InTown && !WorldData.IsPauseWorld && Session.Panel<EventPanel>() == null);
+		Assert.Equal(bride.ManId, me.GetHusband?.ManId);
+		return s;
+	}
+
 	/// <summary>A single woman of the knights whom he may marry.</summary>
 	public static HumanData Bride(HumanData me) {
 		HumanData bride = WorldData.GetHumans().Single(h => h.FullName == "Olivia Shaw");
@@ -298,7 +326,7 @@ static class PeopleSteps {
 	}
 
 	/// <summary>Goes where they are (through the doors), walks up to them and opens a talk. Whoever speaks first on the
-	/// way is answered with the last line offered (a polite no).</summary>
+	/// way is answered with the last line offered (a polite no); while they sleep, the world runs on.</summary>
 	public static TalkPanel Open(Session s, HumanData you) {
 		HumanData me = WorldData.PlayerData;
 		for (int tries = 0; tries < 10; tries++) {
@@ -312,6 +340,9 @@ static class PeopleSteps {
 			TalkPanel talk = Session.Panel<TalkPanel>();
 			if (talk != null && talk.RightAnimalId == me.ManId && talk.LeftAnimalId == you.ManId) { return talk; }
 			if (talk != null) { Close(s, true); }
+			// asleep, or someone else nearer: the next koku, once they are awake
+			int next = WorldData.SaveData.Today.Value + 1;
+			Until(s, () => WorldData.SaveData.Today.Value >= next && you.ViewAction != ActionData.ActionCode.Sleep, 120);
 		}
 		Assert.Fail("no talk with " + you.FullName);
 		return null;
@@ -350,7 +381,7 @@ static class PeopleSteps {
 
 	/// <summary>Answers what comes up by itself: a question in a talk with the last line offered (a polite no: the first may
 	/// be "Count me in!" or "Let's go!", which takes the player off to a dungeon or a date), what Session.Dismiss answers, a
-	/// request for a review (no), an event (tap on).</summary>
+	/// request for a review (no), an event (tap on), a door plate walked over (closed).</summary>
 	public static void Answer(Session s) {
 		AbstractPanel top = AbstractRoot.Find()?.FindPanels<AbstractPanel>().LastOrDefault();
 		if (top is TalkPanel talk && talk.IsWaitChoice) {
@@ -358,12 +389,16 @@ static class PeopleSteps {
 			return;
 		}
 		if (Session.Dismiss()) { return; }
-		switch (AbstractRoot.Find()?.FindPanels<AbstractPanel>().LastOrDefault()) {
+		switch (top = AbstractRoot.Find()?.FindPanels<AbstractPanel>().LastOrDefault()) {
 		case AlertPanel alert when alert.GetComponentsInChildren<UILabel>().Any(l => l.text.Contains("review")):
 			s.Command("call AlertPanel Button1Click");
 			break;
 		case EventPanel:
 			s.Command("call EventPanel TapButtonClick");
+			break;
+		case HouseListPanel:
+		case DoorPlatePanel:
+			top.CloseButtonClick();
 			break;
 		}
 	}
