@@ -64,6 +64,7 @@ public partial class JobTests {
 		tap(s, Session.Panel<ChargesShopListPanel>().GetComponentsInChildren<ChargesShopListCell>().Single(c => c.ArticleId == 2500));
 		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
 		s.Command("call ChargesShopListPanel CloseButtonClick");
+		Town.Quiet(s);
 		s.Command("call AreaMainPanel ShopMenuButtonClick");
 		s.Command("call ShopMenuPanel TradeAmberShop2ButtonClick");
 		tap(s, Session.Panel<TradeShopListPanel>().GetComponentsInChildren<TradeShopListCell>().Single(c => c.Shop.ArticleId == 2700));

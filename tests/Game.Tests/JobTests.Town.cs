@@ -227,8 +227,18 @@ static class Town {
 		for (AreaName a = to; a != s.Me.NowArea; a = came[a]) { path.Push(a); }
 		foreach (AreaName next in path) {
 			Quiet(s);
-			s.Command("zone Exit" + (Array.IndexOf(s.Me.NowArea.GetAdjoin(), next) + 1));
-			s.Until(() => { Session.Dismiss(); return WorldData.LoadCurrentAreaName == next && Session.InTown && Session.Idle; }, 30);
+			string exit = "zone Exit" + (Array.IndexOf(s.Me.NowArea.GetAdjoin(), next) + 1);
+			s.Command(exit);
+			int still = 0;
+			s.Until(() => {
+				// stopped short of the exit for three seconds (a talk on the way): into the exit again, as a player would
+				still = !Session.Dismiss() && s.Me.IsStanding && Session.InTown && !WorldData.IsPauseWorld && Session.Idle ? still + 1 : 0;
+				if (still > 90 && WorldData.LoadCurrentAreaName != next) {
+					s.Command(exit);
+					still = 0;
+				}
+				return WorldData.LoadCurrentAreaName == next && Session.InTown && Session.Idle;
+			}, 30);
 		}
 	}
 
