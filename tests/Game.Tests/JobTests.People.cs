@@ -326,10 +326,13 @@ static class PeopleSteps {
 	}
 
 	/// <summary>Goes where they are (through the doors), walks up to them and opens a talk. Whoever speaks first on the
-	/// way is answered with the last line offered (a polite no); while they sleep, the world runs on.</summary>
+	/// way is answered with the last line offered (a polite no); someone else nearer, a moment later when people have
+	/// moved (after ten tries, a koku later); while they sleep, the world runs on. A failure names each try's time,
+	/// area, action and talk.</summary>
 	public static TalkPanel Open(Session s, HumanData you) {
 		HumanData me = WorldData.PlayerData;
-		for (int tries = 0; tries < 10; tries++) {
+		string seen = "";
+		for (int tries = 0; tries < 20; tries++) {
 			if (!WorldData.LoadCurrentAreaName.IsEqual(you.NowArea)) {
 				me.ChangeCurrentArea(you.NowArea, true);
 				s.UntilTown();
@@ -339,12 +342,18 @@ static class PeopleSteps {
 			if (Session.Panel<TalkPanel>() == null) { s.Command("call PlayerNamePlateCell TalkButtonClick"); }
 			TalkPanel talk = Session.Panel<TalkPanel>();
 			if (talk != null && talk.RightAnimalId == me.ManId && talk.LeftAnimalId == you.ManId) { return talk; }
+			seen += "\n" + WorldData.SaveData.Today.Value + " " + you.NowArea + " " + you.ViewAction
+				+ " talk " + (talk == null ? "-" : talk.RightAnimalId + ">" + talk.LeftAnimalId) + " top " + Session.Panel<AbstractPanel>()?.GetType().Name;
 			if (talk != null) { Close(s, true); }
-			// asleep, or someone else nearer: the next koku, once they are awake
-			int next = WorldData.SaveData.Today.Value + 1;
-			Until(s, () => WorldData.SaveData.Today.Value >= next && you.ViewAction != ActionData.ActionCode.Sleep, 120);
+			if (you.ViewAction == ActionData.ActionCode.Sleep || tries >= 10) {
+				int next = WorldData.SaveData.Today.Value + 1;
+				Until(s, () => WorldData.SaveData.Today.Value >= next && you.ViewAction != ActionData.ActionCode.Sleep, 120);
+			} else {
+				float moment = Time.time + 3;
+				Until(s, () => Time.time >= moment);
+			}
 		}
-		Assert.Fail("no talk with " + you.FullName);
+		Assert.Fail("no talk with " + you.FullName + " (me " + me.ManId + ", " + you.ManId + ")" + seen);
 		return null;
 	}
 

@@ -242,12 +242,23 @@ static class Town {
 		}
 	}
 
-	/// <summary>Walks into the nearest zone of the tag and, standing in it, taps its action on the name plate.</summary>
+	/// <summary>Walks into the nearest zone of the tag and, standing in it, taps its action on the name plate; whoever
+	/// comes to talk on the way is answered, and the player walks on into the zone.</summary>
 	public static void Use(Session s, string tag) {
 		Quiet(s);
 		s.Command("zone " + tag);
 		WorldData.Tag zone = Enum.Parse<WorldData.Tag>(tag);
-		s.Until(() => s.Me.ViewObject.IsStayZoneTag(zone) && s.Me.IsStanding && !s.Me.IsWorkingMotion);
+		int still = 0;
+		s.Until(() => {
+			if (Session.Dismiss()) { still = 0; return false; }
+			if (s.Me.ViewObject.IsStayZoneTag(zone) && s.Me.IsStanding && !s.Me.IsWorkingMotion) { return true; }
+			still = s.Me.IsStanding && !WorldData.IsPauseWorld && Session.Idle ? still + 1 : 0;
+			if (still > 90) {
+				s.Command("zone " + tag);
+				still = 0;
+			}
+			return false;
+		});
 		s.Command("call PlayerNamePlateCell ZoneActionButton1Click");
 	}
 
