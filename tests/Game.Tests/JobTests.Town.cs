@@ -227,39 +227,34 @@ static class Town {
 		for (AreaName a = to; a != s.Me.NowArea; a = came[a]) { path.Push(a); }
 		foreach (AreaName next in path) {
 			Quiet(s);
-			string exit = "zone Exit" + (Array.IndexOf(s.Me.NowArea.GetAdjoin(), next) + 1);
-			s.Command(exit);
-			int still = 0;
-			s.Until(() => {
-				// stopped short of the exit for three seconds (a talk on the way): into the exit again, as a player would
-				still = !Session.Dismiss() && s.Me.IsStanding && Session.InTown && !WorldData.IsPauseWorld && Session.Idle ? still + 1 : 0;
-				if (still > 90 && WorldData.LoadCurrentAreaName != next) {
-					s.Command(exit);
-					still = 0;
-				}
-				return WorldData.LoadCurrentAreaName == next && Session.InTown && Session.Idle;
-			}, 30);
+			walk(s, "zone Exit" + (Array.IndexOf(s.Me.NowArea.GetAdjoin(), next) + 1),
+				() => WorldData.LoadCurrentAreaName == next && Session.InTown && Session.Idle, 30);
 		}
 	}
 
-	/// <summary>Walks into the nearest zone of the tag and, standing in it, taps its action on the name plate; whoever
-	/// comes to talk on the way is answered, and the player walks on into the zone.</summary>
+	/// <summary>Walks into the nearest zone of the tag and, standing in it, taps its action on the name plate.</summary>
 	public static void Use(Session s, string tag) {
 		Quiet(s);
-		s.Command("zone " + tag);
 		WorldData.Tag zone = Enum.Parse<WorldData.Tag>(tag);
+		walk(s, "zone " + tag, () => s.Me.ViewObject.IsStayZoneTag(zone) && s.Me.IsStanding && !s.Me.IsWorkingMotion, 20);
+		s.Command("call PlayerNamePlateCell ZoneActionButton1Click");
+	}
+
+	/// <summary>Walks (the Player's zone command) until there, answering whoever comes to talk on the way; stopped short
+	/// for three seconds after a talk, walks on again, as a player would.</summary>
+	static void walk(Session s, string command, Func<bool> there, double seconds) {
+		s.Command(command);
 		int still = 0;
 		s.Until(() => {
 			if (Session.Dismiss()) { still = 0; return false; }
-			if (s.Me.ViewObject.IsStayZoneTag(zone) && s.Me.IsStanding && !s.Me.IsWorkingMotion) { return true; }
-			still = s.Me.IsStanding && !WorldData.IsPauseWorld && Session.Idle ? still + 1 : 0;
+			if (there()) { return true; }
+			still = s.Me.IsStanding && Session.InTown && !WorldData.IsPauseWorld && Session.Idle ? still + 1 : 0;
 			if (still > 90) {
-				s.Command("zone " + tag);
+				s.Command(command);
 				still = 0;
 			}
 			return false;
-		});
-		s.Command("call PlayerNamePlateCell ZoneActionButton1Click");
+		}, seconds);
 	}
 
 	/// <summary>The main screen's skip button, and the fade until the player walks again.</summary>
