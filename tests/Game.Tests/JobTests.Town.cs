@@ -232,11 +232,13 @@ static class Town {
 		}
 	}
 
-	/// <summary>Walks into the nearest zone of the tag and, standing in it, taps its action on the name plate.</summary>
+	/// <summary>Walks into the nearest zone of the tag and, standing in it with the name plate's buttons on (no request
+	/// in flight, the world not paused), taps its action.</summary>
 	public static void Use(Session s, string tag) {
 		Quiet(s);
 		WorldData.Tag zone = Enum.Parse<WorldData.Tag>(tag);
-		walk(s, "zone " + tag, () => s.Me.ViewObject.IsStayZoneTag(zone) && s.Me.IsStanding && !s.Me.IsWorkingMotion, 20);
+		walk(s, "zone " + tag, () => s.Me.ViewObject.IsStayZoneTag(zone) && s.Me.IsStanding && !s.Me.IsWorkingMotion
+			&& Session.Idle && !WorldData.IsPauseWorld, 20);
 		s.Command("call PlayerNamePlateCell ZoneActionButton1Click");
 	}
 
