@@ -179,6 +179,7 @@ public partial class JobTests {
 		Assert.Equal((code, s.Me.FamilyName), ((string)migrant["migrant_code"], (string)migrant["name_family"]));
 		closeAll(s);
 		// the account's issued codes, listed from the server
+		Town.Quiet(s);
 		s.Command("call AreaMainPanel MigrantCharacterListButtonClick");
 		s.Settle();
 		Assert.Contains(s.Me.FullName, s.Command("show").Split("[MigrantCharacterListPanel]")[1]);
@@ -187,6 +188,7 @@ public partial class JobTests {
 
 		// the code entered in the kingdom brings the character in as a traveler, to a free tavern room
 		int people = WorldData.Companys.DictHumans.Count;
+		Town.Quiet(s);
 		s.Command("call AreaMainPanel MigrantPasswordInputButtonClick");
 		s.Command("input MigrantPasswordInputPanel PasswordInputField " + code);
 		s.Command("call MigrantPasswordInputPanel DecisionButtonClick");
@@ -413,6 +415,7 @@ public partial class JobTests {
 		Assert.Equal(("30", 0, GameSystem.ServerSaveCondition.AddPointEnd), (sent(), GameSystem.Instance.LoadLocalEventPoint(), GameSystem.Instance.GetServerSaveCondition()));
 
 		// the event's ranking lists the player with them
+		Town.Quiet(s);
 		s.Command("call AreaMainPanel LimitedEventButtonClick");
 		s.Command("call LimitedEventAutoMoveListPanel RankingButtonClick");
 		s.Settle();

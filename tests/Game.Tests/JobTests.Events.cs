@@ -29,6 +29,7 @@ public partial class JobTests {
 
 		// an arena ticket from the charges shop, for 10 gems (the test's own gift)
 		giveGems(s, 10, 10);
+		Town.Quiet(s);
 		s.Command("call AreaMainPanel ShopMenuButtonClick");
 		s.Command("call ShopMenuPanel ChargesShopButtonClick");
 		s.Command("call ChargesShopListCell:Arena OnClick");
@@ -39,6 +40,7 @@ public partial class JobTests {
 		s.Command("call ShopMenuPanel CloseButtonClick");
 
 		// the list's GO takes the player to the arena, whose portal offers the player's own character
+		Town.Quiet(s);
 		s.Command("call AreaMainPanel LimitedEventButtonClick");
 		s.Command("call LimitedEventAutoMoveListCell GoButtonClick");
 		s.Until(() => { Session.Dismiss(); return Session.Panel<LimitedEventPortalPanel>() != null && Session.Idle; }, 30);

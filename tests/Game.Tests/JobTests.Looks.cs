@@ -76,6 +76,7 @@ public partial class JobTests {
 		me.AddItem(2501, 1);
 		me.ChangeHairStyle(AppearanceData.HairType.HairStyle01);	// the next style needs no hair catalog
 		int hair = (int)me.HairStyle + 1, eyes = (me.Eyes + 1) % 30;
+		Town.Quiet(s);
 		s.Command("call AreaMainPanel ItemBagButtonClick");
 
 		// the uniform is put on by using it
@@ -106,6 +107,7 @@ public partial class JobTests {
 		s.Command("call ItemBagPanel CloseButtonClick");
 
 		// the profile wears the uniform; its customize button needs premium, unpaid here: the premium panel instead
+		Town.Quiet(s);	// the main panel's buttons are off while a townsman talks or a request is under way
 		s.Command("call AreaMainPanel ProfileButtonClick");
 		s.Settle();
 		Assert.Equal("Knight Uniform", Session.Panel<ProfilePanel>().CostumeInfo.NameLabel.text);

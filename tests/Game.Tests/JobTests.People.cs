@@ -75,6 +75,7 @@ public partial class JobTests {
 		s.Command("call FriendListPanel CloseButtonClick");
 
 		// the residents: everyone listed; a resident's card, and the full profile from it needs premium (unpaid here)
+		Town.Quiet(s);
 		s.Command("call AreaMainPanel HumanListButtonClick");
 		HumanListPanel people = Session.Panel<HumanListPanel>();
 		Assert.Equal(WorldData.GetHumans().Count, people.GetComponentsInChildren<HumanListCell>().Length);
@@ -152,6 +153,7 @@ public partial class JobTests {
 
 		// a new name: the naming brush in hand, a talk with the baby
 		me.AddItem(4403, 1);
+		Town.Quiet(s);
 		s.Command("call AreaMainPanel ItemBagButtonClick");
 		ItemListCell brush = Session.Panel<ItemBagPanel>().GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 4403);
 		PeopleSteps.Tap(s, brush);

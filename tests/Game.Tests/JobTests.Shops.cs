@@ -74,6 +74,7 @@ public partial class JobTests {
 		s.Command("call ChargesShopListPanel CloseButtonClick");
 
 		// the special shop of the shop menu sells for gems: with none, nothing can be bought
+		Town.Quiet(s);
 		s.Command("call AreaMainPanel ShopMenuButtonClick");
 		s.Command("call ShopMenuPanel ChargesShopButtonClick");
 		shop = Session.Panel<ChargesShopListPanel>();
@@ -107,6 +108,7 @@ public partial class JobTests {
 		s.Command("call TradeShopListPanel CloseButtonClick");
 
 		// the amber gacha of the shop menu: a tonic for 10, too many for the 5 left
+		Town.Quiet(s);
 		s.Command("call AreaMainPanel ShopMenuButtonClick");
 		s.Command("call ShopMenuPanel TradeAmberShop1ButtonClick");
 		Assert.Contains("Amber exchange", s.Command("show"));
