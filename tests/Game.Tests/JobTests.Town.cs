@@ -30,11 +30,9 @@ public partial class JobTests {
 		s.Until(() => { Session.Dismiss(); return WorldData.LoadCurrentAreaName == manor && Session.InTown; });
 
 		// up the stairs to the upper floor, then down to a chair to sit
-		Town.Use(s, "StairUp");
-		s.Until(() => { Session.Dismiss(); return s.Me.ViewObject.transform.position.y > 3.5f; });
+		Town.Use(s, "StairUp", () => s.Me.ViewObject.transform.position.y > 3.5f);
 		Assert.True(WorldData.Achievement.IsCompleted(AchievementData.Kind.FirstStair));
-		Town.Use(s, "Chair");
-		s.Until(() => { Session.Dismiss(); return s.Me.IsSitting; });
+		Town.Use(s, "Chair", () => s.Me.IsSitting);
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 
@@ -240,6 +238,20 @@ static class Town {
 		walk(s, "zone " + tag, () => s.Me.ViewObject.IsStayZoneTag(zone) && s.Me.IsStanding && !s.Me.IsWorkingMotion
 			&& Session.Idle && !WorldData.IsPauseWorld, 20);
 		s.Command("call PlayerNamePlateCell ZoneActionButton1Click");
+	}
+
+	/// <summary>Uses the zone until done; a talk that stops the player on the way (up the stairs) leaves them standing,
+	/// and after three seconds they use it again, at most three times.</summary>
+	public static void Use(Session s, string tag, Func<bool> done) {
+		for (int tries = 1; !done(); tries++) {
+			Use(s, tag);
+			int still = 0;
+			s.Until(() => {
+				if (Session.Dismiss()) { still = 0; return false; }
+				still = s.Me.IsStanding && !WorldData.IsPauseWorld ? still + 1 : 0;
+				return done() || still > 90 && tries < 3;
+			});
+		}
 	}
 
 	/// <summary>Walks (the Player's zone command) until there, answering whoever comes to talk on the way; stopped short
