@@ -225,8 +225,8 @@ static class Town {
 		for (AreaName a = to; a != s.Me.NowArea; a = came[a]) { path.Push(a); }
 		foreach (AreaName next in path) {
 			Quiet(s);
-			walk(s, "zone Exit" + (Array.IndexOf(s.Me.NowArea.GetAdjoin(), next) + 1),
-				() => WorldData.LoadCurrentAreaName == next && Session.InTown && Session.Idle, 30);
+			string exit = "zone Exit" + (Array.IndexOf(s.Me.NowArea.GetAdjoin(), next) + 1);
+			walk(s, () => s.Command(exit), () => WorldData.LoadCurrentAreaName == next && Session.InTown && Session.Idle, 30);
 		}
 	}
 
@@ -235,36 +235,28 @@ static class Town {
 	public static void Use(Session s, string tag) {
 		Quiet(s);
 		WorldData.Tag zone = Enum.Parse<WorldData.Tag>(tag);
-		walk(s, "zone " + tag, () => s.Me.ViewObject.IsStayZoneTag(zone) && s.Me.IsStanding && !s.Me.IsWorkingMotion
+		walk(s, () => s.Command("zone " + tag), () => s.Me.ViewObject.IsStayZoneTag(zone) && s.Me.IsStanding && !s.Me.IsWorkingMotion
 			&& Session.Idle && !WorldData.IsPauseWorld, 20);
 		s.Command("call PlayerNamePlateCell ZoneActionButton1Click");
 	}
 
 	/// <summary>Uses the zone until done; a talk that stops the player on the way (up the stairs) leaves them standing,
-	/// and after three seconds they use it again, at most three times.</summary>
+	/// and they use it again.</summary>
 	public static void Use(Session s, string tag, Func<bool> done) {
-		for (int tries = 1; !done(); tries++) {
-			Use(s, tag);
-			int still = 0;
-			s.Until(() => {
-				if (Session.Dismiss()) { still = 0; return false; }
-				still = s.Me.IsStanding && !WorldData.IsPauseWorld ? still + 1 : 0;
-				return done() || still > 90 && tries < 3;
-			});
-		}
+		walk(s, () => Use(s, tag), done, 60);
 	}
 
-	/// <summary>Walks (the Player's zone command) until there, answering whoever comes to talk on the way; stopped short
-	/// for three seconds after a talk, walks on again, as a player would.</summary>
-	static void walk(Session s, string command, Func<bool> there, double seconds) {
-		s.Command(command);
+	/// <summary>Goes (the Player's zone command, or a zone used) until there, answering whoever comes to talk on the way;
+	/// stopped short for three seconds after a talk, goes on again, as a player would.</summary>
+	static void walk(Session s, Action go, Func<bool> there, double seconds) {
+		go();
 		int still = 0;
 		s.Until(() => {
 			if (Session.Dismiss()) { still = 0; return false; }
 			if (there()) { return true; }
 			still = s.Me.IsStanding && Session.InTown && !WorldData.IsPauseWorld && Session.Idle ? still + 1 : 0;
 			if (still > 90) {
-				s.Command(command);
+				go();
 				still = 0;
 			}
 			return false;
