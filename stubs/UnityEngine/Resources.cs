@@ -90,7 +90,7 @@ namespace UnityEngine {
 		/// ("/Part/Sub": that part's component of the field's type, added if missing), "Script.Method" for a handler
 		/// (NGUI's EventDelegate: that method of the nearest such script on the part or above it), and for an array
 		/// (or list) of components an array of objects, each making a child (named after the field and its index) with
-		/// that component and its members. "trigger" adds a trigger BoxCollider of that size. "children": {"path/to/part":
+		/// that component and its members (of GameObjects, each a child). "trigger" adds a trigger BoxCollider of that size. "children": {"path/to/part":
 		/// {"Type": {members}, ...}, ...} adds components to a part below the root (as a cell template's own cell
 		/// script), or sets the members of one that the part already holds. "inactive": ["path/to/part", ...] saves those
 		/// parts inactive (a panel's later steps). Whatever is not stated is synthesised as for any prefab.
@@ -159,7 +159,7 @@ namespace UnityEngine {
 				for (int i = 0; i < items.Length; i++) {
 					a.SetValue(typeof(Component).IsAssignableFrom(et)
 						? AddFilled(NewPart(owner.tr, name + i), et, 1, made => setMembers(made, items[i]))
-						: value(items[i], et, owner, name + i), i);
+						: et == typeof(GameObject) ? NewPart(owner.tr, name + i) : value(items[i], et, owner, name + i), i);
 				}
 				return a;
 			}

@@ -31,6 +31,8 @@ public partial class JobTests {
 		s.Command("wait 0.5");
 		Assert.True(Session.Panel<AreaMainPanel>().PlayerNamePlate.NamePlate.activeSelf);
 		Assert.DoesNotContain(npcPlates(), p => p.NamePlate.activeSelf);
+		string town = s.Command("show");
+		Assert.DoesNotContain(npcPlates(), p => town.Contains(p.Data.PlateName));
 
 		// the guest names the account and sets a password (the confirmation must match)
 		s.Command("call AreaMainPanel ConfigButtonClick");

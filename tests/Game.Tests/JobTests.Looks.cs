@@ -133,7 +133,7 @@ public class LooksRules {
 		s.Command("call HairChangePanel HairStyleUpButtonClick");
 		// no catalog: refused, nothing used
 		Assert.Contains("You have no Hair Catalog", s.Command("call HairChangePanel DecisionButtonClick"));
-		s.Command("call AlertPanel Button1Click");
+		s.Command("press AlertPanel/Buttons0");
 		Assert.Equal((AppearanceData.HairType.HairStyle08, 1), (me.HairStyle, me.CountItem(2500)));
 		// with one: asked, then the style set, the catalog and the scissors used up
 		me.AddItem(2502, 1);

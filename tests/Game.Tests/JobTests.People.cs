@@ -79,9 +79,14 @@ public partial class JobTests {
 		s.Command("call AreaMainPanel HumanListButtonClick");
 		HumanListPanel people = Session.Panel<HumanListPanel>();
 		Assert.Equal(WorldData.GetHumans().Count, people.GetComponentsInChildren<HumanListCell>().Length);
+		// picked from the type pull-down: the single women only
+		s.Command("input HumanListPanel TypePullDown " + SystemText.Unmarried.GetText() + SystemText.AdultFemale.GetText());
+		HumanData[] shown = people.GetComponentsInChildren<HumanListCell>().Select(c => c.Human).ToArray();
+		Assert.NotEmpty(shown);
+		Assert.All(shown, h => Assert.True(h.IsFemale && h.IsSingle));
 		HumanListCell first = people.GetComponentsInChildren<HumanListCell>().First();
 		Assert.Contains(first.Human.FullName, PeopleSteps.Tap(s, first));
-		Assert.Contains("[PremiumPanel]", s.Command("call FamilyTreeProfilePanel ProfileButtonClick"));
+		Assert.Contains("[PremiumPanel]", s.Command("press FamilyTreeProfilePanel/ProfileButton"));
 		Assert.Null(Session.Panel<ProfilePanel>());
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
@@ -341,7 +346,8 @@ static class PeopleSteps {
 			}
 			Until(s, () => shown(you) && !WorldData.IsPauseWorld && Session.Panel<AbstractPanel>() is AreaMainPanel, 30);
 			Assert.DoesNotContain("nobody named", s.Command("walk " + you.FullName));
-			if (Session.Panel<TalkPanel>() == null) { s.Command("call PlayerNamePlateCell TalkButtonClick"); }
+			UIButton talkButton = AreaRoot.FindAreaRoot().PlayerNamePlate.NearActionButtons[(int)PlayerNamePlateCell.NearActionType.Talk];
+			if (Session.Panel<TalkPanel>() == null) { s.Command("press PlayerNamePlateCell/" + talkButton.name); }
 			TalkPanel talk = Session.Panel<TalkPanel>();
 			if (talk != null && talk.RightAnimalId == me.ManId && talk.LeftAnimalId == you.ManId) { return talk; }
 			seen += "\n" + WorldData.SaveData.Today.Value + " " + you.NowArea + " " + you.ViewAction

@@ -20,17 +20,22 @@ public partial class JobTests {
 		s.Command("call AreaMainPanel ItemBagButtonClick");
 		ItemBagPanel bag = Session.Panel<ItemBagPanel>();
 		Assert.DoesNotContain(5100u, bagIds(bag));
+		// the type pull-down shows the food only, then all again
+		s.Command("input ItemBagPanel TypePullDown " + ItemSortFlags.Food.GetLabelText());
+		Assert.Contains(1600u, bagIds(bag));
+		Assert.DoesNotContain(2600u, bagIds(bag));
+		s.Command("input ItemBagPanel TypePullDown " + ItemSortFlags.All.GetLabelText());
 
 		// hold the perfume and use it: one is used up (a row is named by its list: the worn list has rows of the same names)
 		s.Command("call ItemBagPanel/" + bagCell(bag, 2600).name + " OnClick");
 		Assert.Equal(2600u, me.HandItemId);
-		s.Command("call ItemBagPanel HandItemUseButtonClick");
+		s.Command("press ItemBagPanel/UseButton");
 		Assert.Equal(1, me.CountItem(2600));
 
 		// hold the candy and put it down at the player's feet
 		s.Command("call ItemBagPanel/" + bagCell(bag, 1600).name + " OnClick");
 		Assert.Equal(1600u, me.HandItemId);
-		s.Command("call HandItemDrawer PutButtonClick");
+		s.Command("press ItemBagPanel/PutButton");
 		until(s, () => me.CountItem(1600) == 1);
 		Assert.Contains(WorldData.DropData.ListNormal(WorldData.LoadCurrentAreaName), d => d.ItemId == 1600 && d.Owner == me.ManId);
 
@@ -40,7 +45,7 @@ public partial class JobTests {
 		Assert.Equal(2402u, me.GetCurrentAccessory(AccessoryType.Head));
 		EquipItemListPanel worn = bag.EquipItemPanel;
 		s.Command("call EquipItemPanel/" + worn.GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 2402).name + " OnClick");
-		s.Command("call ItemBagPanel EquipItemRemoveButtonClick");
+		s.Command("press ItemBagPanel/EquipItemRemoveButton");
 		Assert.Equal(0u, me.GetCurrentAccessory(AccessoryType.Head));
 		Assert.DoesNotContain(2402u, worn.GetComponentsInChildren<ItemListCell>().Select(c => c.Item.Id));
 

@@ -18,7 +18,7 @@ public partial class JobTests {
 	/// <summary>Walks into the nearest zone of the tag and presses its first action button; answers what the screen shows then.</summary>
 	static string useZone(Session s, string tag) {
 		s.Command("zone " + tag);
-		return s.Command("call PlayerNamePlateCell ZoneActionButton1Click");
+		return s.Command("press PlayerNamePlateCell/0");
 	}
 
 	/// <summary>An open panel's labels and buttons as the Player shows them (empty if it is not open).</summary>
@@ -92,6 +92,11 @@ public partial class JobTests {
 		Assert.Equal("Year 21, Day 3", posted.DateStr);
 		Assert.DoesNotContain(posted.DateStr, before);
 		Assert.Contains(posted.TitleStr + "\n  " + posted.OptionStr + "\n  Year 21, Day 3\n  " + posted.PolicyStr, board);
+		// the members of the assembly on the board; one tapped: their profile
+		Assert.All(WorldData.Companys.Leaders.Members, m => Assert.Contains(m.AutoNameLong, board));
+		HumanData member = WorldData.Companys.Leaders.Members[0];
+		Assert.Contains("[ProfilePanel]", s.Command("press ParliamentaryPanel/MemberObjects0/Button"));
+		Assert.Contains(member.FullName, panel(s, "ProfilePanel"));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 
@@ -200,8 +205,10 @@ public partial class JobTests {
 		Assert.Contains("Long ago a traveler founded this kingdom.", s.Command("call cell_0 OnClick"));
 		s.Command("call BookDetailsPanel CloseButtonClick");
 		s.Command("call BookChapterListPanel CloseButtonClick");
-		// the encyclopedia
+		// the encyclopedia, filtered by type as the player picks it
 		Assert.Contains("Herb", s.Command("call cell_1 OnClick"));
+		Assert.DoesNotContain("Herb", s.Command("input ItemDictionaryPanel TypePullDown " + SystemText.DictionaryTypeFish.GetText()));
+		Assert.Contains("Herb", s.Command("input ItemDictionaryPanel TypePullDown " + SystemText.DictionaryTypePlant.GetText()));
 		s.Command("call ItemDictionaryPanel CloseButtonClick");
 		Assert.Contains(s.ServerUsers.All().Single().Read(User.GetName(User.Type.Dict)).Values, r => ((Dictionary<string, object>)r)["item_id"].ToString() == "400");
 		// the chronicle of the kingdom
