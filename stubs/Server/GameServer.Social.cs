@@ -21,8 +21,7 @@ public partial class GameServer
 	{
 		string eventId = get(p, "event_id") ?? "0";
 		Dictionary<string, object> ranks = user.Read("rank");
-		Dictionary<string, object> mine = ranks.ContainsKey(eventId) ? (Dictionary<string, object>)ranks[eventId]
-			: new Dictionary<string, object> { { "point", "0" }, { "received", "0" } };
+		Dictionary<string, object> mine = eventRank(ranks, eventId);
 		uint add;
 		if (get(p, "rename") != null)
 		{
@@ -77,6 +76,13 @@ public partial class GameServer
 			{ "enableAdd", isHeld(eventId) ? "enable" : "disable" },
 			{ "receive", canReceive(eventId, mine) ? "enable" : "disable" },
 		};
+	}
+
+	/// <summary>The user's record of the event in rank.json, a new one (no point) if none.</summary>
+	static Dictionary<string, object> eventRank(Dictionary<string, object> ranks, string eventId)
+	{
+		return ranks.ContainsKey(eventId) ? (Dictionary<string, object>)ranks[eventId]
+			: new Dictionary<string, object> { { "point", "0" }, { "received", "0" } };
 	}
 
 	bool canReceive(string eventId, Dictionary<string, object> mine)
@@ -242,7 +248,8 @@ public partial class GameServer
 	/// the whole record is answered, with the run's status for the event asked about: entry makes
 	/// it Entry with no battles; pay (from Entry) draws an opponent from the other users' entries
 	/// for the event and makes it Start with that copy as enemy (nobody else entered: it stays
-	/// Entry); win counts a battle and makes it Next; next goes back to Entry; lose and abort end
+	/// Entry); win counts a battle, and a point in the event's ranking (rank.php; the client sends
+	/// the arena's points nowhere else), and makes it Next; next goes back to Entry; lose and abort end
 	/// the run (Unknown). The enemy is answered only while a battle is on. An event that is not in its holding period
 	/// (by the master table) is over: Wait, and no command acts.
 	/// </summary>
@@ -276,6 +283,11 @@ public partial class GameServer
 		{
 			status = "Next";
 			arena["battles"] = (int.Parse((string)arena["battles"]) + 1).ToString();
+			Dictionary<string, object> ranks = user.Read("rank");
+			Dictionary<string, object> mine = eventRank(ranks, eventId);
+			mine["point"] = (uint.Parse((string)mine["point"]) + 1).ToString();
+			ranks[eventId] = mine;
+			user.Write("rank", ranks);
 		}
 		else if (cmd == "next" && status == "Next")
 		{
