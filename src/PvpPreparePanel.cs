@@ -11,6 +11,10 @@ public class PvpPreparePanel : AbstractPanel
 	public UILabel ComplimentaryLabel;
 	public UILabel PreferentialLabel;
 	public UILabel ExperienceLabel;
+	public UIButton TicketButton;
+	public UIButton ComplimentaryButton;
+	public UIButton PreferentialButton;
+	public UIButton ExperienceButton;
 	/// <summary>
 	/// 勝ち抜いた数
 	/// </summary>
@@ -32,6 +36,10 @@ public class PvpPreparePanel : AbstractPanel
 		setCount(PreferentialLabel, UserArenaData.CountPreferential);
 		setCount(ExperienceLabel, UserArenaData.CountExperience);
 		setCount(BattleCountLabel, arenaData.CountBattles);
+		NGUIUtility.UIButtonSetEnabled(TicketButton, UserArenaData.CountTickets > 0);
+		NGUIUtility.UIButtonSetEnabled(ComplimentaryButton, UserArenaData.CountComplimentary > 0);
+		NGUIUtility.UIButtonSetEnabled(PreferentialButton, UserArenaData.CountPreferential > 0);
+		NGUIUtility.UIButtonSetEnabled(ExperienceButton, UserArenaData.CountExperience > 0);
 	}
 
 	private static void setCount(UILabel label, int count)

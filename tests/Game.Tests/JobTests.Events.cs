@@ -1,5 +1,5 @@
-// The limited-time events (J35): the event's ranking, the PvP arena (a ticket bought, entry, a paid battle, the result), the
-// event stage (premium only).
+// The limited-time events (J35): the event's ranking, the PvP arena (a ticket bought, entry, a paid battle, the result, the
+// win in the ranking), the event stage (premium only).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -62,13 +62,14 @@ public partial class JobTests {
 		var rival = (Dictionary<string, object>)MiniJSON.Json.Deserialize((string)arena["player"]);
 		(rival["user_id"], rival["name_first"], rival["speed"], rival["stamina"], rival["spirit"]) = (other.Id, "Rival", "1", "1", "1");
 		other.Write("arena", new Dictionary<string, object> { { "event_id", cup }, { "player", MiniJSON.Json.Serialize(rival) } });
-		s.Command("call PvpPreparePanel TicketButtonClick");
+		s.Command("press TicketButton");
 		PeopleSteps.Until(s, () => Session.Panel<BattlePanel>() != null);
 		Assert.Equal(0, UserArenaData.CountTickets);
 		Assert.Equal("Rival", AreaController.Instance.CurrentBattleData.EnemyMembers.Single().Data.Name);
 		fight(s, () => Session.Panel<BattlePanel>() == null || Session.Panel<EventPanel>() != null);
 		PeopleSteps.Until(s, () => Session.Panel<PvpPreparePanel>() != null);
 		Assert.Equal("1", Session.Panel<PvpPreparePanel>().BattleCountLabel.text);
+		Assert.Contains("\"TicketButton\" is off", s.Command("press TicketButton"));
 		arena = user.Read("arena");
 		Assert.Equal(("Entry", "1"), (arena["status"], arena["battles"]));
 
@@ -78,6 +79,15 @@ public partial class JobTests {
 		s.Until(() => Session.InTown && Session.Idle && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "area_outsidearena", 30);
 		arena = user.Read("arena");
 		Assert.Equal(("abort", "Unknown"), (arena["pvp_cmd"], arena["status"]));
+
+		// the win is the player's point in the cup's ranking
+		Town.Quiet(s);
+		s.Command("call AreaMainPanel LimitedEventButtonClick");
+		s.Command("call LimitedEventAutoMoveListPanel RankingButtonClick");
+		s.Settle();
+		Assert.Contains("1 pt", s.Command("show"));
+		s.Command("call LimitedEventRankingListPanel CloseButtonClick");
+		s.Command("call LimitedEventAutoMoveListPanel CloseButtonClick");
 
 		// on foot to the huge rock (striker village, mountain path): its exit to the ruins lets nobody through without premium
 		walk(s, 7, 3, 2);
