@@ -1,5 +1,5 @@
 // Part of the game server stand-in (see GameServer.cs): the paid goods of a user's record: the gem balance, the
-// articles paid with gems that are still held, the premium end and the day's ad views. Nothing here adds gems or
+// articles paid with gems (or sent in a letter) still held, the premium end and the day's ad views. Nothing here adds gems or
 // premium by itself: the balance changes only by a spend, premium only by a held ticket.
 using System;
 using System.Collections.Generic;
@@ -47,7 +47,26 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// premium_ticket, premium_count: uses that many of the user's held tickets; each adds its master_premium term
+	/// The item that letters in the user's gift box deliver becomes held (their count moves to held.json): the client
+	/// uses a premium ticket as it takes it from the letter, before it reports the letter read (mail.php).
+	/// </summary>
+	static void holdMailed(ServerUser user, Dictionary<string, object> held, string id)
+	{
+		Dictionary<string, object> box = user.Read("mail");
+		foreach (Dictionary<string, object> letter in box.Values)
+		{
+			if ((string)letter["kind"] == "Item" && (string)letter["item_id"] == id)
+			{
+				held[id] = (heldCount(held, id) + int.Parse((string)letter["item_count"])).ToString();
+				letter["item_count"] = "0";
+			}
+		}
+		user.Write("mail", box);
+		user.Write("held", held);
+	}
+
+	/// <summary>
+	/// premium_ticket, premium_count: uses that many of the user's held tickets (bought, or sent in a letter); each adds its master_premium term
 	/// (add_hour, while the record is active) to the premium end ("premium"), counted from now if it has passed. The
 	/// answer carries the session pair and the end, as the client reads it.
 	/// </summary>
@@ -55,6 +74,7 @@ public partial class GameServer
 	{
 		string ticket = get(p, "premium_ticket") ?? "";
 		Dictionary<string, object> held = user.Read("held");
+		holdMailed(user, held, ticket);
 		Dictionary<string, object> term = premiumTerm(ticket);
 		int count;
 		if (term == null || !int.TryParse(get(p, "premium_count"), out count) || count <= 0 || count > heldCount(held, ticket))
