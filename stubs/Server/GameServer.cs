@@ -3,7 +3,7 @@
 // JSON, encrypted with the game's own Cipher) and answers "." + Cipher("response[JSON]=" + JSON),
 // the JSON being {"info": {...}, "result": {...}} with every value a string. Accounts, world saves
 // and the user tables are kept per user in files under its data folder; master tables come from
-// data/master. Premium and gems are never granted. Asset bundles (GET under AssetBundle/, the
+// data/master. Gems are never granted; premium only for a held ticket (bought with gems or sent in a letter). Asset bundles (GET under AssetBundle/, the
 // manifest included) are answered blank: the art is not part of the project, and the engine
 // stand-in reads a downloaded bundle as a placeholder.
 //
