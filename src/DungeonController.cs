@@ -90,6 +90,9 @@ public class DungeonController : AbstractController
 		}
 		root.AddMainPanel();
 
+		// An auto-move ends here: a player still on the way is not manual, and the world would move them on as it moves
+		// the NPCs waiting at the entrance (out of the dungeon, taking the view with them).
+		playerData.ResetAction();
 		addPlayer();
 		addPartyMembers();
 	}
