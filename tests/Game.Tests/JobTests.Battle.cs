@@ -6,19 +6,6 @@ using UnityEngine;
 using Xunit;
 
 public partial class JobTests {
-	/// <summary>Walks out through each exit in turn (zone ExitN), waiting each time for the next area (a town's walk, or a
-	/// dungeon's party making) to begin.</summary>
-	static void walk(Session s, params int[] exits) {
-		foreach (int exit in exits) {
-			AreaName from = WorldData.LoadCurrentAreaName;
-			s.Command("zone Exit" + exit);
-			s.Until(() => {
-				Session.Dismiss();
-				return WorldData.LoadCurrentAreaName != from && Session.Idle && (Session.InTown || Session.Panel<DungeonMainPanel>() != null);
-			}, 30);
-		}
-	}
-
 	/// <summary>The player's Slash skills set in their slots from the profile's skill set, the Slash panel's auto equip.</summary>
 	static void equipSlashSkills(Session s) {
 		Town.Quiet(s);
@@ -52,8 +39,8 @@ public partial class JobTests {
 		equipSlashSkills(s);
 		Assert.Equal(1u, s.Me.GetActiveSkill(SkillSlot.Skill_1).SkillId);
 
-		// harbour, market street, fountain park, gate park, arena square, striker village, mountain path, shallow cave
-		walk(s, 1, 2, 3, 2, 7, 3, 4);
+		// from the harbour over the mountain path to the shallow cave
+		Town.WalkTo(s, AreaName.area_cave1);
 		Assert.Equal(AreaName.area_cave1, WorldData.LoadCurrentAreaName);
 		// mining there draws an encounter: the cave's monsters
 		s.Command("zone Mine");
@@ -106,8 +93,8 @@ public partial class JobTests {
 		equipSlashSkills(s);
 		s.Me.AddMoney(200);   // the player's savings
 		int money = s.Me.Money;
-		// harbour, market street, fountain park, gate park, river, stone bridge, north forest, the cave dungeon
-		walk(s, 1, 2, 3, 4, 2, 2, 3);
+		// from the harbour through the north forest to the cave dungeon
+		Town.WalkTo(s, AreaName.dungeon_1);
 		Assert.Equal(AreaName.dungeon_1, WorldData.LoadCurrentAreaName);
 
 		// the party: nobody to invite yet (no family, no good friends), so the player alone; the formation, then off

@@ -80,7 +80,7 @@ public partial class JobTests {
 		Assert.Equal(("abort", "Unknown"), (arena["pvp_cmd"], arena["status"]));
 
 		// on foot to the huge rock (striker village, mountain path): its exit to the ruins lets nobody through without premium
-		walk(s, 7, 3, 2);
+		Town.WalkTo(s, AreaName.area_hugerock);
 		Assert.Equal(AreaName.area_hugerock, WorldData.LoadCurrentAreaName);
 		s.Command("zone Exit2");
 		s.Command("wait 1");

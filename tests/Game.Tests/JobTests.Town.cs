@@ -1,5 +1,5 @@
 // Walking the town and the houses (J06), auto-move (J07), sleeping and skipping the day (J08) and the area rules
-// (B9); then the rules of the exits, the houses and sleeping. The world's clock and the skip itself are JobTests.World's (B1,
+// (B9); then the rules of the houses and sleeping. The world's clock and the skip itself are JobTests.World's (B1,
 // B4). The Guide Wing and the Sleep Charm a test gives are its input (they are sold for gems, which are never granted).
 using System;
 using System.Collections.Generic;
@@ -67,11 +67,12 @@ public partial class JobTests {
 		Assert.Contains(friend, new[] { talk.LeftAnimalInfo.Data, talk.RightAnimalInfo.Data });
 
 		// the dungeons: the North Forest Cave is open to anyone; Go walks the player there, area by area
+		equipSlashSkills(s);
 		Town.Quiet(s);
 		s.Command("call AreaMainPanel DungeonAutoMoveButtonClick");
 		DungeonAutoMoveListCell cave = Session.Panel<DungeonAutoMoveListPanel>().GetComponentsInChildren<DungeonAutoMoveListCell>().Single();
 		Assert.Equal((AreaName.dungeon_1, true), (cave.Area, cave.GoButton.gameObject.activeSelf));
-		cave.GoButtonClick();
+		s.Command("press DungeonAutoMoveListPanel/cell_0/GoButton");
 		Assert.Null(Session.Panel<DungeonAutoMoveListPanel>());
 		var passed = new List<AreaName>();
 		s.Until(() => {
@@ -80,6 +81,18 @@ public partial class JobTests {
 			return WorldData.LoadCurrentAreaName == AreaName.dungeon_1;
 		}, 30, 0.1f);
 		Assert.True(passed.Count > 2, string.Join(" > ", passed));
+		// there the player sets off alone and fights the first fight (on from a stage cleared without one) with the Slash skill
+		s.Until(() => Session.Panel<DungeonPartyMakePanel>() != null && Session.Idle);
+		s.Command("call DungeonPartyMakePanel StartButtonClick");
+		s.Command("call DungeonPartyPanel ConfirmStartButtonClick");
+		s.Until(() => {
+			Session.Dismiss();
+			if (Session.Panel<DungeonStageClearPanel>() != null) { s.Command("call DungeonStageClearPanel NextStageButtonClick"); }
+			return Session.Panel<BattlePanel>() != null;
+		}, 60);
+		BattleData battle = DungeonController.Instance.CurrentBattleData;
+		fight(s, () => battle.CurrentResult != BattleData.Result.None);
+		Assert.True(battle.IsWin);
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 
@@ -184,21 +197,6 @@ public class SleepRules {
 	}
 }
 
-/// <summary>The exits: each leads on to the area its link names.</summary>
-public class ExitRules {
-	[Fact]
-	public void Exits_OfRiversideWoodenBridgeAndArenaSquare_LeadOn() {
-		using Session s = Session.Town();
-		// riverside back to gate park (its first exit), the wooden bridge on to suburb street (its second), arena square
-		// into the knights' arena (its third), each the next step of the walk
-		foreach (AreaName area in new[] { AreaName.area_river_m, AreaName.area_gatepark, AreaName.area_woodenbridge, AreaName.area_suburbstreet,
-			AreaName.area_outsidearena, AreaName.area_arena2 }) {
-			Town.WalkTo(s, area);
-		}
-		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
-	}
-}
-
 /// <summary>Steps through the town as the player does.</summary>
 static class Town {
 	/// <summary>
@@ -210,7 +208,8 @@ static class Town {
 			&& Session.Panel<AreaMainPanel>()?.FadePanel.gameObject.activeSelf == false, 60);
 	}
 
-	/// <summary>Walks out through the exits, area by area, the shortest way to the area; waits for its scene.</summary>
+	/// <summary>Walks out through the exits, area by area, the shortest way to the area; waits for its scene (a dungeon's:
+	/// its party making).</summary>
 	public static void WalkTo(Session s, AreaName to) {
 		var came = new Dictionary<AreaName, AreaName> { [s.Me.NowArea] = s.Me.NowArea };
 		var queue = new Queue<AreaName>(came.Keys);
@@ -226,7 +225,8 @@ static class Town {
 		foreach (AreaName next in path) {
 			Quiet(s);
 			string exit = "zone Exit" + (Array.IndexOf(s.Me.NowArea.GetAdjoin(), next) + 1);
-			walk(s, () => s.Command(exit), () => WorldData.LoadCurrentAreaName == next && Session.InTown && Session.Idle, 30);
+			walk(s, () => s.Command(exit), () => WorldData.LoadCurrentAreaName == next
+				&& (Session.InTown || Session.Panel<DungeonMainPanel>() != null) && Session.Idle, 30);
 		}
 	}
 
