@@ -2965,6 +2965,7 @@ public class AreaController : AbstractController
 				if (col != null)
 				{
 					col.size = new Vector3(1, 1, 1);
+					col.isTrigger = true;
 				}
 				else
 				{

@@ -282,6 +282,13 @@ public partial class JobTests {
 		using Session s = Session.Town();
 		int smoke = s.Me.CountItem(3900);
 		Assert.Equal(("3", 3), (s.ServerUsers.FindByName(WorldData.MyAccountName)["ad_left"], AdManager.LeftCount));
+		// the ad item lies at the spot drawn: its zone opens the ad shop (shop 125)
+		var spot = (Dictionary<string, object>)ResourceLoad.Json("AdsItemPos").Values.ElementAt(PlayerPrefs.GetInt("AdsItemSpot"));
+		Town.WalkTo(s, EnumUtility.Parse<AreaName>((string)spot["area"]));
+		Town.Use(s, "AdsItem");
+		Assert.Equal(new byte[] { 125 }, Session.Panel<ChargesShopListPanel>().GetComponentsInChildren<ChargesShopListCell>().Select(c => c.Shop.ShopNo).Distinct());
+		s.Command("call ChargesShopListPanel CloseButtonClick");
+		Town.Quiet(s);
 		s.Command("call AreaMainPanel ShopMenuButtonClick");
 		s.Command("call ShopMenuPanel ChargesShopButtonClick");
 		s.Command("call ChargesShopListPanel Tab2ButtonClick");
