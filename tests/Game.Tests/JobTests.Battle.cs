@@ -72,6 +72,8 @@ public partial class JobTests {
 		Assert.True(me.NowHP < me.MaxHP, "the monsters hit back");
 		RewardData reward = battle.GetRewardData();
 		int held = reward != null && reward.Type == ArticleType.Item ? s.Me.CountItem(reward.Id) : 0;
+		// each strength in the result has a next level, above level 99 too (a new player starts at 90 to 110)
+		Assert.DoesNotContain(Session.Panel<BattleResultExpPanel>().ParamDrawers, d => d.ExpLabel.text.EndsWith("/0"));
 
 		// the result: experience for the three strengths, then back to walking in the cave
 		s.Command("call BattleResultExpPanel NextButtonClick");
