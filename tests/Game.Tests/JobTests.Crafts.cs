@@ -20,25 +20,30 @@ public partial class JobTests {
 		me.AddItem(3001, 1);	// Oil
 		int bread = me.CountItem(1300);
 
-		// a round of the stations, each with the materials for one make; the cheese workshop first
-		me.Company = HumanData.Group.Farmer;
+		// a round of the stations, each with the materials for one make, each first tapped in the last station's company
+		// (refused, and told why); the cheese workshop first
 		Town.WalkTo(s, AreaName.area_workshop_f);
+		refused(s, "MakeCheese");
+		me.Company = HumanData.Group.Farmer;
 		fuse(s, openFusion(s, "MakeCheese"), 920, 1);
 		Assert.Equal((0, 1), (me.CountItem(900), me.CountItem(920)));
 
-		me.Company = HumanData.Group.Gunner;
 		Town.WalkTo(s, AreaName.area_castlestreet);
+		refused(s, "MakeMedicine");
+		me.Company = HumanData.Group.Gunner;
 		fuse(s, openFusion(s, "MakeMedicine"), 3002, 1);
 		Assert.Equal((0, 1), (me.CountItem(400), me.CountItem(3002)));
 
-		me.Company = HumanData.Group.Temple;
 		Town.WalkTo(s, AreaName.area_garden_c);
+		refused(s, "MakePerfume");
+		me.Company = HumanData.Group.Temple;
 		fuse(s, openFusion(s, "MakePerfume"), 2600, 1);
 		Assert.Equal((0, 0, 1), (me.CountItem(211), me.CountItem(3001), me.CountItem(2600)));
 
 		// the loom: its own tab, and only the recipes of the player's rank (cloth, not the rank-B clothes)
-		me.Company = HumanData.Group.Knight;
 		Town.WalkTo(s, AreaName.area_trainingpark);
+		refused(s, "Loom");
+		me.Company = HumanData.Group.Knight;
 		ItemFusionListPanel list = openFusion(s, "Loom");
 		Assert.Equal("Weaving", list.Tabs[0].GetComponentInChildren<UILabel>().text);
 		Assert.Equal(new uint[] { 3000 }, list.GetComponentsInChildren<ItemFusionListCell>().Select(c => c.ItemFusion.FinishedItemId));
@@ -98,6 +103,13 @@ public partial class JobTests {
 		Dictionary<string, string> sword = rows(s.ServerUsers.All().Single(), "user_weapon").Single(r => r["weapon_id"] == "101");
 		Assert.Equal("100", sword["exp"]);
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
+	}
+
+	/// <summary>Taps the station of the tag in a company that may not use it: an alert says who may.</summary>
+	static void refused(Session s, string station) {
+		Town.Use(s, station);
+		Assert.Contains("may use it.", s.Command("show"));
+		s.Command("call AlertPanel Button1Click");
 	}
 
 	/// <summary>Walks to the station of the tag and opens its recipe list.</summary>
