@@ -15,7 +15,7 @@ public class BattleResultExpPanel : AbstractPanel
 	public void Initialize(AreaController controller)
 	{
 		this.controller = controller;
-		addCommonParts(SystemText.Win.GetText(), true, true);
+		addCommonParts(SystemText.BattleWinTitle.GetText(), true, true);
 		base.initialize();
 
 		HumanData humanData = playerData;

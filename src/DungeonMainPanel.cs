@@ -170,7 +170,7 @@ public class DungeonMainPanel : AbstractPanel
 		if (isEnableButtons)
 		{
 			playSE("se_ok");
-			Root.AddAlertPanel(AbstractRoot.AlertType.Normal, SystemText.DungeonCancelEnter.GetText(),
+			Root.AddAlertPanel(AbstractRoot.AlertType.Normal, SystemText.DungeonExitConfirm.GetText(),
 				new AlertPanel.ButtonParam[] {
 					new AlertPanel.ButtonParam(SystemText.No.GetText(), gameObject, "alertCloseButtonClick", true, AtlasImage.button_foot_green),
 					new AlertPanel.ButtonParam(SystemText.Yes.GetText(), gameObject, "exitYesButtonClick", true, AtlasImage.button_foot_green),
