@@ -15,8 +15,8 @@ public partial class JobTests {
 		string cup = Master.GetLimitedEventRecord().EventId.ToString();
 
 		// the event running, and its ranking from the server: nobody has points yet
-		s.Command("call AreaMainPanel LimitedEventButtonClick");
-		s.Command("call LimitedEventAutoMoveListPanel RankingButtonClick");
+		s.Command("press LimitedEventButton");
+		s.Command("press RankingButton");
 		s.Settle();
 		string ranking = s.Command("show");
 		Assert.Contains("Current Ranking", ranking);
@@ -42,7 +42,7 @@ public partial class JobTests {
 		// the list's GO takes the player to the arena, whose portal offers the player's own character
 		Town.Quiet(s);
 		s.Command("call AreaMainPanel LimitedEventButtonClick");
-		s.Command("call LimitedEventAutoMoveListCell GoButtonClick");
+		s.Command("press LimitedEventAutoMoveListPanel/cell_0/GoButton");
 		s.Until(() => { Session.Dismiss(); return Session.Panel<LimitedEventPortalPanel>() != null && Session.Idle; }, 30);
 		Assert.Equal(AreaName.area_pvp_arena, WorldData.LoadCurrentAreaName);
 		Assert.Equal(0, Session.Panel<LimitedEventPortalPanel>().GetComponentsInChildren<LimitedEventPortalCell>().Single().SlotNo);

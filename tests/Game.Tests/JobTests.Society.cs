@@ -159,7 +159,7 @@ public partial class JobTests {
 		s.Until(() => Session.Panel<AchievementGetPanel>() != null);
 		s.Command("call AchievementGetPanel CloseButtonClick");
 		int money = s.Me.Money;
-		Assert.Contains("[MissionListPanel]", s.Command("call AreaMainPanel MissionListButtonClick"));
+		Assert.Contains("[MissionListPanel]", s.Command("press MissionButton"));
 		missionDetails(s, 1);
 		Assert.True(Session.Panel<MissionDetailsPanel>().ReportFooterButton.activeSelf);
 		Assert.Contains("[MissionReportPanel]", s.Command("call MissionDetailsPanel ReportButtonClick"));

@@ -237,7 +237,7 @@ static class Town {
 		WorldData.Tag zone = Enum.Parse<WorldData.Tag>(tag);
 		walk(s, () => s.Command("zone " + tag), () => s.Me.ViewObject.IsStayZoneTag(zone) && s.Me.IsStanding && !s.Me.IsWorkingMotion
 			&& Session.Idle && !WorldData.IsPauseWorld, 20);
-		s.Command("call PlayerNamePlateCell ZoneActionButton1Click");
+		s.Command("press PlayerNamePlateCell/0");
 	}
 
 	/// <summary>Uses the zone until done; a talk that stops the player on the way (up the stairs) leaves them standing,
