@@ -53,16 +53,21 @@ public partial class GameServer
 	static void holdMailed(ServerUser user, Dictionary<string, object> held, string id)
 	{
 		Dictionary<string, object> box = user.Read("mail");
+		bool moved = false;
 		foreach (Dictionary<string, object> letter in box.Values)
 		{
-			if ((string)letter["kind"] == "Item" && (string)letter["item_id"] == id)
+			if ((string)letter["kind"] == "Item" && (string)letter["item_id"] == id && (string)letter["item_count"] != "0")
 			{
 				held[id] = (heldCount(held, id) + int.Parse((string)letter["item_count"])).ToString();
 				letter["item_count"] = "0";
+				moved = true;
 			}
 		}
-		user.Write("mail", box);
-		user.Write("held", held);
+		if (moved)
+		{
+			user.Write("mail", box);
+			user.Write("held", held);
+		}
 	}
 
 	/// <summary>

@@ -15,16 +15,20 @@ public partial class JobTests {
 		string cup = Master.GetLimitedEventRecord().EventId.ToString();
 
 		// the event running, and its ranking from the server: nobody has points yet
-		s.Command("press LimitedEventButton");
-		s.Command("press RankingButton");
-		s.Settle();
-		string ranking = s.Command("show");
+		string cupRanking() {
+			s.Command("press LimitedEventButton");
+			s.Command("press RankingButton");
+			s.Settle();
+			string shown = s.Command("show");
+			s.Command("call LimitedEventRankingListPanel CloseButtonClick");
+			s.Command("call LimitedEventAutoMoveListPanel CloseButtonClick");
+			return shown;
+		}
+		string ranking = cupRanking();
 		Assert.Contains("Current Ranking", ranking);
 		Assert.Contains("Unranked", ranking);
 		Assert.Contains("0 pt", ranking);
 		Assert.True(s.ServerUsers.All().Single().Read("rank").ContainsKey(cup));
-		s.Command("call LimitedEventRankingListPanel CloseButtonClick");
-		s.Command("call LimitedEventAutoMoveListPanel CloseButtonClick");
 		Assert.False(WorldData.IsPauseWorld);
 
 		// an arena ticket from the charges shop, for 10 gems (the test's own gift)
@@ -82,12 +86,7 @@ public partial class JobTests {
 
 		// the win is the player's point in the cup's ranking
 		Town.Quiet(s);
-		s.Command("call AreaMainPanel LimitedEventButtonClick");
-		s.Command("call LimitedEventAutoMoveListPanel RankingButtonClick");
-		s.Settle();
-		Assert.Contains("1 pt", s.Command("show"));
-		s.Command("call LimitedEventRankingListPanel CloseButtonClick");
-		s.Command("call LimitedEventAutoMoveListPanel CloseButtonClick");
+		Assert.Contains("1 pt", cupRanking());
 
 		// on foot to the huge rock (striker village, mountain path): its exit to the ruins lets nobody through without premium
 		Town.WalkTo(s, AreaName.area_hugerock);
