@@ -11,7 +11,8 @@ namespace UnityEngine {
 	/// Load(path) answers a file under AppContext.BaseDirectory/Resources (the path without its extension, as in Unity):
 	/// a TextAsset, or a blank Texture2D for an image. A path with no file is a prefab, synthesised: a GameObject named
 	/// after the last path part, with the MonoBehaviour of that name (if one exists) and the components it requires;
-	/// each public or [SerializeField] GameObject/Component field of its scripts gets a child named after the field.
+	/// each public or [SerializeField] GameObject/Component field of its scripts gets a child named after the field
+	/// (a field's button or pull-down wired to the script's handler of that name: see wire).
 	/// Under a synthesised object Transform.Find makes a missing child, and GetComponent adds a missing widget
 	/// (FrameLoop.IsWidget) or, on a cell template or a copy of one, the script asked for.
 	/// A file "&lt;path&gt;.prefab" is a prefab recipe for the configuration the scripts need (see Recipe).
@@ -248,7 +249,11 @@ namespace UnityEngine {
 					Type ft = f.FieldType;
 					object v = f.GetValue(c);
 					if (isPart(ft)) {
-						if (v == null || v is Object o && !o) { f.SetValue(c, required(c, ft) ?? part(c.go, f.Name, ft, depth)); }
+						if (v == null || v is Object o && !o) {
+							object made = required(c, ft) ?? part(c.go, f.Name, ft, depth);
+							f.SetValue(c, made);
+							wire(c, f.Name, (made as Component)?.go ?? made as GameObject);
+						}
 					} else if (ft.IsArray && isPart(ft.GetElementType())) {
 						var a = v as Array;
 						if (a == null || a.Length == 0) { a = Array.CreateInstance(ft.GetElementType(), arrayParts); }
@@ -266,6 +271,22 @@ namespace UnityEngine {
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// As a prefab made with the script wires its controls: the part made for a field "XButton" is a button whose tap
+		/// calls the script's public XButtonClick, the one for a field "XPullDown" a pull-down whose pick calls its
+		/// OnValueChangeXPullDown (NGUI's UIButton.onClick, UIPopupList.onChange), where the script has that handler.
+		/// </summary>
+		static void wire(Component script, string field, GameObject made) {
+			bool button = field.EndsWith("Button");
+			string method = button ? field + "Click" : "OnValueChange" + field;
+			if (made == null || made.tr.parentTr != script.go.tr || !button && !field.EndsWith("PullDown")
+				|| script.GetType().GetMethod(method, Type.EmptyTypes) == null) { return; }
+			Type widget = componentType(button ? "UIButton" : "UIPopupList");
+			Component w = made.components.Find(widget.IsInstanceOfType) ?? AddFilled(made, widget, maxDepth);
+			var handlers = (System.Collections.IList)widget.GetField(button ? "onClick" : "onChange").GetValue(w);
+			handlers.Add(Activator.CreateInstance(handlers.GetType().GetGenericArguments()[0], script, method));
 		}
 
 		/// <summary>The component of that type on the script's own object if the script's class itself requires that type

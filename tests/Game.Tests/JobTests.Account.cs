@@ -149,11 +149,11 @@ public partial class JobTests {
 		s.Command("call AreaMainPanel MigrantPasswordIssueButtonClick");
 		Assert.Contains(s.Me.FullName, s.Command("show").Split("[MigrantPasswordIssueListPanel]")[1]);
 		s.Command("call MigrantPasswordIssueListCell OnClick");
-		s.Command("call MigrantCharacterProfilePanel DecisionButtonClick");
+		s.Command("press MigrantCharacterProfilePanel/DecisionButton");
 		MigrantPasswordIssueConfirmPanel confirm = Session.Panel<MigrantPasswordIssueConfirmPanel>();
 		Assert.Equal("You have no Transfer Permit.", confirm.WarningLabel.text);
 		Assert.Equal((false, true), (confirm.IssueButton.activeSelf, confirm.ShopButton.activeSelf));
-		s.Command("call MigrantPasswordIssueConfirmPanel IssueButtonClick");
+		Assert.Contains("no button", s.Command("press MigrantPasswordIssueConfirmPanel/IssueButton"));
 		s.Settle();
 		Assert.True(string.IsNullOrEmpty(confirm.CodeLabel.text));
 		closeAll(s);
@@ -168,9 +168,9 @@ public partial class JobTests {
 		Assert.Equal(1, s.Me.CountItem(4750));
 		s.Command("call AreaMainPanel MigrantPasswordIssueButtonClick");
 		s.Command("call MigrantPasswordIssueListCell OnClick");
-		s.Command("call MigrantCharacterProfilePanel DecisionButtonClick");
+		s.Command("press MigrantCharacterProfilePanel/DecisionButton");
 		confirm = Session.Panel<MigrantPasswordIssueConfirmPanel>();
-		s.Command("call MigrantPasswordIssueConfirmPanel IssueButtonClick");
+		s.Command("press MigrantPasswordIssueConfirmPanel/IssueButton");
 		s.Settle();
 		string code = confirm.CodeLabel.text;
 		Assert.Matches("^[A-Z0-9]{8}$", code);
@@ -193,10 +193,10 @@ public partial class JobTests {
 		Town.Quiet(s);
 		s.Command("call AreaMainPanel MigrantPasswordInputButtonClick");
 		s.Command("input MigrantPasswordInputPanel PasswordInputField " + code);
-		s.Command("call MigrantPasswordInputPanel DecisionButtonClick");
+		s.Command("press MigrantPasswordInputPanel/DecisionButton");
 		s.Settle();
 		Assert.Contains(s.Me.FullName, s.Command("show").Split("[MigrantCharacterProfilePanel]")[1]);
-		s.Command("call MigrantCharacterProfilePanel DecisionButtonClick");
+		s.Command("press MigrantCharacterProfilePanel/DecisionButton");
 		s.Settle();
 		Assert.Contains(string.Format(SystemText.MigrantPasswordInputSuccess.GetText(), s.Me.FullName), s.Command("show"));
 		s.Command("call AlertPanel Button1Click");
@@ -252,13 +252,13 @@ public partial class JobTests {
 		Assert.Contains(SystemText.PremiumNotMemberInductionCaution.GetText(), s.Command("call FamilyTreeProfilePanel ProfileButtonClick"));
 		Assert.DoesNotContain("[ProfilePanel]", s.Command("show"));
 		// the premium book costs 300 gems: with none it cannot be bought
-		Assert.Contains("Legend Book", s.Command("call PremiumPanel ShopButtonClick"));
+		Assert.Contains("Legend Book", s.Command("press PremiumPanel/ShopButton"));
 		Assert.Contains("<BuyButton (off)>", s.Command("call ChargesShopListCell OnClick"));
 		s.Command("call ShopBuyConfirmPanel CloseButtonClick");
 		// with 500 gems: the server takes 300 and the held book gives 30 days of premium
 		ServerUser user = giveGems(s, 500, 500);
 		Assert.Contains("<BuyButton>", s.Command("call ChargesShopListCell OnClick"));
-		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		s.Command("press ShopBuyConfirmPanel/BuyButton");
 		s.Settle();
 		user = s.ServerUsers.FindByName(WorldData.MyAccountName);
 		Assert.Equal((true, 29, 200, 0), (PremiumData.IsPremium, PremiumData.RemainTotalDays, ValbenixGem.GetGemCount(), s.Me.CountItem(4420)));
@@ -326,8 +326,8 @@ public partial class JobTests {
 		using Session s = Session.CharacterCreate();
 		s.Command("call CharacterCreatePanel AutoButtonClick");
 		s.Command("call AlertPanel Button2Click");
-		s.Command("call CharacterCreatePanel NextButtonClick");
-		s.Command("call CharacterCreatePanel NextButtonClick");
+		s.Command("press CharacterCreatePanel/NextButton");
+		s.Command("press CharacterCreatePanel/NextButton");
 		// arriving in the new world: the day's login bonus, then the operator's notice
 		s.Until(() => AbstractRoot.Find()?.FindPanels<AbstractPanel>().LastOrDefault() is LoginBonusPanel && Session.Idle, 60);
 		LoginBonusPanel bonus = Session.Panel<LoginBonusPanel>();
@@ -442,8 +442,8 @@ public partial class JobTests {
 
 		// the event's ranking lists the player with them
 		Town.Quiet(s);
-		s.Command("call AreaMainPanel LimitedEventButtonClick");
-		s.Command("call LimitedEventAutoMoveListPanel RankingButtonClick");
+		s.Command("press AreaMainPanel/LimitedEventButton");
+		s.Command("press LimitedEventAutoMoveListPanel/RankingButton");
 		s.Settle();
 		Assert.Contains("30 pt", s.Command("show"));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
@@ -512,7 +512,7 @@ public class TransferCodeRules {
 		int people = WorldData.Companys.DictHumans.Count;
 		s.Command("call AreaMainPanel MigrantPasswordInputButtonClick");
 		s.Command("input MigrantPasswordInputPanel PasswordInputField ZZZZ9999");
-		s.Command("call MigrantPasswordInputPanel DecisionButtonClick");
+		s.Command("press MigrantPasswordInputPanel/DecisionButton");
 		s.Settle();
 		Assert.Contains(SystemText.MigrantPasswordError.GetText(), s.Command("show"));
 		Assert.Null(Session.Panel<MigrantCharacterProfilePanel>());

@@ -82,11 +82,11 @@ public partial class JobTests {
 		s.Command("call DungeonMainPanel BoostItemButtonClick");
 		s.Command("call DungeonBoostItemListPanel ShopButtonClick");
 		Session.Panel<ChargesShopListPanel>().GetComponentsInChildren<ChargesShopListCell>().Single(c => c.Shop.ArticleId == itemId).OnClickButton();
-		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		s.Command("press ShopBuyConfirmPanel/BuyButton");
 		s.Command("call ChargesShopListPanel CloseButtonClick");
 		DungeonBoostItemListPanel list = Session.Panel<DungeonBoostItemListPanel>();
 		list.SelectCell(list.GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == itemId));
-		s.Command("call ItemUseConfirmPanel UseButtonClick");
+		s.Command("press ItemUseConfirmPanel/UseButton");
 	}
 
 	[Fact]

@@ -78,7 +78,7 @@ public partial class JobTests {
 		Town.WalkTo(s, AreaName.area_marketstreet);
 		useZone(s, "Shop3");
 		tap(s, Session.Panel<ChargesShopListPanel>().GetComponentsInChildren<ChargesShopListCell>().Single(c => c.ArticleId == 4200));
-		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		s.Command("press ShopBuyConfirmPanel/BuyButton");
 		Assert.Equal((50, 1), (me.Money, me.CountItem(4200)));
 		s.Command("call ChargesShopListPanel CloseButtonClick");
 		Town.WalkTo(s, AreaName.area_workshop_s);
@@ -87,12 +87,13 @@ public partial class JobTests {
 		// the starting sword as the base, the stone on it (100 exp, 50 G): level 1 to 2
 		WeaponFusionPanel panel = Session.Panel<WeaponFusionPanel>();
 		tap(s, panel.BaseSelectPanel.GetComponentsInChildren<WeaponListCell>().Single(c => c.Data.WeaponId == 101));
-		s.Command("call WeaponFusionBaseSelectPanel DecisionButtonClick");
+		s.Command("press WeaponFusionBaseSelectPanel/DecisionButton");
 		panel.ItemSelectPanel.GetComponentsInChildren<WeaponFusionItemSelectCell>().Single(c => c.Item.Id == 4200).AddButtonClick();
-		s.Command("call WeaponFusionItemSelectPanel DecisionButtonClick");
+		s.Command("wait 0.1");
+		s.Command("press WeaponFusionItemSelectPanel/DecisionButton");
 		WeaponFusionConfirmPanel confirm = panel.ConfirmPanel;
 		Assert.Equal(("Lv 1 > 2", "Money 50 > 0"), (confirm.LevelLabel.text, confirm.MoneyLabel.text.Replace(AbstractRoot.DefaultTextColorHex, "").Replace("[-]", "")));
-		s.Command("call WeaponFusionConfirmPanel DecisionButtonClick");
+		s.Command("press WeaponFusionConfirmPanel/DecisionButton");
 		s.Until(() => panel.BaseSelectPanel.gameObject.activeSelf);
 		Assert.Equal(2, User.Weapon.Single(w => w.WeaponId == 101).Level);
 		// money and stone are taken as the smith is left, and the weapon is written to the server

@@ -37,7 +37,7 @@ public partial class JobTests {
 		s.Command("call AreaMainPanel ShopMenuButtonClick");
 		s.Command("call ShopMenuPanel ChargesShopButtonClick");
 		s.Command("call ChargesShopListCell:Arena OnClick");
-		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		s.Command("press ShopBuyConfirmPanel/BuyButton");
 		s.Settle();
 		Assert.Equal((1, 0, "0"), (UserArenaData.CountTickets, ValbenixGem.GetGemCount(), s.ServerUsers.All().Single()["gem"]));
 		s.Command("call ChargesShopListPanel CloseButtonClick");
@@ -45,7 +45,7 @@ public partial class JobTests {
 
 		// the list's GO takes the player to the arena, whose portal offers the player's own character
 		Town.Quiet(s);
-		s.Command("call AreaMainPanel LimitedEventButtonClick");
+		s.Command("press AreaMainPanel/LimitedEventButton");
 		s.Command("press LimitedEventAutoMoveListPanel/cell_0/GoButton");
 		s.Until(() => { Session.Dismiss(); return Session.Panel<LimitedEventPortalPanel>() != null && Session.Idle; }, 30);
 		Assert.Equal(AreaName.area_pvp_arena, WorldData.LoadCurrentAreaName);

@@ -85,7 +85,7 @@ public partial class JobTests {
 	/// <summary>Taps the list's cell of that item, and Use on the confirmation if one comes.</summary>
 	static void choose(Session s, uint itemId) {
 		tap(s, Session.Panel<ItemSelectListPanel>().GetComponentsInChildren<ItemListCell>().First(c => c.Item.Id == itemId));
-		if (Session.Panel<ItemUseConfirmPanel>() != null) { s.Command("call ItemUseConfirmPanel UseButtonClick"); }
+		if (Session.Panel<ItemUseConfirmPanel>() != null) { s.Command("press ItemUseConfirmPanel/UseButton"); }
 	}
 
 	/// <summary>The zone of that tag nearest the player.</summary>

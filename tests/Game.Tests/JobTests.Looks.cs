@@ -62,13 +62,13 @@ public partial class JobTests {
 		Town.WalkTo(s, AreaName.area_marketstreet);
 		useZone(s, "Shop2");
 		tap(s, Session.Panel<ChargesShopListPanel>().GetComponentsInChildren<ChargesShopListCell>().Single(c => c.ArticleId == 2500));
-		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		s.Command("press ShopBuyConfirmPanel/BuyButton");
 		s.Command("call ChargesShopListPanel CloseButtonClick");
 		Town.Quiet(s);
 		s.Command("call AreaMainPanel ShopMenuButtonClick");
 		s.Command("call ShopMenuPanel TradeAmberShop2ButtonClick");
 		tap(s, Session.Panel<TradeShopListPanel>().GetComponentsInChildren<TradeShopListCell>().Single(c => c.Shop.ArticleId == 2700));
-		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		s.Command("press ShopBuyConfirmPanel/BuyButton");
 		s.Command("call TradeShopListPanel CloseButtonClick");
 		s.Command("call ShopMenuPanel CloseButtonClick");
 		Assert.Equal((0, 1, 1), (me.Money, me.CountItem(2500), me.CountItem(2700)));
@@ -86,7 +86,7 @@ public partial class JobTests {
 		// the scissors: the hair panel, the next style, decided
 		Assert.Contains("[HairChangePanel]", useFromBag(s, 2500));
 		Session.Panel<HairChangePanel>().HairStyleUpButtonClick();
-		s.Command("call HairChangePanel DecisionButtonClick");
+		s.Command("press HairChangePanel/DecisionButton");
 		Assert.Equal(hair, (int)me.HairStyle);
 
 		// the makeup: the face panel, the next eyes, decided
@@ -100,7 +100,7 @@ public partial class JobTests {
 		PersonalityChangePanel change = Session.Panel<PersonalityChangePanel>();
 		change.PersonalityUpButtonClick();
 		string chosen = change.PersonalityLabel.text;
-		Assert.Contains("Use Mirror of Moods", s.Command("call PersonalityChangePanel DecisionButtonClick"));
+		Assert.Contains("Use Mirror of Moods", s.Command("press PersonalityChangePanel/DecisionButton"));
 		s.Command("call AlertPanel Button2Click");
 		Assert.Equal(chosen, me.Personality.ToString);
 		Assert.All(items, id => Assert.Equal(0, me.CountItem(id)));
@@ -132,13 +132,13 @@ public class LooksRules {
 		s.Settle();
 		s.Command("call HairChangePanel HairStyleUpButtonClick");
 		// no catalog: refused, nothing used
-		Assert.Contains("You have no Hair Catalog", s.Command("call HairChangePanel DecisionButtonClick"));
+		Assert.Contains("You have no Hair Catalog", s.Command("press HairChangePanel/DecisionButton"));
 		s.Command("press AlertPanel/Buttons0");
 		Assert.Equal((AppearanceData.HairType.HairStyle08, 1), (me.HairStyle, me.CountItem(2500)));
 		// with one: asked, then the style set, the catalog and the scissors used up
 		me.AddItem(2502, 1);
-		s.Command("call HairChangePanel DecisionButtonClick");
-		s.Command("call ItemUseConfirmPanel UseButtonClick");
+		s.Command("press HairChangePanel/DecisionButton");
+		s.Command("press ItemUseConfirmPanel/UseButton");
 		Assert.Equal((AppearanceData.HairType.HairStyle09, 0, 0), (me.HairStyle, me.CountItem(2502), me.CountItem(2500)));
 		Assert.Null(Session.Panel<HairChangePanel>());
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());

@@ -32,9 +32,9 @@ public partial class JobTests {
 
 		// a marker on them, chosen from the marker panel
 		PeopleSteps.Open(s, you);
-		s.Command("call TalkPanel MarkerSelectOpenButtonClick");
-		s.Command("call TalkPanel Marer3ButtonClick");
-		s.Command("call TalkPanel MarkerSelectCloseButtonClick");
+		s.Command("press TalkPanel/MarkerSelectLeftButton");
+		s.Command("press TalkPanel/MarkerSelectPanel/Marer3Button");
+		s.Command("press TalkPanel/MarkerSelectPanel/CloseButton");
 		Assert.Equal(3, you.Marker);
 		PeopleSteps.Close(s);
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
@@ -51,13 +51,13 @@ public partial class JobTests {
 
 		// a profile from the talk panel, its tabs and the family tree
 		PeopleSteps.Open(s, you);
-		string profile = s.Command("call TalkPanel ProfileLeftButtonClick");
+		string profile = s.Command("press TalkPanel/ProfileLeftButton");
 		Assert.Contains("[ProfilePanel]", profile);
 		Assert.Contains(you.FullName, profile);
 		s.Command("call ProfilePanel Tab2ButtonClick");
 		s.Command("call ProfilePanel Tab3ButtonClick");
 		s.Command("call ProfilePanel Tab4ButtonClick");
-		string tree = s.Command("call ProfilePanel FamilyTreeButtonClick");
+		string tree = s.Command("press ProfilePanel/FamilyTreeButton");
 		Assert.Contains("[FamilyTreePanel]", tree);
 		Assert.Contains(you.GetHusband.Name, tree);
 		Assert.All(you.Profile.Children.Select(WorldData.FindProfile).Where(c => !c.IsFetus), c => Assert.Contains(c.Name, tree));
@@ -261,8 +261,8 @@ static class PeopleSteps {
 		s.Command("call AlertPanel Button1Click");
 		s.Command("input CharacterCreatePanel NameInputField Alder");
 		s.Command("input CharacterCreatePanel FamilyInputField Finch");
-		s.Command("call CharacterCreatePanel NextButtonClick");
-		s.Command("call CharacterCreatePanel NextButtonClick");
+		s.Command("press CharacterCreatePanel/NextButton");
+		s.Command("press CharacterCreatePanel/NextButton");
 		s.UntilTown();
 		HumanData me = s.Me, bride = WorldData.GetHumans().Single(h => h.FullName == "Olivia Shaw");
 		Court(s, me, bride, 0, 4);

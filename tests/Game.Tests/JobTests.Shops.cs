@@ -73,7 +73,7 @@ public partial class JobTests {
 		s.Command("call ShopBuyConfirmPanel PlusButtonClick");
 		ShopArticleInfoDrawer article = confirm.GetComponent<ShopArticleInfoDrawer>();
 		Assert.Equal((3, "60"), (article.BuyNum, article.PriceTotalLabel.text));
-		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		s.Command("press ShopBuyConfirmPanel/BuyButton");
 		Assert.Null(Session.Panel<ShopBuyConfirmPanel>());
 		Assert.Equal((440, 3), (me.Money, me.CountItem(1301)));
 		s.Command("call ChargesShopListPanel CloseButtonClick");
@@ -87,7 +87,7 @@ public partial class JobTests {
 		confirm = Session.Panel<ShopBuyConfirmPanel>();
 		Assert.False(confirm.BuyButton.isEnabled);
 		Assert.Equal("Not enough Gems.", confirm.GetComponent<ShopArticleInfoDrawer>().WarningLabel.text);
-		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		s.Command("press ShopBuyConfirmPanel/BuyButton");
 		Assert.Equal((440, 0), (me.Money, me.CountItem(4810)));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
@@ -107,7 +107,7 @@ public partial class JobTests {
 		TradeShopListPanel trade = Session.Panel<TradeShopListPanel>();
 		Assert.Equal("Amber: 10", trade.CurrencyLabel.text);
 		tap(s, trade.GetComponentsInChildren<TradeShopListCell>().Single(c => c.Shop.ArticleId == 2800));
-		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		s.Command("press ShopBuyConfirmPanel/BuyButton");
 		Assert.Equal((5, 1), (me.CountItem(3200), me.CountItem(2800)));
 		Assert.Equal("Amber: 5", trade.CurrencyLabel.text);
 		s.Command("call TradeShopListPanel CloseButtonClick");
@@ -120,7 +120,7 @@ public partial class JobTests {
 		trade = Session.Panel<TradeShopListPanel>();
 		tap(s, trade.GetComponentsInChildren<TradeShopListCell>().Single(c => c.Shop.ArticleId == 1400));
 		Assert.False(Session.Panel<ShopBuyConfirmPanel>().BuyButton.isEnabled);
-		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		s.Command("press ShopBuyConfirmPanel/BuyButton");
 		Assert.Equal((5, 0), (me.CountItem(3200), me.CountItem(1400)));
 		s.Command("call ShopBuyConfirmPanel CloseButtonClick");
 		s.Command("call TradeShopListPanel CloseButtonClick");
@@ -129,7 +129,7 @@ public partial class JobTests {
 		s.Command("call ShopMenuPanel TradeAmberShop2ButtonClick");
 		trade = Session.Panel<TradeShopListPanel>();
 		tap(s, trade.GetComponentsInChildren<TradeShopListCell>().Single(c => c.Shop.ArticleId == 2700));
-		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		s.Command("press ShopBuyConfirmPanel/BuyButton");
 		Assert.Equal((0, 1), (me.CountItem(3200), me.CountItem(2700)));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
@@ -146,7 +146,7 @@ public partial class JobTests {
 		ItemToAmberListPanel recycle = Session.Panel<ItemToAmberListPanel>();
 		tap(s, recycle.GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 402));
 		s.Command("call ItemDeliveryConfirmPanel AllButtonClick");
-		s.Command("call ItemDeliveryConfirmPanel DeliveryButtonClick");
+		s.Command("press ItemDeliveryConfirmPanel/DeliveryButton");
 		Assert.Contains("Got Amber×20.", s.Command("show"));
 		s.Command("call ItemGetPanel CloseButtonClick");
 		Assert.Equal("Amber: 20", recycle.CurrencyLabel.text);
@@ -168,7 +168,7 @@ public partial class JobTests {
 		Assert.False(Session.Panel<WeaponRecycleConfirmPanel>().DecisionButton.isEnabled);
 		s.Command("call WeaponRecycleConfirmPanel CloseButtonClick");
 		tap(s, scrap.GetComponentsInChildren<WeaponListCell>().Single(c => c.Data.WeaponId == spare));
-		s.Command("call WeaponRecycleConfirmPanel DecisionButtonClick");
+		s.Command("press WeaponRecycleConfirmPanel/DecisionButton");
 		s.Command("call ItemGetPanel CloseButtonClick");
 		Assert.Equal((int)new WeaponData(spare).Point, me.CountItem(3202));
 		Assert.False(me.IsHaveWeapon(spare));
@@ -206,7 +206,7 @@ public partial class JobTests {
 		Town.WalkTo(s, AreaName.area_farm1);
 		useZone(s, "FarmTable");
 		tap(s, Session.Panel<ItemSelectListPanel>().GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 201));
-		s.Command("call ItemUseConfirmPanel UseButtonClick");
+		s.Command("press ItemUseConfirmPanel/UseButton");
 		until(s, () => me.Money == 88);
 		Assert.Equal(0, me.CountItem(201));
 
@@ -244,7 +244,7 @@ public partial class JobTests {
 		s.Command("call ItemDeliveryConfirmPanel NumButtonClick");
 		s.Command("call NumInputPanel PlusButtonClick");
 		s.Command("call NumInputPanel DecisionButtonClick");
-		s.Command("call ItemDeliveryConfirmPanel DeliveryButtonClick");
+		s.Command("press ItemDeliveryConfirmPanel/DeliveryButton");
 		until(s, () => Session.Panel<DeliveryResultPanel>() != null);
 		int points = me.JobPoint.Local;
 		Assert.Contains("This year: " + (points - 16) + "→" + points, s.Command("show"));
@@ -258,7 +258,7 @@ public partial class JobTests {
 		Assert.True(today.IsFishingCompetition);
 		useZone(s, "Delivery");
 		tap(s, Session.Panel<ItemDeliveryListPanel>().GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 318));
-		s.Command("call ItemDeliveryConfirmPanel DeliveryButtonClick");
+		s.Command("press ItemDeliveryConfirmPanel/DeliveryButton");
 		until(s, () => Session.Panel<FishingRankingListPanel>() != null);
 		FishingRankingListPanel ranking = Session.Panel<FishingRankingListPanel>();
 		Assert.StartsWith(me.FullName + " ", ranking.RecordLabel.text);
@@ -278,7 +278,7 @@ public partial class JobTests {
 		useZone(s, "CostumeGacha");
 		CostumeGachaPanel costume = Session.Panel<CostumeGachaPanel>();
 		Assert.Equal(("Gacha Ticket: 0", false), (costume.TicketLabel.text, costume.DrawButton.isEnabled));
-		s.Command("call CostumeGachaPanel DrawButtonClick");
+		s.Command("press CostumeGachaPanel/DrawButton");
 		Assert.Null(Session.Panel<ItemGetPanel>());
 		s.Command("call CostumeGachaPanel CloseButtonClick");
 
@@ -288,7 +288,7 @@ public partial class JobTests {
 		FightGachaPanel fight = Session.Panel<FightGachaPanel>();
 		Assert.Equal("Battle Token: 2", fight.TicketLabel.text);
 		uint[] prizes = { 3900, 3901, 3902, 3903 };
-		s.Command("call FightGachaPanel DrawButtonClick");
+		s.Command("press FightGachaPanel/DrawButton");
 		Assert.NotNull(Session.Panel<ItemGetPanel>());
 		Assert.Equal((1, 1), (me.CountItem(3201), prizes.Sum(i => me.CountItem(i))));
 		Assert.Equal("Battle Token: 1", fight.TicketLabel.text);
@@ -310,7 +310,7 @@ public partial class JobTests {
 		Assert.Equal(50, me.Money);
 		Assert.StartsWith("Gather herbs 0:59:", list.CurrentLabel.text);
 		Assert.False(list.FinishButton.isEnabled);
-		s.Command("call OfflineActionListPanel FinishButtonClick");
+		s.Command("press OfflineActionListPanel/FinishButton");
 		Assert.Equal(0, me.CountItem(400));
 		s.Command("call OfflineActionListPanel CloseButtonClick");
 
@@ -320,7 +320,7 @@ public partial class JobTests {
 		s.Command("call ShopMenuPanel OfflineActionListButtonClick");
 		list = Session.Panel<OfflineActionListPanel>();
 		Assert.True(list.FinishButton.isEnabled);
-		s.Command("call OfflineActionListPanel FinishButtonClick");
+		s.Command("press OfflineActionListPanel/FinishButton");
 		Assert.Equal(3, me.CountItem(400));
 		Assert.Null(OfflineData.Current);
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());

@@ -49,7 +49,7 @@ public partial class JobTests {
 		// the gunners' board at castle street: the members ranked by exploration points
 		travel(s, AreaName.area_castlestreet);
 		useZone(s, "Board3");
-		string ranking = s.Command("call GunnersMenuPanel GunnerExploreRankingButtonClick");
+		string ranking = s.Command("press GunnersMenuPanel/GunnerExploreRankingButton");
 		Assert.All(WorldData.Companys.Gunners.CurrentMembers, g => Assert.Contains(g.FullName, ranking));
 		Assert.Contains("Rank 1", ranking);
 		s.Command("call GunnerRankingPanel CloseButtonClick");
@@ -187,6 +187,10 @@ public partial class JobTests {
 		string list = s.Command("call AreaMainPanel AchievementListButtonClick");
 		Assert.Contains("Guided\n  You read a guide.", list);
 		Assert.Contains("???\n  Talk to someone.", list);
+		// picked by kind: life's keep the guide's, without the friends' talk
+		string life = s.Command("input AchievementListPanel TypePullDown " + AchievementData.GetSortTypeText(AchievementData.SortType.Life));
+		Assert.Contains("Guided", life);
+		Assert.DoesNotContain("Talk to someone.", life);
 		Assert.Contains("Guided", s.Command("call AchievementListPanel SelectCell FirstGuide"));
 		Assert.True(WorldData.Achievement.IsCompleted(AchievementData.Kind.FirstGuide));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());

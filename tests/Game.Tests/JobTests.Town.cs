@@ -42,7 +42,7 @@ public partial class JobTests {
 		// the limited event's stage (a week of the challenge ruins) is a premium area: listed, with no Go for a player who
 		// is not premium
 		Town.Quiet(s);
-		s.Command("call AreaMainPanel LimitedEventButtonClick");
+		s.Command("press AreaMainPanel/LimitedEventButton");
 		LimitedEventAutoMoveListPanel stages = Session.Panel<LimitedEventAutoMoveListPanel>();
 		LimitedEventAutoMoveListCell ruins = stages.GetComponentsInChildren<LimitedEventAutoMoveListCell>().Single();
 		Assert.Equal((AreaName.dungeon_challenge1, false), (ruins.Area, ruins.GoButton.gameObject.activeSelf));
@@ -54,13 +54,13 @@ public partial class JobTests {
 		s.Command("call AreaMainPanel FriendListButtonClick");
 		FriendListCell cell = Session.Panel<FriendListPanel>().GetComponentsInChildren<FriendListCell>().First(c => c.GoButton.gameObject.activeSelf);
 		AnimalData friend = cell.Data;
-		cell.GoButtonClick();
+		s.Command("press FriendListPanel/" + cell.name + "/GoButton");
 		Assert.Contains("<UseButton: Use (off)>", s.Command("show"));
-		Session.Panel<GoMeetConfirmPanel>().CloseButtonClick();
+		s.Command("press GoMeetConfirmPanel/CloseButton");
 		// with one, the wing is spent and the player goes to talk with the friend
 		s.Me.AddItem(3500, 1);
-		cell.GoButtonClick();
-		s.Command("call GoMeetConfirmPanel UseButtonClick");
+		s.Command("press FriendListPanel/" + cell.name + "/GoButton");
+		s.Command("press GoMeetConfirmPanel/UseButton");
 		Assert.Equal(0, s.Me.CountItem(3500));
 		s.Until(() => { Session.Panel<AchievementGetPanel>()?.CloseButtonClick(); return Session.Panel<TalkPanel>() != null; }, 60, 0.1f);
 		TalkPanel talk = Session.Panel<TalkPanel>();
@@ -120,17 +120,17 @@ public partial class JobTests {
 		// no skip left: the button opens the skip charge list, whose shop sells Sleep Charms for gems the player lacks
 		s.Command("call AreaMainPanel SkipButtonClick");
 		Assert.Equal(GameDate.Hour.Morning, today.ValueHour);
-		s.Command("call SkipItemListPanel ShopButtonClick");
+		s.Command("press SkipItemListPanel/ShopButton");
 		tap(s, Session.Panel<ChargesShopListPanel>().GetComponentsInChildren<ChargesShopListCell>().Single(c => c.ArticleId == 4100));
 		Assert.False(Session.Panel<ShopBuyConfirmPanel>().BuyButton.isEnabled);
-		s.Command("call ShopBuyConfirmPanel BuyButtonClick");
+		s.Command("press ShopBuyConfirmPanel/BuyButton");
 		Assert.Equal((0, 0, 0), (s.Me.CountItem(4100), ValbenixGem.GetGemCount(), WorldData.GetLeftSkipCount));
 		Session.Panel<ShopBuyConfirmPanel>().CloseButtonClick();
 		// a charm that came to the bag: the list shows it once the shop closes; used, it gives back a skip
 		s.Me.AddItem(4100, 1);
 		Session.Panel<ChargesShopListPanel>().CloseButtonClick();
 		tap(s, Session.Panel<SkipItemListPanel>().GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 4100));
-		s.Command("call ItemUseConfirmPanel UseButtonClick");
+		s.Command("press ItemUseConfirmPanel/UseButton");
 		Assert.Equal((0, 1), (s.Me.CountItem(4100), WorldData.GetLeftSkipCount));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}

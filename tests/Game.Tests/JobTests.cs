@@ -38,25 +38,25 @@ public partial class JobTests {
 		Assert.NotEmpty(panel.NameInputField.value);
 
 		// back, and by hand: looks, face, name, personality, glasses
-		s.Command("call CharacterCreatePanel PrevButtonClick");
+		s.Command("press CharacterCreatePanel/PrevButton");
 		s.Command("call CharacterCreatePanel ManualButtonClick");
 		choose(panel.SexUpButtonClick, panel.SexLabel, "Sex: Man");
 		choose(panel.HairStyleUpButtonClick, panel.HairStyleLabel, "Hairstyle: 4");
 		choose(panel.HairColorUpButtonClick, panel.HairColorLabel, "Hair color: Red");
 		choose(panel.BeardUpButtonClick, panel.BeardLabel, "Beard: Mustache");
 		choose(panel.SkinColorUpButtonClick, panel.SkinColorLabel, "Skin: 2");
-		s.Command("call CharacterCreatePanel NextButtonClick");
+		s.Command("press CharacterCreatePanel/NextButton");
 		choose(panel.EyebrowUpButtonClick, panel.EyebrowLabel, "Eyebrows: 6");
 		choose(panel.EyesUpButtonClick, panel.EyesLabel, "Eyes: 18");
 		choose(panel.MouthUpButtonClick, panel.MouthLabel, "Mouth: 8");
-		s.Command("call CharacterCreatePanel NextButtonClick");
+		s.Command("press CharacterCreatePanel/NextButton");
 		s.Command("input CharacterCreatePanel NameInputField Alder");
 		s.Command("input CharacterCreatePanel FamilyInputField Finch");
 		panel.PersonalityUpButtonClick();
 		string personality = panel.PersonalityLabel.text;
 		choose(panel.GlassUpButtonClick, panel.GlassLabel, "Glasses: Yes");
-		Assert.Contains("Name: Alder Finch", s.Command("call CharacterCreatePanel NextButtonClick"));
-		s.Command("call CharacterCreatePanel NextButtonClick");
+		Assert.Contains("Name: Alder Finch", s.Command("press CharacterCreatePanel/NextButton"));
+		s.Command("press CharacterCreatePanel/NextButton");
 		s.UntilTown();
 
 		HumanData me = s.Me;

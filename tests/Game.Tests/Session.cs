@@ -84,8 +84,8 @@ sealed class Session : IDisposable {
 		s.Command("call AlertPanel Button2Click");
 		s.Command("input CharacterCreatePanel NameInputField " + First);
 		s.Command("input CharacterCreatePanel FamilyInputField " + Family);
-		s.Command("call CharacterCreatePanel NextButtonClick");
-		s.Command("call CharacterCreatePanel NextButtonClick");
+		s.Command("press CharacterCreatePanel/NextButton");
+		s.Command("press CharacterCreatePanel/NextButton");
 		s.UntilTown();
 		return s;
 	}
