@@ -737,6 +737,14 @@ public class DungeonController : AbstractController
 						party.AddRewardExp(mem.Who, param, exp);
 					}
 				}
+				foreach (SkillSlot slot in Enum.GetValues(typeof(SkillSlot)))
+				{
+					int sp = mem.GetSkillExp(slot);
+					if (isWin && sp > 0)
+					{
+						pm.AddRewardSkillExp(slot, sp);
+					}
+				}
 			}
 			else
 			{

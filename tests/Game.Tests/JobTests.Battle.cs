@@ -31,6 +31,18 @@ public partial class JobTests {
 		}, 60);
 	}
 
+	/// <summary>Steps through the dungeon, going on at each stage clear, to the first fight; fights it as fight does.</summary>
+	static BattleData firstDungeonFight(Session s) {
+		s.Until(() => {
+			Session.Dismiss();
+			if (Session.Panel<DungeonStageClearPanel>() != null) { s.Command("call DungeonStageClearPanel NextStageButtonClick"); }
+			return Session.Panel<BattlePanel>() != null;
+		}, 60);
+		BattleData battle = DungeonController.Instance.CurrentBattleData;
+		fight(s, () => battle.CurrentResult != BattleData.Result.None);
+		return battle;
+	}
+
 	[Fact]
 	public void J31_Battle_FieldFightInTheCave_WonWithSkillCombos() {
 		using Session s = Session.Town();
@@ -93,6 +105,7 @@ public partial class JobTests {
 	public void J32_Dungeon_PartyBoostItemsStageClearAndResults() {
 		using Session s = Session.Town();
 		equipSlashSkills(s);
+		int skillExp = Enum.GetValues<SkillSlot>().Sum(slot => s.Me.GetActiveSkill(slot).Exp);
 		s.Me.AddMoney(200);   // the player's savings
 		int money = s.Me.Money;
 		// from the harbour through the north forest to the cave dungeon
@@ -107,17 +120,20 @@ public partial class JobTests {
 		Assert.Equal(PartyManager.PartyData.Result.Explore, party.PartyResult);
 		Assert.Equal(s.Me.AnimalId, party.Members.Single().Who);
 
-		// boost items: a smoke ball and a trap finder, 80 coins each, used at once
-		buyAndUseBoost(s, 3900);
+		// a trap finder, 80 coins, used at once; then step by step to the first fight (on from a stage cleared without
+		// one), won with the Slash skill
 		buyAndUseBoost(s, 3901);
+		Assert.True(party.Data.IsTrapAvoid);
+		Assert.True(firstDungeonFight(s).IsWin);
+		s.Until(() => Session.Panel<BattlePanel>() == null && Session.Panel<DungeonMainPanel>() != null);
+		// then a smoke ball keeps the monsters off to the stage clear, where the player stops
+		buyAndUseBoost(s, 3900);
+		Assert.True(party.Data.IsEnemyAvoid);
 		Assert.Equal(money - 160, s.Me.Money);
-		Assert.True(party.Data.IsEnemyAvoid && party.Data.IsTrapAvoid);
 		Assert.Equal(0, s.Me.CountItem(3900) + s.Me.CountItem(3901));
-
-		// the first stage, step by step: the smoke keeps the monsters off; then the stage clear, where the player stops
 		s.Until(() => { Session.Dismiss(); return Session.Panel<DungeonStageClearPanel>() != null; }, 30);
-		Assert.Equal("Entrance", party.Data.StageName);
 		Assert.Contains("Stage cleared. Shall we go on?", s.Command("show"));
+		int points = party.Data.StageName == "Entrance" ? 10 : 30;
 		List<RewardData> rewards = (party.Rewards(s.Me.AnimalId) ?? new List<RewardData>()).ToList();   // none found: null
 		Dictionary<uint, int> held = rewards.Where(r => r.Type == ArticleType.Item).Select(r => r.Id).Distinct().ToDictionary(id => id, id => s.Me.CountItem(id));
 		s.Command("call DungeonStageClearPanel CloseButtonClick");
@@ -125,10 +141,10 @@ public partial class JobTests {
 		// the results: experience, the spoils, the points; then out to the forest
 		s.Until(() => Session.Panel<DungeonResultExpPanel>() != null);
 		s.Command("call DungeonResultExpPanel NextButtonClick");
-		// the spoils, where the stage gave any
+		// the spoils, where the stages gave any
 		s.Until(() => Session.Panel<DungeonResultRewardPanel>() != null || Session.Panel<DungeonResultPointPanel>() != null);
 		if (Session.Panel<DungeonResultRewardPanel>() != null) { s.Command("call DungeonResultRewardPanel NextButtonClick"); }
-		Assert.Contains("Stage: 10 pt", s.Command("show"));
+		Assert.Contains("Stage: " + points + " pt", s.Command("show"));
 		s.Command("call DungeonResultPointPanel CloseButtonClick");
 		s.Until(() => Session.InTown);
 		Assert.Equal(AreaName.area_forest1_k, WorldData.LoadCurrentAreaName);
@@ -136,6 +152,8 @@ public partial class JobTests {
 		foreach (KeyValuePair<uint, int> item in held) {
 			Assert.Equal(item.Value + rewards.Where(r => r.Type == ArticleType.Item && r.Id == item.Key).Sum(r => r.Num), s.Me.CountItem(item.Key));
 		}
+		// the fight's skill experience, kept by the party, is the player's at the end
+		Assert.True(Enum.GetValues<SkillSlot>().Sum(slot => s.Me.GetActiveSkill(slot).Exp) > skillExp, "skill experience from the fight");
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 }

@@ -85,14 +85,7 @@ public partial class JobTests {
 		s.Until(() => Session.Panel<DungeonPartyMakePanel>() != null && Session.Idle);
 		s.Command("call DungeonPartyMakePanel StartButtonClick");
 		s.Command("call DungeonPartyPanel ConfirmStartButtonClick");
-		s.Until(() => {
-			Session.Dismiss();
-			if (Session.Panel<DungeonStageClearPanel>() != null) { s.Command("call DungeonStageClearPanel NextStageButtonClick"); }
-			return Session.Panel<BattlePanel>() != null;
-		}, 60);
-		BattleData battle = DungeonController.Instance.CurrentBattleData;
-		fight(s, () => battle.CurrentResult != BattleData.Result.None);
-		Assert.True(battle.IsWin);
+		Assert.True(firstDungeonFight(s).IsWin);
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 
