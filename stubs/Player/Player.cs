@@ -10,7 +10,7 @@
 //   input PANEL FIELD TEXT    types TEXT into the panel's text field FIELD and submits it, or moves its slider to TEXT
 //                             (0 to 1), or picks the item TEXT of its pull-down
 //   zone TAG                  stands the player in the nearest zone of that tag, as walking there would
-//   walk NAME                 walks the player up to the person or animal of that name in this area
+//   walk NAME                 walks the player up to the person or animal of that name in this area, nearer to them than anyone else
 //   wait SECONDS              lets the game run
 //   state                     scene, area, date, player
 //   quit                      (also at the end of input) closes the game as the device does
@@ -250,14 +250,17 @@ public static class Player {
 		return null;
 	}
 
-	/// <summary>Walks the player up to the one of that name (full or first name) standing in this area.</summary>
+	/// <summary>Walks the player up to the one of that name (full or first name) standing in this area, nearer than anyone else.</summary>
 	static string walk(string name) {
 		Animal player = WorldData.PlayerData?.ViewObject;
 		if (player == null) { return "no player in this scene"; }
 		Animal target = WorldData.CurrentAreaAnimals.Where(a => !a.IsPlayer && (a.FullName == name || a.Name == name))
 			.Select(a => a.ViewObject).FirstOrDefault(v => v != null && !v.Data.IsHide && v.transform.position.y > GameSystem.SubspacePosition1.y);
 		if (target == null) { return "nobody named " + name + " here"; }
-		Vector3 beside = target.transform.position + new Vector3(1f, 0f, 0f);
+		// a step to the side, nearer where another stands close to them, so that the one named is the nearest to the player
+		float others = WorldData.CurrentAreaAnimals.Select(a => a.ViewObject).Where(v => v != null && v != target && v != player)
+			.Select(v => Vector3.Distance(v.transform.position, target.transform.position)).DefaultIfEmpty(3f).Min();
+		Vector3 beside = target.transform.position + new Vector3(Mathf.Min(1f, others / 3f), 0f, 0f);
 		if (player.Agent != null) {
 			player.Agent.Warp(beside);
 		} else {
