@@ -94,7 +94,8 @@ namespace UnityEngine {
 		/// that component and its members (of GameObjects, each a child). "trigger" adds a trigger BoxCollider of that size. "children": {"path/to/part":
 		/// {"Type": {members}, ...}, ...} adds components to a part below the root (as a cell template's own cell
 		/// script), or sets the members of one that the part already holds. "inactive": ["path/to/part", ...] saves those
-		/// parts inactive (a panel's later steps). Whatever is not stated is synthesised as for any prefab.
+		/// parts inactive (a panel's later steps). "under": {"path/to/part": "path/to/parent", ...} moves those parts below
+		/// another (a view's controls into the object that the script shows and hides with the view). Whatever is not stated is synthesised as for any prefab.
 		/// </summary>
 		internal static GameObject Recipe(string name, string json) {
 			bool was = FrameLoop.makingAsset;
@@ -113,6 +114,9 @@ namespace UnityEngine {
 					var box = go.GetComponent<BoxCollider>() ?? (BoxCollider)AddFilled(go, typeof(BoxCollider), 0);
 					box.isTrigger = true;
 					box.size = (Vector3)value(trigger, typeof(Vector3), go, "trigger");
+				}
+				if (r.TryGetProperty("under", out JsonElement under)) {
+					foreach (JsonProperty u in under.EnumerateObject()) { go.tr.Find(u.Name).SetParent(go.tr.Find(u.Value.GetString())); }
 				}
 				if (r.TryGetProperty("inactive", out JsonElement inactive)) {
 					foreach (JsonElement p in inactive.EnumerateArray()) { go.tr.Find(p.GetString()).go.SetActive(false); }
@@ -268,25 +272,41 @@ namespace UnityEngine {
 					} else if (ft.IsArray && v == null) {
 						// as Unity loads a prefab: a serialised array is empty, never null
 						f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					} else if (v == null && group(ft)) {
+						// a [Serializable] class of parts (a group of buttons): Unity makes it, its parts under one named after the field
+						object g = Activator.CreateInstance(ft, true);
+						GameObject at = NewPart(c.go.tr, f.Name);
+						foreach (FieldInfo gf in groupParts(ft)) { gf.SetValue(g, part(at, gf.Name, gf.FieldType, depth)); }
+						f.SetValue(c, g);
 					}
 				}
 			}
 		}
 
+		static IEnumerable<FieldInfo> groupParts(Type t) {
+			return t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => Cloner.serializable(f) && isPart(f.FieldType));
+		}
+
+		static bool group(Type t) {
+			return t.IsClass && t.IsSerializable && t != typeof(string) && !t.IsArray && !typeof(Delegate).IsAssignableFrom(t) && groupParts(t).Any();
+		}
+
 		/// <summary>
 		/// As a prefab made with the script wires its controls: the part made for a field "XButton" is a button whose tap
 		/// calls the script's public XButtonClick, the one for a field "XPullDown" a pull-down whose pick calls its
-		/// OnValueChangeXPullDown (NGUI's UIButton.onClick, UIPopupList.onChange), where the script has that handler.
+		/// OnValueChangeXPullDown (NGUI's UIButton.onClick, UIPopupList.onChange), where the script, or else a script beside
+		/// it on its object (a cell or panel that requires the drawer holding the button), has that handler.
 		/// </summary>
 		static void wire(Component script, string field, GameObject made) {
 			bool button = field.EndsWith("Button");
 			string method = button ? field + "Click" : "OnValueChange" + field;
-			if (made == null || made.tr.parentTr != script.go.tr || !button && !field.EndsWith("PullDown")
-				|| script.GetType().GetMethod(method, Type.EmptyTypes) == null) { return; }
+			Component handler = new[] { script }.Concat(script.go.components)
+				.FirstOrDefault(h => h is MonoBehaviour && h.GetType().GetMethod(method, Type.EmptyTypes) != null);
+			if (made == null || made.tr.parentTr != script.go.tr || !button && !field.EndsWith("PullDown") || handler == null) { return; }
 			Type widget = componentType(button ? "UIButton" : "UIPopupList");
 			Component w = made.components.Find(widget.IsInstanceOfType) ?? AddFilled(made, widget, maxDepth);
 			var handlers = (System.Collections.IList)widget.GetField(button ? "onClick" : "onChange").GetValue(w);
-			handlers.Add(Activator.CreateInstance(handlers.GetType().GetGenericArguments()[0], script, method));
+			handlers.Add(Activator.CreateInstance(handlers.GetType().GetGenericArguments()[0], handler, method));
 		}
 
 		/// <summary>The component of that type on the script's own object if the script's class itself requires that type

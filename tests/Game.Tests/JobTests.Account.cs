@@ -265,22 +265,31 @@ public partial class JobTests {
 		Assert.Equal(("200", "0", GameSystem.Date2String(PremiumData.LimitDate)), (user["gem"], (string)user.Read("held")["4420"], user["premium"]));
 
 		// a Legend Book sent in a gift-box letter is used as it is taken: 30 days more
-		Dictionary<string, object> box = user.Read("mail");
-		box["99"] = new Dictionary<string, object> { ["mail_id"] = "99", ["message"] = "\nA gift\nFor you.", ["item_id"] = "4420", ["item_count"] = "1",
-			["kind"] = "Item", ["readonly"] = "1", ["date"] = "2024-01-01 00:00:00", ["limit_date"] = "2037-12-31 23:59:59" };
-		user.Write("mail", box);
 		s.Command("call ChargesShopListPanel CloseButtonClick");
 		s.Command("call FamilyTreeProfilePanel CloseButtonClick");
 		s.Command("call HumanListPanel CloseButtonClick");
+		takeLetter(s, "4420");
+		user = s.ServerUsers.FindByName(WorldData.MyAccountName);
+		Assert.Equal((59, "0", GameSystem.Date2String(PremiumData.LimitDate)), (PremiumData.RemainTotalDays, (string)user.Read("held")["4420"], user["premium"]));
+		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
+	}
+
+	/// <summary>The operator sends a gift-box letter with one of that item; the player opens the gift box and takes it.</summary>
+	static void takeLetter(Session s, string itemId) {
+		ServerUser user = s.ServerUsers.FindByName(WorldData.MyAccountName);
+		Dictionary<string, object> box = user.Read("mail");
+		box["99"] = new Dictionary<string, object> { ["mail_id"] = "99", ["message"] = "\nA gift\nFor you.", ["item_id"] = itemId, ["item_count"] = "1",
+			["kind"] = "Item", ["readonly"] = "1", ["date"] = "2024-01-01 00:00:00", ["limit_date"] = "2037-12-31 23:59:59" };
+		user.Write("mail", box);
 		s.Command("call AreaMainPanel InfoMenuButtonClick");
 		s.Command("call InfoMenuPanel GiftBoxButtonClick");
 		s.Settle();
 		s.Command("call MailListCell OnClick");
 		s.Command("call MailDetailsPanel ReplyButtonClick");
 		s.Settle();
-		user = s.ServerUsers.FindByName(WorldData.MyAccountName);
-		Assert.Equal((59, "0", GameSystem.Date2String(PremiumData.LimitDate)), (PremiumData.RemainTotalDays, (string)user.Read("held")["4420"], user["premium"]));
-		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
+		s.Command("call ItemGetPanel CloseButtonClick");
+		s.Command("call MailPanel CloseButtonClick");
+		s.Command("call InfoMenuPanel CloseButtonClick");
 	}
 
 	[Fact]

@@ -115,7 +115,31 @@ public partial class JobTests {
 		Assert.Null(Session.Panel<CostumeChangePanel>());
 		Session.Panel<PremiumPanel>().CloseButtonClick();
 		Session.Panel<ProfilePanel>().CloseButtonClick();
+
+		// premium from a Legend Book letter: the customize opens the costume change. Its hair & face view's buttons change
+		// the look (the eyes, back again as the makeup is used up; the expression); round glasses picked are worn
+		Town.Quiet(s);
+		takeLetter(s, "4420");
+		me.AddItem(2401, 1);
+		s.Command("call AreaMainPanel ProfileButtonClick");
 		s.Settle();
+		Assert.Contains("[CostumeChangePanel]", s.Command("press characterCustomizeButton"));
+		s.Settle();
+		CostumeChangePanel costume = Session.Panel<CostumeChangePanel>();
+		HairAndFaceChange face = costume.GetComponentInChildren<HairAndFaceChange>();
+		Assert.Contains("Eyes: No change", s.Command("press CostumeChangePanel/changeButton"));
+		s.Settle();
+		Assert.Contains("Eyes: " + ((eyes + 1) % 30 + 1), s.Command("press eyesButton/RightButton"));
+		Assert.Equal((eyes + 1) % 30, face.GetAppearanceData().Eyes);
+		s.Command("press expressionChangeButton");
+		Assert.NotEqual(HumanData.Expression.Normal, face.GetExpression());
+		s.Command("press eyesButton/LeftButton");
+		s.Command("press CostumeChangePanel/changeButton");
+		s.Settle();
+		tap(s, costume.GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 2401));
+		s.Command("press CostumeChangePanel/DecisionButton");
+		s.Settle();
+		Assert.Equal(2401u, me.GetCurrentAccessory(AccessoryType.Glass));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 }
