@@ -10,7 +10,8 @@
 //   input PANEL FIELD TEXT    types TEXT into the panel's text field FIELD and submits it, or moves its slider to TEXT
 //                             (0 to 1), or picks the item TEXT of its pull-down
 //   zone TAG                  stands the player in the nearest zone of that tag, as walking there would
-//   walk NAME                 walks the player up to the person or animal of that name in this area, nearer to them than anyone else
+//   walk NAME                 walks the player up to the person or animal of that name in this area, nearer to them than anyone else,
+//                             and keeps them beside the one named until the next command
 //   wait SECONDS              lets the game run
 //   state                     scene, area, date, player
 //   quit                      (also at the end of input) closes the game as the device does
@@ -41,6 +42,7 @@ public static class Player {
 	static string lastScene, lastDate;
 	static Dictionary<GameObject, (string name, string text)> lastPanels = new Dictionary<GameObject, (string, string)>(ReferenceEqualityComparer.Instance);
 	static int errorsSeen;
+	static Animal walkedTo;	// the one that walk named: the player stays beside them until the next command
 
 	/// <summary>Where script errors are written.</summary>
 	public static TextWriter ErrorOut = Console.Error;
@@ -81,6 +83,7 @@ public static class Player {
 		double now = clock.Elapsed.TotalSeconds;
 		FrameLoop.Step((float)Math.Min(now - last, 0.25));
 		last = now;
+		if (walkedTo != null) { standBeside(walkedTo); }
 	}
 
 	/// <summary>Lets the game run for seconds of real time, at 30 frames a second.</summary>
@@ -142,6 +145,7 @@ public static class Player {
 	/// <summary>Runs one command; answers how long to let the game run before reporting, or null for none.</summary>
 	static double? run(string line, StringBuilder o) {
 		if (line == "" || line.StartsWith("#")) { return null; }
+		walkedTo = null;
 		o.AppendLine("> " + line);
 		string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 		string rest(int n) { string[] p = line.Split((char[])null, n + 1, StringSplitOptions.RemoveEmptyEntries); return p.Length > n ? p[n].Trim() : ""; }
@@ -257,7 +261,16 @@ public static class Player {
 		Animal target = WorldData.CurrentAreaAnimals.Where(a => !a.IsPlayer && (a.FullName == name || a.Name == name))
 			.Select(a => a.ViewObject).FirstOrDefault(v => v != null && !v.Data.IsHide && v.transform.position.y > GameSystem.SubspacePosition1.y);
 		if (target == null) { return "nobody named " + name + " here"; }
-		// a step to the side, nearer where another stands close to them, so that the one named is the nearest to the player
+		walkedTo = target;
+		standBeside(target);
+		return null;
+	}
+
+	/// <summary>Stands the player a step to the side of target, nearer where another stands close to them, so that target is the
+	/// nearest to the player.</summary>
+	static void standBeside(Animal target) {
+		Animal player = WorldData.PlayerData?.ViewObject;
+		if (player == null) { return; }
 		float others = WorldData.CurrentAreaAnimals.Select(a => a.ViewObject).Where(v => v != null && v != target && v != player)
 			.Select(v => Vector3.Distance(v.transform.position, target.transform.position)).DefaultIfEmpty(3f).Min();
 		Vector3 beside = target.transform.position + new Vector3(Mathf.Min(1f, others / 3f), 0f, 0f);
@@ -266,7 +279,6 @@ public static class Player {
 		} else {
 			player.transform.position = beside;
 		}
-		return null;
 	}
 
 	/// <summary>The game date as the clock shows it, while a world is loaded.</summary>

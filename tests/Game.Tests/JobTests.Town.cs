@@ -228,7 +228,7 @@ static class Town {
 	public static void Use(Session s, string tag) {
 		Quiet(s);
 		WorldData.Tag zone = Enum.Parse<WorldData.Tag>(tag);
-		walk(s, () => s.Command("zone " + tag), () => s.Me.ViewObject.IsStayZoneTag(zone) && s.Me.IsStanding && !s.Me.IsWorkingMotion
+		walk(s, () => s.Command("zone " + tag), () => s.Me.ViewObject?.IsStayZoneTag(zone) == true && s.Me.IsStanding && !s.Me.IsWorkingMotion
 			&& Session.Idle && !WorldData.IsPauseWorld, 20);
 		s.Command("press PlayerNamePlateCell/0");
 	}
