@@ -23,7 +23,8 @@ public partial class GameServer
 	}
 
 	/// <summary>
-	/// The rows of data/master/&lt;name&gt;.json (an array of objects), every value as a string.
+	/// The rows of data/master/&lt;name&gt;.json (an array of objects), every value as a string; a notice's url without a
+	/// host is a page of this server's.
 	/// </summary>
 	object master(Dictionary<string, string> p, ServerUser none)
 	{
@@ -40,6 +41,10 @@ public partial class GameServer
 			foreach (KeyValuePair<string, object> kv in (Dictionary<string, object>)row)
 			{
 				strings[kv.Key] = (kv.Value is string) ? kv.Value : Json.Serialize(kv.Value);
+				if (name == "master_notice" && kv.Key == "url" && (string)kv.Value != "" && !((string)kv.Value).Contains("://"))
+				{
+					strings[kv.Key] = Url + kv.Value;
+				}
 			}
 			list.Add(strings);
 		}

@@ -5,7 +5,8 @@
 // and the user tables are kept per user in files under its data folder; master tables come from
 // data/master. Gems are never granted; premium only for a held ticket (bought with gems or sent in a letter). Asset bundles (GET under AssetBundle/, the
 // manifest included) are answered blank: the art is not part of the project, and the engine
-// stand-in reads a downloaded bundle as a placeholder.
+// stand-in reads a downloaded bundle as a placeholder. So are the game's web pages (GET under web/,
+// where a notice's url without a host points).
 //
 // Command line: Server <port> [dataDir] [masterDir]
 // In process:   GameServer server = GameServer.Start(port, dataDir, masterDir); ... server.Stop();
@@ -155,7 +156,7 @@ public partial class GameServer
 
 	void serve(HttpListenerContext context)
 	{
-		if (context.Request.HttpMethod == "GET" && context.Request.Url.AbsolutePath.Contains("/AssetBundle/"))
+		if (context.Request.HttpMethod == "GET" && (context.Request.Url.AbsolutePath.Contains("/AssetBundle/") || context.Request.Url.AbsolutePath.Contains("/web/")))
 		{
 			return;
 		}

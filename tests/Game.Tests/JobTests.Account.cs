@@ -343,6 +343,12 @@ public partial class JobTests {
 		Assert.Equal(("Day 1", "Breadx3"), (bonus.DayLabel.text, bonus.RewardLabel.text.Trim()));
 		Assert.True(s.Me.CountItem(1300) >= 3);
 		Assert.Contains("Check the gift box", s.Command("call LoginBonusPanel CloseButtonClick"));
+		// the notice's page, on the game server
+		s.Command("press NoticeInfoPanel/UrlButton");
+		string page = Session.Panel<WebPanel>().Url;
+		Assert.Equal(HttpRequest.BaseUrl + "web/en/news.html", page);
+		Assert.True(new System.Net.Http.HttpClient().GetAsync(page).Result.IsSuccessStatusCode);
+		s.Command("call WebPanel CloseButtonClick");
 		s.Command("call NoticeInfoPanel CloseButtonClick");
 		s.UntilTown();
 
