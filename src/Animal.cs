@@ -86,7 +86,7 @@ public class Animal : MonoBehaviour {
 	public bool IsView { get { return data != null && data.IsView; } }
 	protected bool IsPlayer { get { return data != null && data.IsPlayer; } }
 
-	// Zone actions and the hand item happen in an area, so both reach the area's root.
+	// The area's root, for zone actions and a talk's face camera; null in a dungeon, where a held item goes too.
 	protected AreaRoot root { get { return AreaRoot.FindAreaRoot(); } }
 	protected AreaRoot areaRoot { get { return root; } }
 

@@ -95,6 +95,17 @@ public class DungeonController : AbstractController
 		playerData.ResetAction();
 		addPlayer();
 		addPartyMembers();
+		// Loaded in a fight: the saved fight's monsters are shown again, as the party above
+		if (CurrentBattleData != null)
+		{
+			foreach (BattleMember mem in CurrentBattleData.Members)
+			{
+				if (mem.Data != null && mem.Data.ViewObject == null)
+				{
+					AddCharacter(mem.Data);
+				}
+			}
+		}
 	}
 
 	private void Start()
@@ -255,7 +266,8 @@ public class DungeonController : AbstractController
 		{
 			party.AddReward(lottery.ArticleType, lottery.ArticleId, lottery.Num, RewardData.TreasureTypes.Normal);
 			ArticleData article = new ArticleData(lottery.ArticleType, lottery.ArticleId, lottery.Num);
-			root.ShowMicroAlert(string.Format(SystemText.ItemGetSingle.GetText(), article.Name));
+			string name = (article.Type == ArticleType.Gold) ? string.Format(SystemTextExt.GetText(SystemText.MoneyFormat), article.Count) : article.Name;
+			root.ShowMicroAlert(string.Format(SystemText.ItemGetSingle.GetText(), name));
 			playSE("se_pick");
 		}
 	}

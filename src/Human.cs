@@ -388,7 +388,7 @@ public class Human : Animal {
 					AnimatorSetBool(flagNameHaveItem, true);
 
 					// NPCにフェイスカメラを適用する.
-					if (areaRoot.TalkPanel != null) {
+					if (areaRoot != null && areaRoot.TalkPanel != null) {
 						FaceCamera face = null;
 						if (areaRoot.TalkPanel.RightAnimalId == data.AnimalId) {
 							face = areaRoot.TalkPanel.GetFaceCamera(TalkPanel.TalkSide.Right);

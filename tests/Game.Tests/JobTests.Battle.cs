@@ -108,9 +108,17 @@ public partial class JobTests {
 		int skillExp = Enum.GetValues<SkillSlot>().Sum(slot => s.Me.GetActiveSkill(slot).Exp);
 		s.Me.AddMoney(200);   // the player's savings
 		int money = s.Me.Money;
+		// two Sleep Charms from a letter, one used from the bag: the other stays in hand, on into the dungeon
+		s.Me.AddItem(4100, 2);
+		Town.Quiet(s);
+		s.Command("call AreaMainPanel ItemBagButtonClick");
+		useFromBag(s, 4100);
+		s.Command("call ItemBagPanel CloseButtonClick");
 		// from the harbour through the north forest to the cave dungeon
 		Town.WalkTo(s, AreaName.dungeon_1);
-		Assert.Equal(AreaName.dungeon_1, WorldData.LoadCurrentAreaName);
+		Assert.Equal((AreaName.dungeon_1, 4100u), (WorldData.LoadCurrentAreaName, s.Me.HandItem.Id));
+		s.Until(() => s.Me.ViewObject.IsInitialized || FrameLoop.Errors.Count > 0);   // the player shown, the item in hand
+		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 
 		// the party: nobody to invite yet (no family, no good friends), so the player alone; the formation, then off
 		Assert.Contains("Nothing to show.", s.Command("show"));
