@@ -347,7 +347,7 @@ public partial class JobTests {
 		s.Command("press NoticeInfoPanel/UrlButton");
 		string page = Session.Panel<WebPanel>().Url;
 		Assert.Equal(HttpRequest.BaseUrl + "web/en/news.html", page);
-		Assert.True(new System.Net.Http.HttpClient().GetAsync(page).Result.IsSuccessStatusCode);
+		Assert.True(new System.Net.Http.HttpClient().Send(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, page)).IsSuccessStatusCode);
 		s.Command("call WebPanel CloseButtonClick");
 		s.Command("call NoticeInfoPanel CloseButtonClick");
 		s.UntilTown();
