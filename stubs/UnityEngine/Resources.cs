@@ -300,9 +300,10 @@ namespace UnityEngine {
 		static void wire(Component script, string field, GameObject made) {
 			bool button = field.EndsWith("Button");
 			string method = button ? field + "Click" : "OnValueChange" + field;
+			if (made == null || made.tr.parentTr != script.go.tr || !button && !field.EndsWith("PullDown")) { return; }
 			Component handler = new[] { script }.Concat(script.go.components)
 				.FirstOrDefault(h => h is MonoBehaviour && h.GetType().GetMethod(method, Type.EmptyTypes) != null);
-			if (made == null || made.tr.parentTr != script.go.tr || !button && !field.EndsWith("PullDown") || handler == null) { return; }
+			if (handler == null) { return; }
 			Type widget = componentType(button ? "UIButton" : "UIPopupList");
 			Component w = made.components.Find(widget.IsInstanceOfType) ?? AddFilled(made, widget, maxDepth);
 			var handlers = (System.Collections.IList)widget.GetField(button ? "onClick" : "onChange").GetValue(w);

@@ -278,8 +278,7 @@ public partial class JobTests {
 	static void takeLetter(Session s, string itemId) {
 		ServerUser user = s.ServerUsers.FindByName(WorldData.MyAccountName);
 		Dictionary<string, object> box = user.Read("mail");
-		box["99"] = new Dictionary<string, object> { ["mail_id"] = "99", ["message"] = "\nA gift\nFor you.", ["item_id"] = itemId, ["item_count"] = "1",
-			["kind"] = "Item", ["readonly"] = "1", ["date"] = "2024-01-01 00:00:00", ["limit_date"] = "2037-12-31 23:59:59" };
+		box["99"] = letter("99", "Item", itemId, "1");
 		user.Write("mail", box);
 		s.Command("call AreaMainPanel InfoMenuButtonClick");
 		s.Command("call InfoMenuPanel GiftBoxButtonClick");
@@ -290,6 +289,12 @@ public partial class JobTests {
 		s.Command("call ItemGetPanel CloseButtonClick");
 		s.Command("call MailPanel CloseButtonClick");
 		s.Command("call InfoMenuPanel CloseButtonClick");
+	}
+
+	/// <summary>A gift-box letter of the operator's, as the server keeps it.</summary>
+	static Dictionary<string, object> letter(string mailId, string kind, string itemId, string count) {
+		return new Dictionary<string, object> { ["mail_id"] = mailId, ["message"] = "\nA gift\nFor you.", ["item_id"] = itemId, ["item_count"] = count,
+			["kind"] = kind, ["readonly"] = "1", ["date"] = "2024-01-01 00:00:00", ["limit_date"] = "2037-12-31 23:59:59" };
 	}
 
 	[Fact]
@@ -377,8 +382,7 @@ public partial class JobTests {
 		Dictionary<string, object> box = user.Read("mail");
 		foreach ((string kind, string id, string count) in new[] { ("Item", "4100", "2"), ("Item", "400", "1"), ("Weapon", "102", "1"), ("Skill", "2", "1") }) {
 			string n = (box.Count + 1).ToString();
-			box[n] = new Dictionary<string, object> { ["mail_id"] = n, ["message"] = "\nA gift\nFor you.", ["item_id"] = id, ["item_count"] = count,
-				["kind"] = kind, ["readonly"] = "1", ["date"] = "2024-01-01 00:00:00", ["limit_date"] = "2037-12-31 23:59:59" };
+			box[n] = letter(n, kind, id, count);
 		}
 		user.Write("mail", box);
 		s.Command("call AreaMainPanel InfoMenuButtonClick");
