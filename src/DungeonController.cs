@@ -266,8 +266,7 @@ public class DungeonController : AbstractController
 		{
 			party.AddReward(lottery.ArticleType, lottery.ArticleId, lottery.Num, RewardData.TreasureTypes.Normal);
 			ArticleData article = new ArticleData(lottery.ArticleType, lottery.ArticleId, lottery.Num);
-			string name = (article.Type == ArticleType.Gold) ? string.Format(SystemTextExt.GetText(SystemText.MoneyFormat), article.Count) : article.Name;
-			root.ShowMicroAlert(string.Format(SystemText.ItemGetSingle.GetText(), name));
+			root.ShowMicroAlert(string.Format(SystemText.ItemGetSingle.GetText(), article.Name));
 			playSE("se_pick");
 		}
 	}
