@@ -2503,6 +2503,7 @@ public class PartyManager
 						var rewardSkillValue = rewardSkillExps[(int)sk];
 						if (rewardSkillValue > 0) hd.AddSkillExp(hd.WeaponAttribute, sk, rewardSkillValue);
 					}
+					if (hd.IsPlayer) UserSkillWriteRequest.SaveSkill();
 
 					if (rewards != null)
 					{

@@ -160,8 +160,13 @@ public partial class JobTests {
 		foreach (KeyValuePair<uint, int> item in held) {
 			Assert.Equal(item.Value + rewards.Where(r => r.Type == ArticleType.Item && r.Id == item.Key).Sum(r => r.Num), s.Me.CountItem(item.Key));
 		}
-		// the fight's skill experience, kept by the party, is the player's at the end
-		Assert.True(Enum.GetValues<SkillSlot>().Sum(slot => s.Me.GetActiveSkill(slot).Exp) > skillExp, "skill experience from the fight");
+		// the fight's skill experience, kept by the party, is the player's at the end, and still after a restart
+		int[] skills = Enum.GetValues<SkillSlot>().Select(slot => s.Me.GetActiveSkill(slot).Exp).ToArray();
+		Assert.True(skills.Sum() > skillExp, "skill experience from the fight");
+		s.Settle();
+		s.Restart();
+		s.Continue();
+		Assert.Equal(skills, Enum.GetValues<SkillSlot>().Select(slot => s.Me.GetActiveSkill(slot).Exp));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 }
