@@ -167,6 +167,18 @@ public partial class JobTests {
 		Assert.Equal(money + 100, s.Me.Money);
 		Assert.True(s.Me.IsCompletedQuest(1));
 		Assert.DoesNotContain("Welcome to the Kingdom", panel(s, "MissionListPanel"));
+		// then the shop guide: a worm bought at the grocer's, reported
+		s.Command("call MissionListPanel UpdateButtonClick");
+		s.Command("call AlertPanel Button1Click");
+		s.Command("call MissionListPanel CloseButtonClick");
+		readGuide(s);
+		Town.WalkTo(s, AreaName.area_marketstreet);
+		useZone(s, "Shop4");
+		tap(s, Session.Panel<ChargesShopListPanel>().GetComponentsInChildren<ChargesShopListCell>().Single(c => c.ArticleId == 300));
+		s.Command("press ShopBuyConfirmPanel/BuyButton");
+		s.Command("call ChargesShopListPanel CloseButtonClick");
+		reportMission(s, 99);
+		Assert.True(s.Me.IsCompletedQuest(99));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 
