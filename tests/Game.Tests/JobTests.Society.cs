@@ -142,7 +142,7 @@ public partial class JobTests {
 		Assert.Contains("No missions.", s.Command("call AreaMainPanel MissionListButtonClick"));
 		// the Sunday mission comes only on Sundays (the day turns at 10:00 Japan time)
 		int arrived = QuestData.GetDailyMorning10Now().DayOfWeek == System.DayOfWeek.Sunday ? 5 : 4;
-		Assert.Contains(arrived + " new missions have arrived.", s.Command("call MissionListPanel UpdateButtonClick"));
+		Assert.Contains("New missions have arrived: " + arrived + ".", s.Command("call MissionListPanel UpdateButtonClick"));
 		s.Command("call AlertPanel Button1Click");
 		Assert.Contains("Welcome to the Kingdom\n  Money x100", panel(s, "MissionListPanel"));
 		// the tutorial mission: talk to someone in town; not yet done, so nothing to report
