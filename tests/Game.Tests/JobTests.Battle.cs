@@ -1,4 +1,4 @@
-// The battle jobs: a field fight (J31), a dungeon (J32), the limited events (J35).
+// The battle jobs: a field fight and a duel (J31), a dungeon (J32), the limited events (J35).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,7 +44,7 @@ public partial class JobTests {
 	}
 
 	[Fact]
-	public void J31_Battle_FieldFightInTheCave_WonWithSkillCombos() {
+	public void J31_Battle_FieldFightInTheCaveAndADuel_WonWithSkillCombos() {
 		using Session s = Session.Town();
 		// the starting sword and its skill, set in a slot
 		Assert.Equal(WeaponAttribute.Slash, s.Me.WeaponAttribute);
@@ -86,6 +86,28 @@ public partial class JobTests {
 		if (reward != null && reward.Type == ArticleType.Item) {
 			Assert.Equal(held + reward.Num, s.Me.CountItem(reward.Id));
 		}
+		if (Session.Panel<ItemGetPanel>() != null) { s.Command("call ItemGetPanel CloseButtonClick"); }
+
+		// back at the harbour, a duel: a townsperson who is not tired takes up the challenge, and it is fought out
+		Town.WalkTo(s, AreaName.area_port1);
+		HumanData rival = PeopleSteps.Someone(s, h => !h.IsFatigueHalf);
+		PeopleSteps.Talk(s, rival, "Challenge to a duel");
+		s.Until(() => Session.Panel<BattlePanel>() != null);
+		BattleData duel = AreaController.Instance.CurrentBattleData;
+		Assert.Equal((MatchData.Group.FreeBattle, rival.ManId), (duel.MatchGroup, duel.EnemyMembers.Single().Data.AnimalId));
+		bool hit = false;
+		fight(s, () => {
+			BattleMember them = duel.EnemyMembers.Single();
+			hit |= them.IsAlive && them.NowHP < them.MaxHP;
+			return duel.CurrentResult != BattleData.Result.None;
+		});
+		// the player's blows tell: ahead at the turn limit, a victory; the loser is worn out
+		Assert.True(hit && duel.IsWin);
+		s.Until(() => Session.Panel<BattleResultExpPanel>() != null);
+		s.Command("call BattleResultExpPanel NextButtonClick");
+		s.Until(() => Session.InTown);
+		Assert.Null(AreaController.Instance.CurrentBattleData);
+		Assert.Equal(rival.MaxFatigue, rival.NowFatigue);
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 
