@@ -235,6 +235,17 @@ public partial class JobTests {
 		Assert.True(returned, "no explorer came back");
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
+
+	[Fact]
+	public void Breakup_ThePlayerEndsItAndBothAreLoversNoMore() {
+		// lovers (Groom); the player says it is over, and neither is the other's lover any more
+		using Session s = PeopleSteps.Groom();
+		HumanData me = s.Me, bride = PeopleSteps.Bride(me);
+		Assert.Contains("...I understand. Goodbye.", PeopleSteps.Talk(s, bride, "Break up"));
+		Assert.Equal((FriendRank.Acquaintance, FriendRank.Acquaintance), (me.FindFriend(bride.ManId).Rank, bride.FindFriend(me.ManId).Rank));
+		Assert.Null(bride.GetLover);
+		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
+	}
 }
 
 /// <summary>Steps the people tests share.</summary>
