@@ -1326,8 +1326,8 @@ public partial class HumanData : AnimalData
 	private void questEffectFinished()
 	{
 		// This relies on effectCompleteQuest having been set by TalkMissionComplete; the callback
-		// is registered only when it was non-null.
-		ExecCompleteQuest(effectCompleteQuest.QuestID);
+		// is registered only when it was non-null. The report is drawn before the quest is completed,
+		// as MissionDetailsPanel does; drawn after, a quest no longer current read as overdue.
 
 		// 開始報告演出を追加する.
 		AbstractRoot root = AbstractRoot.Find();
@@ -1340,6 +1340,7 @@ public partial class HumanData : AnimalData
 				mgo.GetComponent<MissionReportPanel>().AdjustTalk();
 			}
 		}
+		ExecCompleteQuest(effectCompleteQuest.QuestID);
 	}
 
 	/// <summary>報告終了時に呼ばれ演出を終了するため指示する.</summary>
