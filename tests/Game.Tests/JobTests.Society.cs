@@ -167,6 +167,29 @@ public partial class JobTests {
 		Assert.Equal(money + 100, s.Me.Money);
 		Assert.True(s.Me.IsCompletedQuest(1));
 		Assert.DoesNotContain("Welcome to the Kingdom", panel(s, "MissionListPanel"));
+
+		// then a townsperson's request, asked for in a talk; a bouquet from the gift box does it, its Go in the list takes the
+		// player to them with a Guide Wing (sold for gems: the test's input), and it is reported to them in a talk for its reward
+		s.Command("call MissionListPanel CloseButtonClick");
+		readGuide(s);
+		HumanData asker = PeopleSteps.Someone(s);
+		Assert.Contains("Could you bring me a bouquet?", PeopleSteps.Talk(s, asker, "Ask for a request"));
+		Assert.Equal(asker, s.Me.ListCurrentQuest.Single(q => q.QuestID == 212).Owner);
+		takeLetter(s, "585");
+		s.Me.AddItem(3500, 1);
+		s.Command("press MissionButton");
+		MissionListCell request = Session.Panel<MissionListPanel>().GetComponentsInChildren<MissionListCell>().Single(c => c.Quest.QuestID == 212);
+		s.Command("press MissionListPanel/" + request.name + "/GoButton");
+		s.Command("press GoMeetConfirmPanel/UseButton");
+		s.Until(() => { Session.Panel<AchievementGetPanel>()?.CloseButtonClick(); return Session.Panel<TalkPanel>() != null; }, 60, 0.1f);
+		Assert.Equal(asker.ManId, Session.Panel<TalkPanel>().LeftAnimalId);
+		s.Command("press Report the request");
+		s.Command("call TalkPanel ListBackGroundClick");
+		s.Until(() => s.Command("show").Contains("[MissionReportPanel]\n  A Bouquet, Please"));
+		s.Command("call MissionReportPanel CloseButtonClick");
+		PeopleSteps.Close(s);
+		Assert.True(s.Me.IsCompletedQuest(212));
+		Assert.Equal((0, 3), (s.Me.CountItem(585), s.Me.CountItem(3500)));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 
