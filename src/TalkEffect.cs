@@ -853,6 +853,7 @@ public static class TalkEffect
 				{
 					lsn.AddMoney(-price);
 					spk.AddMoney(price);
+					spk.AddItem(item.Id, -1, false);
 					spk.RemoveHandItem(true);
 					lsn.AddItem(item.Id, 1, false);
 				}

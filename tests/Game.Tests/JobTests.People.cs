@@ -172,6 +172,15 @@ public partial class JobTests {
 		s.Command("call NameInputPanel DecisionButtonClick");
 		PeopleSteps.Close(s);
 		Assert.Equal("Poppy Finch", baby.FullName);
+
+		// the baby's milk in hand, a talk with the baby: the milk is given and drunk
+		me.AddItem(4300, 1);
+		Town.Quiet(s);
+		s.Command("call AreaMainPanel ItemBagButtonClick");
+		PeopleSteps.Tap(s, Session.Panel<ItemBagPanel>().GetComponentsInChildren<ItemListCell>().Single(c => c.Item.Id == 4300));
+		s.Command("call ItemBagPanel CloseButtonClick");
+		Assert.Contains("Time for your milk!", PeopleSteps.Talk(s, baby, "Give the milk"));
+		Assert.Equal((0, 0), (me.CountItem(4300), baby.CountItem(4300)));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 

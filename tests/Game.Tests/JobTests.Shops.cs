@@ -53,6 +53,15 @@ public partial class JobTests {
 		s.Command("call ItemBagPanel SpecialItemButtonClick");
 		s.Command("call SpecialItemListPanel Tab3ButtonClick");
 		Assert.Contains(5100u, Session.Panel<SpecialItemListPanel>().GetComponentsInChildren<ItemListCell>().Select(c => c.Item.Id));
+
+		// the candy held and sold in a talk to someone who has the money, at seven tenths of its price
+		s.Command("call SpecialItemListPanel CloseButtonClick");
+		s.Command("call ItemBagPanel/" + bagCell(bag, 1600).name + " OnClick");
+		s.Command("call ItemBagPanel CloseButtonClick");
+		HumanData buyer = PeopleSteps.Someone(s, h => h.Money >= 120);
+		(int money, int candies) = (me.Money, buyer.CountItem(1600));
+		Assert.Contains("Would you buy this Candy from me?", PeopleSteps.Talk(s, buyer, "Sell your Candy"));
+		Assert.Equal((money + 3, 0, candies + 1), (me.Money, me.CountItem(1600), buyer.CountItem(1600)));
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 
