@@ -79,14 +79,20 @@ public partial class JobTests {
 		s.Command("call AreaMainPanel HumanListButtonClick");
 		HumanListPanel people = Session.Panel<HumanListPanel>();
 		Assert.Equal(WorldData.GetHumans().Count, people.GetComponentsInChildren<HumanListCell>().Length);
+		// (the list does not stop the town: someone who comes up to talk meanwhile is answered with a polite no, and the
+		// control that the talk covered is tapped again)
+		System.Action<string, System.Func<bool>> uncovered = (command, done) =>
+			s.Until(() => { PeopleSteps.Answer(s); if (Session.Panel<TalkPanel>() == null) { s.Command(command); } return done(); });
 		// picked from the type pull-down: the single women only
-		s.Command("input HumanListPanel TypePullDown " + SystemText.Unmarried.GetText() + SystemText.AdultFemale.GetText());
+		uncovered("input HumanListPanel TypePullDown " + SystemText.Unmarried.GetText() + SystemText.AdultFemale.GetText(),
+			() => people.GetComponentsInChildren<HumanListCell>().Length < WorldData.GetHumans().Count);
 		HumanData[] shown = people.GetComponentsInChildren<HumanListCell>().Select(c => c.Human).ToArray();
 		Assert.NotEmpty(shown);
 		Assert.All(shown, h => Assert.True(h.IsFemale && h.IsSingle));
 		HumanListCell first = people.GetComponentsInChildren<HumanListCell>().First();
-		Assert.Contains(first.Human.FullName, PeopleSteps.Tap(s, first));
-		Assert.Contains("[PremiumPanel]", s.Command("press FamilyTreeProfilePanel/ProfileButton"));
+		uncovered("call HumanListPanel/" + first.name + " OnClick", () => Session.Panel<FamilyTreeProfilePanel>() != null);
+		Assert.Contains(first.Human.FullName, panel(s, "FamilyTreeProfilePanel"));
+		uncovered("press FamilyTreeProfilePanel/ProfileButton", () => Session.Panel<PremiumPanel>() != null);
 		Assert.Null(Session.Panel<ProfilePanel>());
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
