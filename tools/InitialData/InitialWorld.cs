@@ -11,8 +11,9 @@
 // set builds the kingdom with the game's creation methods: the king and consort (KingData.CreateNewKing), a
 // striker family in each striker house, knights (CompanyKnight.AddKnight) and townsfolk couples in the free houses
 // (WorldData.CreateAdult, courtship and WorldData.MarriageHumans), their children (WorldData.CreateBaby, aged back
-// with ProfileData.BackInitAge), Imu in their homes and Lada in the shed. Then it lets the calendar run through the
-// game's day skip (WorldData.ExecuteSkip: ScheduleSystem's daily script and silent events) from the new year of the
+// with ProfileData.BackInitAge), Imu in their homes, Lada in the shed and a steward in the tavern and the library.
+// Then it lets the calendar run through the game's day skip (WorldData.ExecuteSkip: ScheduleSystem's daily script
+// and silent events) from the new year of the
 // last full year before the start to the first day (GameDate.IsBeforeStart turns false): on the first application
 // day some townsfolk apply to the gunners and do farm work, so that the year-end sorting fills the gunners and
 // farmers; the new year sets up the knights, tournaments, league, school and the rest. It clears the player, puts
@@ -134,6 +135,12 @@ static class InitialWorld {
 				lada.NowArea = shed;
 				WorldData.AddAnimal(lada);
 			}
+		}
+		// A steward serves in the tavern and one in the library (StewardData takes its group from its home).
+		foreach (AreaName home in new[] { AreaName.area_tavern1, AreaName.area_library }) {
+			var steward = new StewardData(today, home);
+			steward.NowArea = home;
+			WorldData.AddAnimal(steward);
 		}
 
 		HumanData king = WorldData.SaveData.KingData.CreateNewKing();
