@@ -53,6 +53,8 @@ public class CompanyTraveler
 				hd.SetAccessory(AccessoryType.Glass, 2401, true);
 			}
 			WorldData.SaveCurrentAreaName(hd.NowArea);
+			// 続きから始めたときと同じく、モフのエリアにモフを揃える
+			WorldData.RecoverMofu();
 		}
 	}
 
