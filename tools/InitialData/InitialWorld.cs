@@ -11,14 +11,13 @@
 // set builds the kingdom with the game's creation methods: the king and consort (KingData.CreateNewKing), a
 // striker family in each striker house, knights (CompanyKnight.AddKnight) and townsfolk couples in the free houses
 // (WorldData.CreateAdult, courtship and WorldData.MarriageHumans), their children (WorldData.CreateBaby, aged back
-// with ProfileData.BackInitAge), Imu in their homes, Lada in the shed and a steward in the tavern and the library.
-// Then it lets the calendar run through the game's day skip (WorldData.ExecuteSkip: ScheduleSystem's daily script
-// and silent events) from the new year of the
+// with ProfileData.BackInitAge), Imu in their homes and Lada in the shed. Then it lets the calendar run through the
+// game's day skip (WorldData.ExecuteSkip: ScheduleSystem's daily script and silent events) from the new year of the
 // last full year before the start to the first day (GameDate.IsBeforeStart turns false): on the first application
 // day some townsfolk apply to the gunners and do farm work, so that the year-end sorting fills the gunners and
 // farmers; the new year sets up the knights, tournaments, league, school and the rest. It clears the player, puts
-// everyone in their beds, saves with WorldData's save steps, copies the files and reads them back with
-// WorldData.Load(true).
+// everyone in their beds, sets a steward in the tavern and one in the library (StewardData), saves with WorldData's
+// save steps, copies the files and reads them back with WorldData.Load(true).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -135,12 +134,6 @@ static class InitialWorld {
 				lada.NowArea = shed;
 				WorldData.AddAnimal(lada);
 			}
-		}
-		// A steward serves in the tavern and one in the library (StewardData takes its group from its home).
-		foreach (AreaName home in new[] { AreaName.area_tavern1, AreaName.area_library }) {
-			var steward = new StewardData(today, home);
-			steward.NowArea = home;
-			WorldData.AddAnimal(steward);
 		}
 
 		HumanData king = WorldData.SaveData.KingData.CreateNewKing();
@@ -281,13 +274,22 @@ static class InitialWorld {
 		}
 	}
 
-	/// <summary>No player yet (CompanyTraveler.MakePlayer makes one); everyone wakes at home on the first morning.</summary>
+	/// <summary>
+	/// No player yet (CompanyTraveler.MakePlayer makes one); everyone wakes at home on the first morning. A steward serves
+	/// in the tavern and one in the library (StewardData takes its group from its home), made last so that the numbers
+	/// drawn for the people stay as they were.
+	/// </summary>
 	static void finish() {
 		HumanData.PlayerId = 0;
 		foreach (HumanData man in WorldData.Companys.DictHumans.Values) {
 			if (man.IsLiving && !man.IsHide && !man.NowArea.IsEqual(man.BedArea)) {
 				man.NowArea = man.BedArea;
 			}
+		}
+		foreach (AreaName home in new[] { AreaName.area_tavern1, AreaName.area_library }) {
+			var steward = new StewardData(WorldData.SaveData.Today, home);
+			steward.NowArea = home;
+			WorldData.AddAnimal(steward);
 		}
 	}
 
