@@ -336,7 +336,7 @@ static class PeopleSteps {
 	/// way is answered with the last line offered (a polite no); someone else nearer, a moment later when people have
 	/// moved (after ten tries, a koku later); while they sleep, the world runs on. A failure names each try's time,
 	/// area, action and talk.</summary>
-	public static TalkPanel Open(Session s, HumanData you) {
+	public static TalkPanel Open(Session s, AnimalData you) {
 		HumanData me = WorldData.PlayerData;
 		string seen = "";
 		for (int tries = 0; tries < 20; tries++) {
@@ -349,24 +349,24 @@ static class PeopleSteps {
 			UIButton talkButton = AreaRoot.FindAreaRoot().PlayerNamePlate.NearActionButtons[(int)PlayerNamePlateCell.NearActionType.Talk];
 			if (Session.Panel<TalkPanel>() == null) { s.Command("press PlayerNamePlateCell/" + talkButton.name); }
 			TalkPanel talk = Session.Panel<TalkPanel>();
-			if (talk != null && talk.RightAnimalId == me.ManId && talk.LeftAnimalId == you.ManId) { return talk; }
-			seen += "\n" + WorldData.SaveData.Today.Value + " " + you.NowArea + " " + you.ViewAction
+			if (talk != null && talk.RightAnimalId == me.ManId && talk.LeftAnimalId == you.AnimalId) { return talk; }
+			seen += "\n" + WorldData.SaveData.Today.Value + " " + you.NowArea + " " + you.GetHuman?.ViewAction
 				+ " talk " + (talk == null ? "-" : talk.RightAnimalId + ">" + talk.LeftAnimalId) + " top " + Session.Panel<AbstractPanel>()?.GetType().Name;
 			if (talk != null) { Close(s, true); }
-			if (you.ViewAction == ActionData.ActionCode.Sleep || tries >= 10) {
+			if (you.GetHuman?.ViewAction == ActionData.ActionCode.Sleep || tries >= 10) {
 				int next = WorldData.SaveData.Today.Value + 1;
-				Until(s, () => WorldData.SaveData.Today.Value >= next && you.ViewAction != ActionData.ActionCode.Sleep, 120);
+				Until(s, () => WorldData.SaveData.Today.Value >= next && you.GetHuman?.ViewAction != ActionData.ActionCode.Sleep, 120);
 			} else {
 				float moment = Time.time + 3;
 				Until(s, () => Time.time >= moment);
 			}
 		}
-		Assert.Fail("no talk with " + you.FullName + " (me " + me.ManId + ", " + you.ManId + ")" + seen);
+		Assert.Fail("no talk with " + you.FullName + " (me " + me.ManId + ", " + you.AnimalId + ")" + seen);
 		return null;
 	}
 
 	/// <summary>A talk with them: the line chosen, tapped through to the end; answers what was said.</summary>
-	public static string Talk(Session s, HumanData you, string line) {
+	public static string Talk(Session s, AnimalData you, string line) {
 		Open(s, you);
 		string said = s.Command("press " + line);
 		Assert.DoesNotContain("no button", said);

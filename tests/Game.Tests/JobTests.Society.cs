@@ -171,6 +171,26 @@ public partial class JobTests {
 	}
 
 	[Fact]
+	public void J36_LibraryRequest_GivenAndReportedInATalkWithTheLibrarian() {
+		using Session s = Session.Town();
+		AnimalData librarian = WorldData.FindSteward(StewardData.Group.Library);
+		Assert.Contains("Library Request: Bring the librarian three herbs.", PeopleSteps.Talk(s, librarian, "Ask for a request"));
+		Assert.Equal(204u, s.Me.GetCurrentLibraryQuest().QuestId);
+		// the herbs, as a gift-box letter would bring them; reported to her, the reward paid
+		s.Me.AddItem(400, 3);
+		int money = s.Me.Money;
+		PeopleSteps.Open(s, librarian);
+		s.Command("press Report a request");
+		s.Command("call TalkPanel ListBackGroundClick");
+		s.Until(() => Session.Panel<MissionReportPanel>()?.PanelEnabled == true);
+		s.Command("call MissionReportPanel CloseButtonClick");
+		PeopleSteps.Close(s);
+		Assert.True(s.Me.IsCompletedQuest(204));
+		Assert.Equal((money + 200, 0), (s.Me.Money, s.Me.CountItem(400)));
+		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
+	}
+
+	[Fact]
 	public void J37_Achievements_PopupWhenEarned_ThenListedWithDetails() {
 		using Session s = Session.Town();
 		Assert.Contains("???\n  Read a guide.", s.Command("call AreaMainPanel AchievementListButtonClick"));
