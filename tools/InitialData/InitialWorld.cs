@@ -16,8 +16,8 @@
 // last full year before the start to the first day (GameDate.IsBeforeStart turns false): on the first application
 // day some townsfolk apply to the gunners and do farm work, so that the year-end sorting fills the gunners and
 // farmers; the new year sets up the knights, tournaments, league, school and the rest. It clears the player, puts
-// everyone in their beds, saves with WorldData's save steps, copies the files and reads them back with
-// WorldData.Load(true).
+// everyone in their beds, sets a steward in the tavern and one in the library (StewardData), saves with WorldData's
+// save steps, copies the files and reads them back with WorldData.Load(true).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -274,13 +274,22 @@ static class InitialWorld {
 		}
 	}
 
-	/// <summary>No player yet (CompanyTraveler.MakePlayer makes one); everyone wakes at home on the first morning.</summary>
+	/// <summary>
+	/// No player yet (CompanyTraveler.MakePlayer makes one); everyone wakes at home on the first morning. A steward serves
+	/// in the tavern and one in the library (StewardData takes its group from its home), made last so that the numbers
+	/// drawn for the people stay as they were.
+	/// </summary>
 	static void finish() {
 		HumanData.PlayerId = 0;
 		foreach (HumanData man in WorldData.Companys.DictHumans.Values) {
 			if (man.IsLiving && !man.IsHide && !man.NowArea.IsEqual(man.BedArea)) {
 				man.NowArea = man.BedArea;
 			}
+		}
+		foreach (AreaName home in new[] { AreaName.area_tavern1, AreaName.area_library }) {
+			var steward = new StewardData(WorldData.SaveData.Today, home);
+			steward.NowArea = home;
+			WorldData.AddAnimal(steward);
 		}
 	}
 
