@@ -79,20 +79,17 @@ public partial class JobTests {
 		s.Command("call AreaMainPanel HumanListButtonClick");
 		HumanListPanel people = Session.Panel<HumanListPanel>();
 		Assert.Equal(WorldData.GetHumans().Count, people.GetComponentsInChildren<HumanListCell>().Length);
-		// (the list does not stop the town: someone who comes up to talk meanwhile is answered with a polite no, and the
-		// control that the talk covered is tapped again)
-		System.Action<string, System.Func<bool>> uncovered = (command, done) =>
-			s.Until(() => { PeopleSteps.Answer(s); if (Session.Panel<TalkPanel>() == null) { s.Command(command); } return done(); });
+		// (the list does not stop the town: PeopleSteps.Uncovered)
 		// picked from the type pull-down: the single women only
-		uncovered("input HumanListPanel TypePullDown " + SystemText.Unmarried.GetText() + SystemText.AdultFemale.GetText(),
+		PeopleSteps.Uncovered(s, "input HumanListPanel TypePullDown " + SystemText.Unmarried.GetText() + SystemText.AdultFemale.GetText(),
 			() => people.GetComponentsInChildren<HumanListCell>().Length < WorldData.GetHumans().Count);
 		HumanData[] shown = people.GetComponentsInChildren<HumanListCell>().Select(c => c.Human).ToArray();
 		Assert.NotEmpty(shown);
 		Assert.All(shown, h => Assert.True(h.IsFemale && h.IsSingle));
 		HumanListCell first = people.GetComponentsInChildren<HumanListCell>().First();
-		uncovered("call HumanListPanel/" + first.name + " OnClick", () => Session.Panel<FamilyTreeProfilePanel>() != null);
+		PeopleSteps.Uncovered(s, "call HumanListPanel/" + first.name + " OnClick", () => Session.Panel<FamilyTreeProfilePanel>() != null);
 		Assert.Contains(first.Human.FullName, panel(s, "FamilyTreeProfilePanel"));
-		uncovered("press FamilyTreeProfilePanel/ProfileButton", () => Session.Panel<PremiumPanel>() != null);
+		PeopleSteps.Uncovered(s, "press FamilyTreeProfilePanel/ProfileButton", () => Session.Panel<PremiumPanel>() != null);
 		Assert.Null(Session.Panel<ProfilePanel>());
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
@@ -414,6 +411,12 @@ static class PeopleSteps {
 			}
 		}
 		Assert.Null(Session.Panel<TalkPanel>());
+	}
+
+	/// <summary>Gives a command until it has done its part: the town runs under most panels, and someone who comes up to
+	/// talk meanwhile covers them (answered with a polite no, then the command is given again).</summary>
+	public static void Uncovered(Session s, string command, System.Func<bool> done) {
+		s.Until(() => { Answer(s); if (Session.Panel<TalkPanel>() == null) { s.Command(command); } return done(); });
 	}
 
 	/// <summary>Taps a list cell; answers what changed on the screen.</summary>

@@ -187,7 +187,7 @@ public partial class JobTests {
 		Assert.Equal(asker, s.Me.ListCurrentQuest.Single(q => q.QuestID == 212).Owner);
 		takeLetter(s, "585");
 		takeLetter(s, "3500");
-		s.Command("press MissionButton");
+		PeopleSteps.Uncovered(s, "press MissionButton", () => Session.Panel<MissionListPanel>() != null);
 		MissionListCell request = Session.Panel<MissionListPanel>().GetComponentsInChildren<MissionListCell>().Single(c => c.Quest.QuestID == 212);
 		s.Command("press MissionListPanel/" + request.name + "/GoButton");
 		s.Command("press GoMeetConfirmPanel/UseButton");
