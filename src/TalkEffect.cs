@@ -1508,7 +1508,6 @@ public static class TalkEffect
 		friend.AddMoney(-75);
 
 
-		listener.GetHuman.AddMoney(-75);
 		makeEvent(ScheduleSystem.EventLabel.PlayFriend, listener, speaker);
 		TalkEffect.exitDate(speaker.GetHuman, listener.GetHuman);
 
