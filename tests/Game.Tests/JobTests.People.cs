@@ -115,7 +115,13 @@ public partial class JobTests {
 		s.Command("call WeddingReservationPanel CloseButtonClick");
 		PeopleSteps.Close(s);
 
-		// on the day, at the altar: the ceremony, then the new home and the family name
+		// on the day, a vow: each gives the other their whole heart
+		PeopleSteps.Until(s, () => WorldData.WeddingSchedules.Today != null, 60);
+		int liking = bride.FindFriend(me.ManId).Impression;
+		Assert.Contains("And I vow to love you forever, too.", PeopleSteps.Talk(s, bride, "Make a vow"));
+		Assert.True(bride.FindFriend(me.ManId).Impression > liking + 10000);
+
+		// at the altar: the ceremony, then the new home and the family name
 		AreaName home = PeopleSteps.Altar(s, me, bride);
 		MarriageFamilyNameSelectPanel names = Session.Panel<MarriageFamilyNameSelectPanel>();
 		Assert.Equal(("Finch", "Shaw"), (names.MaleFamilyNameLabel.text, names.FemaleFamilyNameLabel.text));
