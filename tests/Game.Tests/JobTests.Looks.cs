@@ -74,6 +74,7 @@ public partial class JobTests {
 		Assert.Equal((0, 1, 1), (me.Money, me.CountItem(2500), me.CountItem(2700)));
 		me.AddItem(2002, 1);
 		me.AddItem(2501, 1);
+		me.AddItem(2001, 1);	// plain clothes to lend
 		me.ChangeHairStyle(AppearanceData.HairType.HairStyle01);	// the next style needs no hair catalog
 		int hair = (int)me.HairStyle + 1, eyes = (me.Eyes + 1) % 30;
 		Town.Quiet(s);
@@ -104,7 +105,15 @@ public partial class JobTests {
 		s.Command("call AlertPanel Button2Click");
 		Assert.Equal(chosen, me.Personality.ToString);
 		Assert.All(items, id => Assert.Equal(0, me.CountItem(id)));
+
+		// the plain clothes held and given to a townsperson in a talk; asked to take them off, they give them back
+		tap(s, bagCell(Session.Panel<ItemBagPanel>(), 2001));
 		s.Command("call ItemBagPanel CloseButtonClick");
+		HumanData you = PeopleSteps.Someone(s);
+		PeopleSteps.Talk(s, you, "Give clothes");
+		Assert.Equal((2001u, 0), (you.CurrentCostumeItemId, me.CountItem(2001)));
+		Assert.Contains("Here, I'm giving them back.", PeopleSteps.Talk(s, you, "Clothes off"));
+		Assert.Equal((0u, 1), (you.CurrentCostumeItemId, me.CountItem(2001)));
 
 		// the profile wears the uniform; its customize button needs premium, unpaid here: the premium panel instead
 		Town.Quiet(s);	// the main panel's buttons are off while a townsman talks or a request is under way
