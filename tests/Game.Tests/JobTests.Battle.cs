@@ -86,6 +86,7 @@ public partial class JobTests {
 		if (reward != null && reward.Type == ArticleType.Item) {
 			Assert.Equal(held + reward.Num, s.Me.CountItem(reward.Id));
 		}
+		s.Command("wait 1");	// (a reward's popup comes a moment after the walk goes on)
 		if (Session.Panel<ItemGetPanel>() != null) { s.Command("call ItemGetPanel CloseButtonClick"); }
 
 		// back at the harbour, a duel: a townsperson who is not tired takes up the challenge, and it is fought out

@@ -362,7 +362,8 @@ static class PeopleSteps {
 	}
 
 	/// <summary>Goes where they are (through the doors), walks up to them and opens a talk. Whoever speaks first on the
-	/// way is answered with the last line offered (a polite no); someone else nearer, a moment later when people have
+	/// way is answered with the last line offered (a polite no); a talk opened with someone else nearer is greeted with the
+	/// first (the last may be a challenge to a duel), and tried again a moment later when people have
 	/// moved (after ten tries, a koku later); while they sleep, the world runs on. A failure names each try's time,
 	/// area, action and talk.</summary>
 	public static TalkPanel Open(Session s, AnimalData you) {
@@ -381,7 +382,7 @@ static class PeopleSteps {
 			if (talk != null && talk.RightAnimalId == me.ManId && talk.LeftAnimalId == you.AnimalId) { return talk; }
 			seen += "\n" + WorldData.SaveData.Today.Value + " " + you.NowArea + " " + you.GetHuman?.ViewAction
 				+ " talk " + (talk == null ? "-" : talk.RightAnimalId + ">" + talk.LeftAnimalId) + " top " + Session.Panel<AbstractPanel>()?.GetType().Name;
-			if (talk != null) { Close(s, true); }
+			if (talk != null) { Close(s, talk.RightAnimalId != me.ManId); }
 			if (you.GetHuman?.ViewAction == ActionData.ActionCode.Sleep || tries >= 10) {
 				int next = WorldData.SaveData.Today.Value + 1;
 				Until(s, () => WorldData.SaveData.Today.Value >= next && you.GetHuman?.ViewAction != ActionData.ActionCode.Sleep, 120);
