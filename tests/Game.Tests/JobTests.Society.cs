@@ -216,6 +216,7 @@ public partial class JobTests {
 		s.Command("press Report a request");
 		s.Command("call TalkPanel ListBackGroundClick");
 		s.Until(() => Session.Panel<MissionReportPanel>()?.PanelEnabled == true);
+		Assert.DoesNotContain(SystemText.MissionLeftDayOverWiala.GetText(), panel(s, "MissionReportPanel"));
 		s.Command("call MissionReportPanel CloseButtonClick");
 		PeopleSteps.Close(s);
 		Assert.True(s.Me.IsCompletedQuest(204));
