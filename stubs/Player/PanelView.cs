@@ -1,8 +1,8 @@
 // Part of the stand-in for the Unity player (the host): what the player sees of the UI and where a tap lands.
 // The open panels are the active AbstractPanels under the UI root, top first by UIPanel depth; each shows its
-// active labels and buttons. A panel with a MaskCollider (a full-screen collider) takes the taps meant for the
-// panels below it, so those are out of reach as they are on the device. A part of a panel is named by a path of parts
-// (Find): its panel, then the parts below it.
+// active labels and buttons, but not those outside the window of a panel that clips. A panel with a MaskCollider (a
+// full-screen collider) takes the taps meant for the panels below it, so those are out of reach as they are on the
+// device. A part of a panel is named by a path of parts (Find): its panel, then the parts below it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -111,9 +111,12 @@ static class PanelView {
 		return all.Select(c => Get<AbstractListCell>(c) != null ? rows.Dequeue() : c).ToList();
 	}
 
+	/// <summary>Not on a disabled panel, nor outside the window of the panel it lies on (one that clips).</summary>
 	static bool shown(GameObject o) {
 		UIPanel u = Get<UIPanel>(o);
-		return u == null || u.enabled;
+		Transform t = o.transform.parent;
+		while (t != null && Get<UIPanel>(t.gameObject) == null) { t = t.parent; }
+		return (u == null || u.enabled) && (t == null || Get<UIPanel>(t.gameObject).InView(t.InverseTransformPoint(o.transform.position)));
 	}
 
 	/// <summary>The active labels, buttons, sliders and pull-downs of a panel, not of the panels inside it; a button's labels name it.</summary>

@@ -18,8 +18,11 @@ public partial class JobTests {
 		TalkPanel talk = Session.Panel<TalkPanel>();
 		Assert.NotEqual(me.ManId, talk.RightAnimalId);
 		Assert.Equal(me.ManId, talk.LeftAnimalId);
+		Assert.DoesNotContain("<ChoiceButtons", s.Command("show"));
 		s.Until(() => { if (!talk.IsWaitChoice) { talk.ListBackGroundClick(); } return talk.IsWaitChoice || Session.Panel<TalkPanel>() == null; });
 		Assert.True(talk.IsWaitChoice);
+		// the player's lines slide up into view, then one is tapped
+		s.Command("wait 0.5");
 		s.Command("press ChoiceButtons0");
 		Assert.True(talk.IsAnswerNPC);
 		s.Until(() => { PeopleSteps.Answer(s); return Session.Panel<TalkPanel>() == null && !WorldData.IsPauseWorld; });
@@ -379,7 +382,10 @@ static class PeopleSteps {
 			UIButton talkButton = AreaRoot.FindAreaRoot().PlayerNamePlate.NearActionButtons[(int)PlayerNamePlateCell.NearActionType.Talk];
 			if (Session.Panel<TalkPanel>() == null) { s.Command("press PlayerNamePlateCell/" + talkButton.name); }
 			TalkPanel talk = Session.Panel<TalkPanel>();
-			if (talk != null && talk.RightAnimalId == me.ManId && talk.LeftAnimalId == you.AnimalId) { return talk; }
+			if (talk != null && talk.RightAnimalId == me.ManId && talk.LeftAnimalId == you.AnimalId) {
+				s.Command("wait 0.5");		// the player's lines slide up into view
+				return talk;
+			}
 			seen += "\n" + WorldData.SaveData.Today.Value + " " + you.NowArea + " " + you.GetHuman?.ViewAction
 				+ " talk " + (talk == null ? "-" : talk.RightAnimalId + ">" + talk.LeftAnimalId) + " top " + Session.Panel<AbstractPanel>()?.GetType().Name;
 			if (talk != null) { Close(s, talk.RightAnimalId != me.ManId); }

@@ -193,6 +193,7 @@ public partial class JobTests {
 		s.Command("press GoMeetConfirmPanel/UseButton");
 		s.Until(() => { Session.Panel<AchievementGetPanel>()?.CloseButtonClick(); return Session.Panel<TalkPanel>() != null; }, 60, 0.1f);
 		Assert.Equal(asker.ManId, Session.Panel<TalkPanel>().LeftAnimalId);
+		s.Command("wait 0.5");
 		s.Command("press Report the request");
 		s.Command("call TalkPanel ListBackGroundClick");
 		s.Until(() => s.Command("show").Contains("[MissionReportPanel]\n  A Bouquet, Please"));

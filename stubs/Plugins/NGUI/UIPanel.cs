@@ -1,5 +1,6 @@
 // Stand-in for NGUI's UIPanel: a layer of widgets with its depth and alpha, and a clip rectangle (centre + offset,
-// size, in the panel's own space) that scroll views move; nothing is drawn.
+// size, in the panel's own space) that scroll views move; nothing is drawn. A panel that clips (mClipping) hides the
+// widgets that lie outside the rectangle.
 using UnityEngine;
 
 public class UIPanel : UIRect {
@@ -12,11 +13,18 @@ public class UIPanel : UIRect {
 	[SerializeField] Vector2 mClipCenter = Vector2.zero;
 	[SerializeField] Vector2 mClipSize = new Vector2(300f, 200f);
 	[SerializeField] Vector2 mClipOffset = Vector2.zero;
+	[SerializeField] bool mClipping;
 
 	public int depth { get { return mDepth; } set { mDepth = value; } }
 	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
 
 	internal Vector2 clipSize { get { return mClipSize; } }
+
+	/// <summary>Whether a point of the panel's space lies where the panel shows it: anywhere, unless it clips.</summary>
+	public bool InView(Vector3 p) {
+		Vector2 lo = clipMin, hi = clipMax;
+		return !mClipping || p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y;
+	}
 
 	/// <summary>Shifts the clip rectangle (a scroll view does, moving the other way) and tells onClipMove.</summary>
 	internal Vector2 clipOffset {
