@@ -96,19 +96,23 @@ public partial class JobTests {
 		s.Until(() => Session.Panel<BattlePanel>() != null);
 		BattleData duel = AreaController.Instance.CurrentBattleData;
 		Assert.Equal((MatchData.Group.FreeBattle, rival.ManId), (duel.MatchGroup, duel.EnemyMembers.Single().Data.AnimalId));
-		bool hit = false;
+		bool hit = false, hurt = false;
 		fight(s, () => {
-			BattleMember them = duel.EnemyMembers.Single();
+			BattleMember them = duel.EnemyMembers.Single(), mine = duel.AllyMembers.Single();
 			hit |= them.IsAlive && them.NowHP < them.MaxHP;
+			hurt |= mine.NowHP < mine.MaxHP;
 			return duel.CurrentResult != BattleData.Result.None;
 		});
-		// the player's blows tell: ahead at the turn limit, a victory; the loser is worn out
-		Assert.True(hit && duel.IsWin);
-		s.Until(() => Session.Panel<BattleResultExpPanel>() != null);
-		s.Command("call BattleResultExpPanel NextButtonClick");
+		// the blows tell both ways (the townsperson fights with the weapon and skills of their job); the loser is worn out
+		Assert.True(hit && hurt, "both hit");
+		HumanData loser = duel.IsWin ? rival : s.Me;
+		if (duel.IsWin) {
+			s.Until(() => Session.Panel<BattleResultExpPanel>() != null);
+			s.Command("call BattleResultExpPanel NextButtonClick");
+		}
 		s.Until(() => Session.InTown);
 		Assert.Null(AreaController.Instance.CurrentBattleData);
-		Assert.Equal(rival.MaxFatigue, rival.NowFatigue);
+		Assert.Equal(loser.MaxFatigue, loser.NowFatigue);
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 
