@@ -85,7 +85,7 @@ namespace UnityEngine {
 		/// <summary>
 		/// A prefab recipe, JSON: {"tag": "T", "layer": n, "trigger": [x, y, z], "components": {"Type": {"member": value,
 		/// ...}, ...}}. The root is named name; each component (and what it requires) is added with its fields or
-		/// properties set: strings, numbers, bools, enums by name, [x, y, z] for a Vector3 ([x, y] for a Vector2), a shader's name for a
+		/// properties set: strings, numbers, bools, enums by name, [x, y, z] for a Vector3 ([x, y] for a Vector2), null for none, a shader's name for a
 		/// Material (a new material of that shader), a script's name for a component field (a child named after the
 		/// field with that script: the concrete one for a field of an abstract type) or a path from the root
 		/// ("/Part/Sub": that part's component of the field's type, added if missing), "Script.Method" for a handler
@@ -153,6 +153,7 @@ namespace UnityEngine {
 		}
 
 		static object value(JsonElement e, Type type, GameObject owner, string name) {
+			if (e.ValueKind == JsonValueKind.Null) { return null; }
 			if (type == typeof(Vector3) || type == typeof(Vector2)) {
 				float[] v = e.EnumerateArray().Select(x => x.GetSingle()).ToArray();
 				return type == typeof(Vector2) ? new Vector2(v[0], v[1]) : new Vector3(v[0], v[1], v[2]);

@@ -197,6 +197,7 @@ public partial class JobTests {
 		s.Command("press Report the request");
 		s.Command("call TalkPanel ListBackGroundClick");
 		s.Until(() => s.Command("show").Contains("[MissionReportPanel]\n  A Bouquet, Please"));
+		Assert.DoesNotContain("GoButton", panel(s, "MissionReportPanel"));	// reported: nowhere to go
 		s.Command("call MissionReportPanel CloseButtonClick");
 		PeopleSteps.Close(s);
 		Assert.True(s.Me.IsCompletedQuest(212));
