@@ -1,5 +1,5 @@
 // The farm jobs: animal care and the incubator (J14); fishing, gathering (star flowers, herbs, plants), a meal at the
-// table, the farm and furnishing the home (J28); the incubator kept through a save.
+// table, the farm, furnishing the home and work with a friend (J28); the incubator kept through a save.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -192,6 +192,24 @@ public partial class JobTests {
 		s.Until(() => !me.IsWorkingMotion);
 		GamePoint spot = ((ZoneInterior)me.HumanObject.GetStayZone(WorldData.Tag.InteriorPlant)).ItemPoint;
 		Assert.Equal((5000u, 0), (WorldData.DropData.Find(spot, DropData.Kind.Interior)?.ItemId, me.CountItem(5000)));
+
+		// by day, on a day without an arena match (the talks' rule 221), a friend (the liking of days together given, then
+		// asked) is asked to work together: they name the work and lead the way to a spot for it, the player following (a
+		// friend may say not now: asked again)
+		PeopleSteps.Until(s, () => !WorldData.SaveData.Today.IsNight && new TalkCondition(me, me).IsConditions(new[] { 221 }.ToList()), 120);
+		Town.WalkTo(s, AreaName.area_tavern1);
+		HumanData mate = PeopleSteps.Someone(s, h => !me.FindFriend(h.ManId).IsExist);
+		PeopleSteps.Talk(s, mate, "Say hello");
+		PeopleSteps.Fond(me, mate);
+		Assert.Contains("Sure! Let's be friends", PeopleSteps.Talk(s, mate, "Ask to be friends"));
+		string said = "";
+		for (int i = 0; i < 5 && !said.Contains("Follow me!"); i++) {
+			said = PeopleSteps.Talk(s, mate, "Work together");
+		}
+		Assert.Contains("Sure! Let's go", said);
+		Assert.True(mate.IsDateLeader && me.IsDateChaser);
+		Assert.Contains(mate.NowDateType, new[] { HumanData.DateType.DateFishing, HumanData.DateType.DatePlant, HumanData.DateType.DateMine, HumanData.DateType.DateHerb });
+		Assert.Equal(ActionData.ActionCode.DateLead, mate.ViewAction);
 		Assert.True(FrameLoop.Errors.Count == 0, Session.Errors());
 	}
 
