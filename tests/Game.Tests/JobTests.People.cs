@@ -411,19 +411,25 @@ static class PeopleSteps {
 		return said;
 	}
 
-	/// <summary>Taps the talk on until it ends, choosing the first line offered (or the last).</summary>
+	/// <summary>Taps the talk on until it ends, choosing the greeting if offered, else the first line offered (or the last).</summary>
 	public static void Close(Session s, bool last = false) {
 		for (int i = 0; i < 30 && Session.Panel<TalkPanel>() != null; i++) {
 			TalkPanel talk = Session.Panel<TalkPanel>();
 			if (talk.IsWaitChoice) {
 				TalkButtonChoice[] offered = talk.ChoiceButtons.Where(c => c.gameObject.activeSelf).ToArray();
-				(last ? offered.Last() : offered.First()).gameObject.SendMessage("OnClick");
+				(Greeting(talk) ?? (last ? offered.Last() : offered.First())).gameObject.SendMessage("OnClick");
 				s.Command("wait 0.1");
 			} else {
 				s.Command("call TalkPanel ListBackGroundClick");
 			}
 		}
 		Assert.Null(Session.Panel<TalkPanel>());
+	}
+
+	/// <summary>The greeting among the player's opening lines, if offered (the lines come narrowest first, so the first
+	/// may be a duel or a date).</summary>
+	public static TalkButtonChoice Greeting(TalkPanel talk) {
+		return talk.ChoiceButtons.FirstOrDefault(c => c.gameObject.activeSelf && c.transform.Find("Label").GetComponent<UILabel>().text == "Say hello");
 	}
 
 	/// <summary>Gives a command until it has done its part: the town runs under most panels, and someone who comes up to
