@@ -130,7 +130,7 @@ public partial class JobTests {
 		Town.Quiet(s);
 		takeLetter(s, "4420");
 		me.AddItem(2401, 1);
-		s.Command("call AreaMainPanel ProfileButtonClick");
+		PeopleSteps.Uncovered(s, "call AreaMainPanel ProfileButtonClick", () => Session.Panel<ProfilePanel>() != null);
 		s.Settle();
 		Assert.Contains("[CostumeChangePanel]", s.Command("press characterCustomizeButton"));
 		s.Settle();
