@@ -417,19 +417,13 @@ static class PeopleSteps {
 			TalkPanel talk = Session.Panel<TalkPanel>();
 			if (talk.IsWaitChoice) {
 				TalkButtonChoice[] offered = talk.ChoiceButtons.Where(c => c.gameObject.activeSelf).ToArray();
-				(Greeting(talk) ?? (last ? offered.Last() : offered.First())).gameObject.SendMessage("OnClick");
+				(Session.Greeting(talk) ?? (last ? offered.Last() : offered.First())).gameObject.SendMessage("OnClick");
 				s.Command("wait 0.1");
 			} else {
 				s.Command("call TalkPanel ListBackGroundClick");
 			}
 		}
 		Assert.Null(Session.Panel<TalkPanel>());
-	}
-
-	/// <summary>The greeting among the player's opening lines, if offered (the lines come narrowest first, so the first
-	/// may be a duel or a date).</summary>
-	public static TalkButtonChoice Greeting(TalkPanel talk) {
-		return talk.ChoiceButtons.FirstOrDefault(c => c.gameObject.activeSelf && c.transform.Find("Label").GetComponent<UILabel>().text == "Say hello");
 	}
 
 	/// <summary>Gives a command until it has done its part: the town runs under most panels, and someone who comes up to

@@ -104,13 +104,7 @@ public partial class JobTests {
 	static void talkToSomeone(Session s) {
 		bool talked = false;
 		s.Until(() => {
-			if (Session.Panel<TalkPanel>() != null) {
-				talked = true;
-				TalkPanel talk = Session.Panel<TalkPanel>();
-				TalkButtonChoice hello = talk.IsWaitChoice ? PeopleSteps.Greeting(talk) : null;
-				if (hello != null) { hello.gameObject.SendMessage("OnClick"); } else { Session.Dismiss(); }
-				return false;
-			}
+			if (Session.Panel<TalkPanel>() != null) { talked = true; Session.Dismiss(); return false; }
 			if (talked) { return true; }
 			PlayerNamePlateCell plate = AreaRoot.FindAreaRoot().PlayerNamePlate;
 			if (plate.TalkTarget != null) { plate.TalkButtonClick(); return false; }

@@ -200,7 +200,7 @@ sealed class Session : IDisposable {
 	}
 
 	/// <summary>
-	/// Answers what the world puts up by itself, if it is on top: a talk (tap on, first answer), an achievement, the
+	/// Answers what the world puts up by itself, if it is on top: a talk (tap on, the greeting or the first answer), an achievement, the
 	/// login bonus, a notice, the review asked after the marriage achievement (No). True if there was one.
 	/// </summary>
 	public static bool Dismiss() {
@@ -212,7 +212,7 @@ sealed class Session : IDisposable {
 			return true;
 		case TalkPanel talk:
 			if (talk.IsWaitChoice) {
-				talk.ChoiceButtons[0].gameObject.SendMessage("OnClick");
+				(Greeting(talk) ?? talk.ChoiceButtons[0]).gameObject.SendMessage("OnClick");
 			} else {
 				talk.ListBackGroundClick();
 			}
@@ -224,6 +224,12 @@ sealed class Session : IDisposable {
 			return true;
 		}
 		return false;
+	}
+
+	/// <summary>The greeting among the player's opening lines, if offered (the lines come narrowest first, so the first
+	/// may be a duel or a date).</summary>
+	public static TalkButtonChoice Greeting(TalkPanel talk) {
+		return talk.ChoiceButtons.FirstOrDefault(c => c.gameObject.activeSelf && c.transform.Find("Label").GetComponent<UILabel>().text == "Say hello");
 	}
 
 	/// <summary>
