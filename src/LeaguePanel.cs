@@ -8,10 +8,14 @@ public class LeaguePanel : AbstractPanel
 {
 	public UILabel FightersLabel;
 	public UILabel WinnerLabel;
+	private bool isMenuPauseStart = false;
 
 	public void Initialize()
 	{
-		WorldData.PauseAllAnimals(WorldData.PauseMode.Menu);
+		if (!WorldData.IsMenu) {
+			WorldData.PauseAllAnimals(WorldData.PauseMode.Menu);
+			isMenuPauseStart = true;
+		}
 		addCommonParts(SystemText.TitleStrikersMenu.GetText(), true, true);
 		base.initialize();
 
@@ -34,7 +38,9 @@ public class LeaguePanel : AbstractPanel
 
 	public override void Close()
 	{
-		WorldData.ResumeAllAnimals(WorldData.PauseMode.Menu);
+		if (isMenuPauseStart) {
+			WorldData.ResumeAllAnimals(WorldData.PauseMode.Menu);
+		}
 		base.Close();
 	}
 }

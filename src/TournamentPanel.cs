@@ -20,11 +20,15 @@ public class TournamentPanel : AbstractPanel
 	public UILabel WinnerLabel;
 
 	private Mode mode;
+	private bool isMenuPauseStart = false;
 
 	public void Initialize(Mode mode)
 	{
 		this.mode = mode;
-		WorldData.PauseAllAnimals(WorldData.PauseMode.Menu);
+		if (!WorldData.IsMenu) {
+			WorldData.PauseAllAnimals(WorldData.PauseMode.Menu);
+			isMenuPauseStart = true;
+		}
 
 		string title;
 		switch (mode)
@@ -83,7 +87,9 @@ public class TournamentPanel : AbstractPanel
 
 	public override void Close()
 	{
-		WorldData.ResumeAllAnimals(WorldData.PauseMode.Menu);
+		if (isMenuPauseStart) {
+			WorldData.ResumeAllAnimals(WorldData.PauseMode.Menu);
+		}
 		base.Close();
 	}
 }

@@ -44,7 +44,16 @@ public partial class JobTests {
 		Assert.NotEmpty(WorldData.Companys.Knights.ChivalricFighters);
 		Assert.All(WorldData.Companys.Knights.ChivalricFighters, f => Assert.Contains(f.FullName, tournament));
 		s.Command("call TournamentPanel CloseButtonClick");
+		Assert.True(WorldData.IsMenu);	// the knights' menu still holds the world
 		s.Command("call KnightsMenuPanel CloseButtonClick");
+
+		// the strikers' board in their village: this year's league, the same
+		travel(s, AreaName.area_strikervillage);
+		useZone(s, "Board2");
+		Assert.Contains("[LeaguePanel]", s.Command("press StrikersMenuPanel/StrikersLeagueButton"));
+		s.Command("call LeaguePanel CloseButtonClick");
+		Assert.True(WorldData.IsMenu);
+		s.Command("call StrikersMenuPanel CloseButtonClick");
 
 		// the gunners' board at castle street: the members ranked by exploration points
 		travel(s, AreaName.area_castlestreet);
