@@ -43,8 +43,7 @@ public class CharacterCustomizeButton : MonoBehaviour
 		if(UnityUtility.AnyNull(rootPanel,
 								Root,
 								button,
-								animal,
-								profile
+								animal
 		))
 			return;
 

@@ -286,12 +286,12 @@ public class ProfilePanel : AbstractPanel
 				{
 					var human = data.GetHuman;
 					// For the player, the family tree appears only once there is more than one
-					// generation or a marriage. Other characters always show it.
+					// generation or a marriage. Other characters show it when they have a profile.
 					FamilyTreeButton.gameObject.SetActive(human.IsMarriaged || !human.IsFirstGeneration);
 				}
 				else
 				{
-					FamilyTreeButton.gameObject.SetActive(true);
+					FamilyTreeButton.gameObject.SetActive(profile != null);
 				}
 			}
 

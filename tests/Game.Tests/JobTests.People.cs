@@ -77,6 +77,16 @@ public partial class JobTests {
 		Assert.Contains(you.FullName, s.Command("show"));
 		s.Command("call FriendListPanel CloseButtonClick");
 
+		// a steward the player has talked with is listed too: her profile has no family tree, and her looks can't be changed
+		AnimalData keeper = WorldData.FindSteward(StewardData.Group.Tavern);
+		PeopleSteps.Talk(s, keeper, "Say hello");
+		PeopleSteps.Tap(s, friendCells(s).Single(c => c.Data == keeper));
+		string card = panel(s, "ProfilePanel");
+		Assert.DoesNotContain("FamilyTreeButton", card);
+		Assert.Contains("<characterCustomizeButton (off)>", card);
+		s.Command("call ProfilePanel CloseButtonClick");
+		s.Command("call FriendListPanel CloseButtonClick");
+
 		// the residents: everyone listed; a resident's card, and the full profile from it needs premium (unpaid here)
 		Town.Quiet(s);
 		s.Command("call AreaMainPanel HumanListButtonClick");
