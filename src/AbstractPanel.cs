@@ -482,16 +482,18 @@ public abstract class AbstractPanel : AbstractWidget {
 		switch(beforeFade) {
 		case FadeType.FadeOut:
 			if(fadeOutFinishDelegate != null) {
-				fadeOutFinishDelegate();
+				FadeFinishDelegate finishDelegate = fadeOutFinishDelegate;
 				fadeOutFinishDelegate = null;
+				finishDelegate();
 			}
 			break;
 		case FadeType.FadeIn:
 			if(fadeInFinishDelegate != null) {
-				fadeInFinishDelegate();
-				// The field is cleared after the call. Any new FadeIn delegate that the callback
-				// itself sets is lost.
+				FadeFinishDelegate finishDelegate = fadeInFinishDelegate;
+				// The field is cleared before the call, so a new FadeIn delegate that the callback
+				// itself sets is kept.
 				fadeInFinishDelegate = null;
+				finishDelegate();
 			}
 			break;
 		}
@@ -533,6 +535,7 @@ public abstract class AbstractPanel : AbstractWidget {
 	/// </summary>
 	public virtual void Close() {
 		if(!isClosed){
+			isClosed = true;
 			if (closeDelegate != null) {
 				// The delegate runs before the panel is removed from Root and before destruction.
 				closeDelegate();
