@@ -83,7 +83,10 @@ public class AccessoryData
                 dicCurrent[(byte)aType] = what;
 
                 // キャッシュを更新
-                if (dicMasterAccessory != null) {
+                if (dicMasterAccessory != null && item == null) {
+                    dicMasterAccessory.Remove(aType);
+                }
+                else if (dicMasterAccessory != null) {
                     uint accId = (uint)item.EffectValue;
                     MasterAccessory ma = Master.GetAccessoryRecord(accId);
                     if (ma != null) {
