@@ -2818,8 +2818,8 @@ public partial class ActionData
             }
             else
             {
-                // Searches the food stalls, the same as the food bazaar task.
-                DropData.DropInfo drop = WorldData.DropData.FindBazaar(man, true);
+                // Searches the item stalls, the same as the init of this task.
+                DropData.DropInfo drop = WorldData.DropData.FindBazaar(man, false);
                 if (drop != null)
                 {
                     if (WorldData.DropData.BuyBazaar(man, drop.Point, true) > 0)
