@@ -27,9 +27,9 @@ public class ActionDictionary<T1, T2> {
     }
     set {
       // Setting a missing key does nothing and does not add it. Setting an equal value fires no
-      // replace event. A null current value throws on Equals.
+      // replace event. A null current value is compared like any other value.
       if (dictionary.ContainsKey(key)) {
-        if (!dictionary[key].Equals(value)) {
+        if (!EqualityComparer<T2>.Default.Equals(dictionary[key], value)) {
           dictionary[key] = value;
           if (replaceEvent != null) {
             replaceEvent(key, value);
