@@ -1850,8 +1850,7 @@ public class AnimalData
             }
             break;
         }
-        // The achievement is counted once for the whole call, not once per level.
-        updateAchivement3S(code);
+        // The achievement is counted per level gained, inside AddParamExp.
     }
 
 	/// <summary>
@@ -4770,14 +4769,14 @@ public class AnimalData
                         List<HumanData> list = new List<HumanData>();
                         if (human.ListFriends != null) {
                             foreach (var fr in human.ListFriends) {
-                                if (fr.Data.IsLiving && fr.Who != hu.ManId && fr.IsAlreadyTalk == false && fr.Data.GetHuman != null) {
+                                if (fr.Data != null && fr.Data.IsLiving && fr.Who != hu.ManId && fr.IsAlreadyTalk == false && fr.Data.GetHuman != null) {
                                     list.Add(fr.Data.GetHuman);
                                 }
                             }
                         }
                         if (hu.ListFriends != null) {
                             foreach (var fr in hu.ListFriends) {
-                                if (fr.Data.IsLiving && fr.Who != human.ManId) {
+                                if (fr.Data != null && fr.Data.IsLiving && fr.Who != human.ManId) {
                                     bool all = false;
                                     if (human.ListFriends != null) {
                                         foreach (var s in human.ListFriends) {
