@@ -133,8 +133,7 @@ public class AnimalInfoDrawer : MonoBehaviour
 
 		if(JobLabel != null)
 		{
-			// When neither a human record nor animal data exists, this label keeps its previous
-			// text instead of being cleared.
+			// When neither a human record nor animal data exists, this label is cleared.
 			if(th != null)
 			{
 				var job = th.JobTitleLabel;
@@ -147,6 +146,8 @@ public class AnimalInfoDrawer : MonoBehaviour
 			}
 			else if(ad != null)
 				JobLabel.text = ad.EasyProfileJob;
+			else
+				JobLabel.text = null;
 		}
 
 		if(HelpLabel != null)
