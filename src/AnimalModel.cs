@@ -1141,10 +1141,14 @@ public class AnimalModel : MonoBehaviour
     protected virtual void addWeaponModel(Region region, GameObject model)
     {
         // If the region target cannot be found, AddRegionModel does not attach the instantiated
-        // weapon, and no reference to it is kept.
+        // weapon, and it is destroyed here.
         if (model != null)
         {
             AddRegionModel(region, model);
+            if (regionModels[(int)region] != model)
+            {
+                Destroy(model);
+            }
         }
     }
 
