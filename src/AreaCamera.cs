@@ -469,6 +469,7 @@ public class AreaCamera : MonoBehaviour
         switch (type)
         {
             case Type.Night:
+            case Type.Midnight:
             case Type.Dead:
             case Type.ShadyForest:
             case Type.DuskyForest:
