@@ -443,9 +443,9 @@ public class AssetBundleManager : MonoBehaviour
 			}
 			if (err == null) {
 				manifestBundle = wwwManifest.assetBundle;
-				manifest = manifestBundle.LoadAsset("AssetBundleManifest") as AssetBundleManifest;
+				manifest = manifestBundle != null ? manifestBundle.LoadAsset("AssetBundleManifest") as AssetBundleManifest : null;
 			}
-			else {
+			if (manifest == null) {
 				var mes = string.Format("Manifest download error={0}:\nURL={1}", err, manifestUrl);
 				finished = true;
 			}
