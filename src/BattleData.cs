@@ -648,12 +648,11 @@ public class BattleData
       this.rewardData = RewardData.Load5792();
     }
 
-    // With a stored count of zero, members stays null, so member queries that loop over it will
-    // throw until it is set.
+    // With a stored count of zero, members is an empty list.
     int membersCount = SaveManager.ReadUShort();
+    this.members = new List<BattleMember>();
     if (membersCount > 0)
     {
-      this.members = new List<BattleMember>();
       for (int i = 0; i < membersCount; ++i)
       {
         this.members.Add(BattleMember.Load5792());
