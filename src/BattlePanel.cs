@@ -367,7 +367,9 @@ public class BattlePanel : AbstractPanel
 						
 						// focusMember can still be null when no member holds AllyCenter and no
 						// attacker exists.
-						battleCamera.SetCameraTargetPosition(focusMember.ViewObject.transform.position);
+						if (focusMember != null) {
+							battleCamera.SetCameraTargetPosition(focusMember.ViewObject.transform.position);
+						}
 
 	                    // コマンド時のカメラへ
 	                    battleCamera.SetCommandState();
