@@ -547,9 +547,9 @@ public static class BloodData
 				list.Add(item);
 				ProfileData profileData = WorldData.FindProfile(item);
 				List<uint> parents2;
-				// FindProfile results are dereferenced without a null check, so every listed
-				// parent id must resolve to a profile.
-				if ((parents2 = profileData.Parents) == null || parents2.Count < 2)
+				// A listed parent id that does not resolve to a profile adds its id but no
+				// further ancestors.
+				if (profileData == null || (parents2 = profileData.Parents) == null || parents2.Count < 2)
 				{
 					continue;
 				}
@@ -558,7 +558,7 @@ public static class BloodData
 					list.Add(item2);
 					ProfileData profileData2 = WorldData.FindProfile(item2);
 					List<uint> parents3;
-					if ((parents3 = profileData2.Parents) != null && parents3.Count >= 2)
+					if (profileData2 != null && (parents3 = profileData2.Parents) != null && parents3.Count >= 2)
 					{
 						foreach (uint item3 in parents3)
 						{
