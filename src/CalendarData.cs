@@ -152,7 +152,7 @@ public static class CalendarData {
 											// skipped.
 											uint who = testFamilyMarriage(pc, info.Male, info.Female);
 											if (who != 0U) {
-												result.Add (new CalendarInfo(thisYear, day, sd, who));
+												result.Add (new CalendarInfo(year1, day, sd, who));
 											}
 										}
 										break;
