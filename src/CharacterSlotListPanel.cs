@@ -49,7 +49,12 @@ public class CharacterSlotListPanel : AbstractListPanel
 
 	protected override void createCellList()
 	{
-		// Saved slots are numbered from 1 because index 0 is kept for the player row.
+		// Saved slots are numbered from 1 because index 0 is kept for the player row, which only
+		// the read-only list shows.
+		if (isReadOnly)
+		{
+			createCell(0);
+		}
 		for (int i = 1; i <= WorldData.SaveData.LimitSlot; i++)
 		{
 			createCell(i);
