@@ -257,6 +257,7 @@ public class DragonData : AnimalData
                 }
 
                 changeFlag = true;
+                dragonData.RemoveWeaponAll();
                 dragonData.AddWeapon(savedData.Weapon.WeaponId);
 
                 // スキルも対象にする
