@@ -394,12 +394,12 @@ public class DungeonData
 		{
 			num = EnemyWait;
 		}
-		int num2 = 0;
+		int num2 = num;
 		if (RewardLimit == 0 || (long)eventCounts[2] < (long)RewardLimit)
 		{
 			num2 = RewardWait + num;
 		}
-		int num3 = 0;
+		int num3 = num2;
 		if (TrapLimit == 0 || (long)eventCounts[3] < (long)TrapLimit)
 		{
 			num3 = TrapWait + num2;

@@ -187,6 +187,20 @@ public partial class JobTests {
 		foreach (KeyValuePair<uint, int> item in held) {
 			Assert.Equal(item.Value + rewards.Where(r => r.Type == ArticleType.Item && r.Id == item.Key).Sum(r => r.Num), s.Me.CountItem(item.Key));
 		}
+		// the stage's draws: a kind at its limit drops out, and the others keep their share, so a trap still comes up
+		// after the rewards run out, and a reward after the traps do, while monsters are left
+		bool trapAfterRewards = false, rewardAfterTraps = false;
+		for (int trial = 0; trial < 200; trial++) {
+			DungeonData stage = new DungeonData(AreaName.dungeon_1);
+			stage.ChangeStage(1u, party);
+			int[] drawn = new int[5];
+			for (int draw = 0; draw < 20; draw++, stage.LotteryNextEvent()) {
+				trapAfterRewards |= stage.NextEvent == DungeonData.Event.Trap && drawn[2] == 3 && drawn[1] < 3;
+				rewardAfterTraps |= stage.NextEvent == DungeonData.Event.Reward && drawn[3] == 2 && drawn[1] < 3;
+				drawn[(int)stage.NextEvent]++;
+			}
+		}
+		Assert.True(trapAfterRewards && rewardAfterTraps);
 		// the fight's skill experience, kept by the party, is the player's at the end, and still after a restart
 		int[] skills = Enum.GetValues<SkillSlot>().Select(slot => s.Me.GetActiveSkill(slot).Exp).ToArray();
 		Assert.True(skills.Sum() > skillExp, "skill experience from the fight");
