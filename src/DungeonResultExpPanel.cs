@@ -67,8 +67,8 @@ public class DungeonResultExpPanel : AbstractPanel {
 					}
 					drawer.InitializeLevelAndExp(skills[i]);
 				}
-			} else {
-				// If SkillDrawers[i] is null this line is still reached and will throw.
+			} else if(drawer != null) {
+				// A drawer whose slot has no skill is hidden.
 				drawer.gameObject.SetActive(false);
 			}
 		}
