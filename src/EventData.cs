@@ -175,7 +175,8 @@ public class EventData : MonoBehaviour
 		{
 			// 複製したカメラは手動でDestroyする
 			foreach(var item in OriginalCameras)
-				GameObject.Destroy(item.gameObject);
+				if(item != null)
+					GameObject.Destroy(item.gameObject);
 
 			OriginalCameras.Clear();
 			ExFov.Clear();
@@ -212,6 +213,15 @@ public class EventData : MonoBehaviour
 					NoShakeCameraPosition.Add(cameras[i].transform.position);
 					cameraMoving.Add(false);
 					EventData.ExEvent.endCameraPosition.Add(cameras[i].transform.position);
+				}
+				else
+				{
+					// 空きスロットも番号を揃えるために埋めておく
+					OriginalCameras.Add(null);
+					ExFov.Add(new ExpansionFov());
+					NoShakeCameraPosition.Add(Vector3.zero);
+					cameraMoving.Add(false);
+					EventData.ExEvent.endCameraPosition.Add(Vector3.zero);
 				}
 			}
 		}
@@ -2114,7 +2124,7 @@ public class EventData : MonoBehaviour
 		{
 			foreach(EventActor act in list)
 			{
-				if(act.AnimalData != null)
+				if(act != null && act.AnimalData != null)
 				{
 					if(act.IsLoadingModel == true)
 					{
@@ -5149,7 +5159,7 @@ public class EventData : MonoBehaviour
 						{
 							// With an NGUI fade running, a fade wait waits on the panel fade
 							// instead of the screen fade.
-							if(eventPanel.IsFadeNGUI == true)
+							if(eventPanel != null && eventPanel.IsFadeNGUI == true)
 							{
 								condition = waitCond.fadeNGUI;
 							}
@@ -5201,7 +5211,7 @@ public class EventData : MonoBehaviour
 	/// <returns></returns>
 	private bool testTouch()
 	{
-		return eventPanel.IsTap;
+		return eventPanel != null && eventPanel.IsTap;
 	}
 
 
@@ -5369,9 +5379,17 @@ public class EventData : MonoBehaviour
 				case "CameraMove":
 					//カメラの位置を指定の座標へ移動させます
 					Vector3 cameraEnd = getGoalPosition(json);
-					// The Camera key is used as a raw index here, without the area offset that the
-					// Camera key itself gets.
-					int cameraNo	  = int.Parse(json[Keys.Camera]);
+					// The Camera key gets the same area offset as in analyzeCamera. Without it,
+					// the current camera is moved.
+					int cameraNo	  = ExEvent.CurrentCameraNo;
+					if(json.ContainsKey(Keys.Camera) == true)
+					{
+						if(cameraType < 0)
+						{
+							cameraType = AreaData.GetEventCameraType(CurrentArea);
+						}
+						cameraNo = int.Parse(json[Keys.Camera]) + cameraType;
+					}
 					
 					ExEvent.SetEndCameraPosiiton(cameraNo, cameraEnd);
 					ExEvent.SetCameraMoveTime(getTimeVal(json));
@@ -5790,7 +5808,7 @@ public class EventData : MonoBehaviour
 			string val = json[Keys.Goal];
 			if(string.IsNullOrEmpty(val) == false)
 			{
-				EventActor actRet = findViewActorObject(val);
+				EventActor actRet = findViewActorObject(val.Split(',')[0]);
 				if (actRet != null)
 				{
 					List<EventActor> list = new List<EventActor>();
