@@ -895,7 +895,7 @@ public class FishMove : MonoBehaviour {
 		//y座標の制限
 
 		//カメ
-		if (objFish.name.Contains("Pleco_"))
+		if (objFish.name.Contains("Pleco_") || isGroundMove)
 		{
 			this.ReverseCheckY(LimitTop, LimitBottom);
 
