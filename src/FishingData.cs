@@ -71,13 +71,13 @@ public class FishingData {
 						// With tensionMax 0 or less the result stays None, so the next call checks
 						// again.
 						if (tensionMax > 0) {
-							// hp and power are uint, so when power exceeds hp the subtraction
-							// wraps to a huge number and the rate is far above 1. Example: Hp 100,
+							// hp and power are uint, so the subtraction is done in long and a
+							// power above hp gives a rate below 0. Example: Hp 100,
 							// Tension 10 gives 70, and with tensionMax 80 the rate is 0.875, a
 							// success.
 							uint power = fish.Tension*3;
 							uint hp = fish.Hp;
-							float rate = (float)(hp - power) / (float)tensionMax;
+							float rate = (float)((long)hp - (long)power) / (float)tensionMax;
 							if (rate <= 1 ) {
 								result = Result.Success;
 							} else {
