@@ -243,8 +243,8 @@ public struct FriendInfo {
 	//結婚できるか？
 	public bool IsCanEngagement {
 		get {
-			// Data and GetHuman are dereferenced without a null check on Data.
-			var man = Data.GetHuman;
+			// Data may be null for a missing person or an empty slot; GetHuman is read only when Data exists.
+			var man = (Data != null) ? Data.GetHuman : null;
 			if (man != null && man.IsLiving && (FriendRank)rank == FriendRank.OldLover) return true;
 			return false;
 		}
