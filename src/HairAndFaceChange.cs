@@ -93,9 +93,9 @@ public class HairAndFaceChange : MonoBehaviour
 					if (LanguageSettings.IsEnglish)
 					{
 						// In English the colour name is everything before the last "Hair". If the
-						// name has no "Hair", LastIndexOf returns -1 and Substring throws.
+						// name has no "Hair", the whole name is kept.
 						int lastIndex = str.LastIndexOf("Hair");
-						str = str.Substring(0, lastIndex);
+						str = lastIndex >= 0 ? str.Substring(0, lastIndex) : str;
 					}
 					else
 					{
