@@ -192,7 +192,7 @@ public abstract class HttpRequest
 		if( www.error == null )
 		{
 			Dictionary<string,object> o;
-			if(www.text[0].CompareTo('.') == 0){
+			if(!string.IsNullOrEmpty(www.text) && www.text[0].CompareTo('.') == 0){
 				string str = www.text.Substring(1);
 				string[] line = str.Split('\n');
 				if(line!=null && line.Length > 0){
