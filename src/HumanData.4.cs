@@ -112,10 +112,13 @@ public partial class HumanData : AnimalData
 				// entry. Clearing the outer entry alone still returns false.
 				if( ListFriends[i].IsExist && ListFriends[i].IsLover ) {
 					ListFriends[i].ClearLover();
-					for( int j = 0; j < ListFriends.Length; j++ ) {
-						if( ListFriends[j].Who == AnimalId && ListFriends[j].IsLover ) {
-							ListFriends[j].ClearLover();
-							return true;
+					HumanData partner = ListFriends[i].Data.GetHuman;
+					if( partner != null && partner.ListFriends != null ) {
+						for( int j = 0; j < partner.ListFriends.Length; j++ ) {
+							if( partner.ListFriends[j].Who == AnimalId && partner.ListFriends[j].IsLover ) {
+								partner.ListFriends[j].ClearLover();
+								return true;
+							}
 						}
 					}
 				}
