@@ -69,14 +69,14 @@ public partial class HumanData : AnimalData
                 if (list != null && list.Count > 0)
                 {
                     MasterItem.Flags flag = (IsAdult) ? MasterItem.Flags.Adult : MasterItem.Flags.Child;
-                    // Sums prices across the whole stall; the villager shops only if they could
-                    // afford all of it, e.g. items at 20, 30 and 50 need at least 100 money.
-                    int total = 0;
+                    // Finds the cheapest item on the stall; the villager shops only if they could
+                    // afford it, e.g. items at 20, 30 and 50 need at least 20 money.
+                    int total = int.MaxValue;
                     foreach (DropData.DropInfo info in list)
                     {
                         if (info.Item.IsExist)
                         {
-                            total += info.Item.Price;
+                            total = Mathf.Min(total, info.Item.Price);
                         }
                     }
                     if (Money < total)
