@@ -76,10 +76,10 @@ public class HumanListPanel : AbstractListPanel
                 switch (typePullDownValue)
                 {
                     case TypePullDownCategory.Male:
-                        list = humans.FindAll(f => f.IsMale);
+                        list = humans.FindAll(f => f.IsAdult && f.IsMale);
                         break;
                     case TypePullDownCategory.Female:
-                        list = humans.FindAll(f => f.IsFemale);
+                        list = humans.FindAll(f => f.IsAdult && f.IsFemale);
                         break;
                     case TypePullDownCategory.SingleMale:
                         // The single filters also require adults, matching the labels "unmarried"
