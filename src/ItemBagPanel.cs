@@ -175,9 +175,9 @@ public class ItemBagPanel : ItemPageListPanel
     public override void SelectCell(ItemListCell selectCell)
     {
         base.SelectCell(selectCell);
-        // Choosing the item already in hand with nothing held puts it away; any other choice takes
+        // Choosing the item already in hand puts it away; any other choice takes
         // the chosen item into the hand and slides the select panel in.
-        if (this.playerData.HandItem.IsExist || this.playerData.HandItem.Id != selectCell.Item.Id)
+        if (!this.playerData.HandItem.IsExist || this.playerData.HandItem.Id != selectCell.Item.Id)
         {
             this.selectItemPanel.gameObject.SetActive(true);
             this.selectItemPanel.PlayForward();
