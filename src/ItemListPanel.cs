@@ -228,7 +228,10 @@ public class ItemListPanel : AbstractListPanel
 	/// <param name="selectCell"></param>
 	public virtual void SelectCell(ItemListCell selectCell)
 	{
+		var prevCell = this.selectCell;
 		this.selectCell = selectCell;
+
+		if (prevCell != null && prevCell != selectCell) prevCell.UpdateSelectedMark();
 
         // selectCell must not be null here, because it is dereferenced without a check.
         selectCell.UpdateSelectedMark();
