@@ -138,9 +138,11 @@ public static class Master
                     break;
                 case Type.Skill:
                     masterSkill = (data != null) ? (List<MasterSkill>)data : new List<MasterSkill>();
+                    cacheSkill = null;
                     break;
                 case Type.Weapon:
                     masterWeapon = (data != null) ? (List<MasterWeapon>)data : new List<MasterWeapon>();
+                    cacheWeapon = null;
                     break;
                 case Type.Enemy:
                     masterEnemy = (data != null) ? (List<MasterEnemy>)data : new List<MasterEnemy>();
@@ -150,6 +152,7 @@ public static class Master
                     break;
                 case Type.EnemyLottery:
                     masterEnemyLottery = (data != null) ? (List<MasterEnemyLottery>)data : new List<MasterEnemyLottery>();
+                    cacheEnemyLottery = null;
                     break;
                 case Type.Trap:
                     masterTrap = (data != null) ? (List<MasterTrap>)data : new List<MasterTrap>();
@@ -165,9 +168,11 @@ public static class Master
                     break;
                 case Type.DungeonLottery:
                     masterDungeonLottery = (data != null) ? (List<MasterDungeonLottery>)data : new List<MasterDungeonLottery>();
+                    cacheDungeonLottery = null;
                     break;
                 case Type.Item:
                     masterItem = (data != null) ? (List<MasterItem>)data : new List<MasterItem>();
+                    cacheItem = null;
                     break;
                 case Type.ItemLottery:
                     masterItemLottery = (data != null) ? (List<MasterItemLottery>)data : new List<MasterItemLottery>();
@@ -177,6 +182,7 @@ public static class Master
                     break;
                 case Type.RewardLottery:
                     masterRewardLottery = (data != null) ? (List<MasterRewardLottery>)data : new List<MasterRewardLottery>();
+                    cacheRewardLottery = null;
                     break;
                 case Type.Shop:
                     masterShop = (data != null) ? (List<MasterShop>)data : new List<MasterShop>();
@@ -186,6 +192,7 @@ public static class Master
                     break;
                 case Type.Exp:
                     masterExp = (data != null) ? (List<MasterExp>)data : new List<MasterExp>();
+                    cacheExp = null;
                     break;
                 case Type.Costume:
                     masterCostume = (data != null) ? (List<MasterCostume>)data : new List<MasterCostume>();
