@@ -87,9 +87,9 @@ public class MasterDungeonStage : ISerializable {
 		trapLimit = json.ContainsKey("trap_limit")  ? uint.Parse((string)json["trap_limit"]) : 0u ;	// 罠の抽選回数上限値
 		bossGroupId = json.ContainsKey("boss_group_id")  ? uint.Parse((string)json["boss_group_id"]) : 0u ;	// ボス
 		clearPoint = json.ContainsKey("clear_point")  ? uint.Parse((string)json["clear_point"]) : 0u ;	// この部屋をクリアしたときのダンジョン自動再生ポイント
-		// float.Parse uses the current culture, so a device locale with a comma decimal separator
-		// can misread or reject a value like "1.5".
-		elapsedTime = json.ContainsKey("elapsed_time")  ? float.Parse((string)json["elapsed_time"]) : 0f ;	// 部屋攻略時間
+		// float.Parse uses the invariant culture, so a value like "1.5" reads the same on every
+		// device locale.
+		elapsedTime = json.ContainsKey("elapsed_time")  ? float.Parse((string)json["elapsed_time"], System.Globalization.CultureInfo.InvariantCulture) : 0f ;	// 部屋攻略時間
 		// Exit rate is the only signed field here, so a negative value in the table parses without
 		// error.
 		exitRate = json.ContainsKey("exit_rate")  ? int.Parse((string)json["exit_rate"]) : 0 ;	// 出口周りのランダム配置率
@@ -242,7 +242,7 @@ public class MasterDungeonStage : ISerializable {
 		info.AddValue("boss_group_id", (object)bossGroupId, typeof(uint));
 		info.AddValue("clear_point", (object)clearPoint, typeof(uint));
 		// Stored as float so it round-trips through binary serialization without the
-		// culture-dependent parsing used in the JSON constructor.
+		// string parsing used in the JSON constructor.
 		info.AddValue("elapsed_time", (object)elapsedTime, typeof(float));
 		info.AddValue("exit_rate", (object)exitRate, typeof(int));
 		info.AddValue("date", (object)date, typeof(string));
