@@ -474,9 +474,10 @@ public class MatchData
 			if(!finished) {
 				changeFlag = true;
 				finished = true;
-				if(view) {
+				// A bout missing a fighter cannot be shown (CreateBattle reads both sides), so it is
+				// settled silently.
+				if(view && Left != null && Right != null) {
 					selectAmulet(g, Left);
-					// Right is dereferenced here without a null check.
 					selectAmulet(g, Right.GetHuman);
 					AreaController.Instance.CreateBattle(g, Left, Right, 0);
 					WorldData.SavePC(true, false);
