@@ -8,14 +8,12 @@ public class ParticleAutoDestroy : MonoBehaviour
 	void Update()
 	{
 		//パーティクルシステム機能搭載で
-		//パーティクルが動作中で
 		//ループ循環しておらず
-		//パーティクル数が0になった場合は
+		//放出が終わりパーティクル数が0になった場合は
 		//機能停止したと判断して自らを削除
 		if ( particleSystem != null
-			 && particleSystem.isPlaying == true
 			 && particleSystem.loop == false
-			 && particleSystem.particleCount == 0 )
+			 && particleSystem.IsAlive() == false )
 		{
 			Destroy ( this.gameObject );
 		}

@@ -5,6 +5,7 @@ namespace UnityEngine {
 		public bool isPlaying { get; private set; }
 		public int particleCount { get { return 0; } }
 		public bool loop { get; set; }
+		public bool IsAlive() { return particleCount > 0; }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 	}
