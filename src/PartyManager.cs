@@ -150,6 +150,7 @@ public class PartyManager
 			if (pd == null)
 			{
 				pd = new PartyData(area, leader);
+				if (pd.Data == null) return null;
 				listPartys.Add(pd);
 				changeFlag = true;
 			}
@@ -563,7 +564,7 @@ public class PartyManager
         {
             var tempData = new DungeonData(area);
             // If the area has no usable dungeon, the fields stay null and this party cannot be
-            // used; callers add it anyway.
+            // used; CreateParty does not store it.
             if (tempData != null && tempData.IsEnableDungeon)
             {
                 dungeonData = tempData;
