@@ -370,7 +370,7 @@ public class PersonalityData
 				}
 
 			// 自分の最もベタ惚れしてる子ランキング
-			}else if( rnd < ldr[1] ){
+			}else if( rnd < ldr[0] + ldr[1] ){
 				if( null != me.ListFriends){
 					for( int i=0; i<me.ListFriendsCount; i++ ){
 						if( me.ListFriends[i].IsExist ){
