@@ -745,6 +745,7 @@ public class ProfileData
 			currentFamilyId = oldFamilyId;
 			oldFamilyId = 0;
 			curFamilyData = null;
+			cacheHusband = 0;
 			changeFlag = true;
 			return backFamilyId;
 		}
@@ -760,6 +761,7 @@ public class ProfileData
 		oldFamilyId = currentFamilyId;
 		currentFamilyId = newFamilyId;
 		curFamilyData = null;
+		cacheHusband = 0;
 	}
 	public bool IsElder(ProfileData prof)
 	{
