@@ -771,7 +771,7 @@ public class QuestData
       {
         // This lookup only finds the entry when testOnly was false, so the area list is updated
         // only for a quest that actually began.
-        Current c = listCurrent.Find((Current r) => { return r.QuestID == qID; });
+        Current c = (null != listCurrent) ? listCurrent.Find((Current r) => { return r.QuestID == qID; }) : null;
         if (null != c)
         {
           if (man.IsPlayer)
