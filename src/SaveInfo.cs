@@ -1228,7 +1228,7 @@ public class SaveInfo
 	{
 		if(saveSlotPC != null && index > 0){
 			// [0]をコピーして上書き保存
-			SlotPC backup = saveSlotPC[0];
+			SlotPC backup = (saveSlotPC[0] != null) ? new SlotPC(saveSlotPC[0]) : null;
 			AddSlotPC(index, backup);
 		}
 	}
