@@ -149,9 +149,9 @@ public class SkillChangeListPanel : AbstractListPanel
     if( User.Skill != null ) {
       for( int i = 0; i < User.Skill.Count; ++i ) {
         SkillData data = User.Skill[i];
-        // Only skills of this attribute are rewritten. A skill found in a slot cell takes that
+        // Only skills of this attribute or with no attribute are rewritten. A skill found in a slot cell takes that
         // slot, and any other skill is unequipped (None).
-        if (data.IsExist && data.WeaponAttribute == attribute) {
+        if (data.IsExist && (data.WeaponAttribute == attribute || data.WeaponAttribute == WeaponAttribute.None)) {
           SkillChangeCell cell = EquippedCells.Find(f => f.Skill.IsExist && f.Skill.SkillId == data.SkillId);
           SkillSlot newSlot = data.Slot;
           if (cell != null)
