@@ -95,6 +95,12 @@ public class TextData
 						string str3 = getCurrentChar;
 					}
 				}
+				if (max >= 0) {
+					currentIndex = max + 1;
+					if (testComma) {
+						string str3 = getCurrentChar;
+					}
+				}
 				return res;
 			}
 			return null;
