@@ -536,7 +536,7 @@ public class ThinkData
             // below is tried. With weights 3,1 and rnd 2, 2-3 = -1 picks the first. If that action
             // fails to start, rnd stays at or below zero, so every later entry is tried in order
             // until one starts.
-            int rnd = UnityUtility.RangeRandom(0, total);
+            int rnd = UnityUtility.RangeRandom(1, total + 1);
             int offset = 0;
 
             foreach (int weight in choiceRate)
@@ -1663,8 +1663,9 @@ public class ThinkData
                     int additionalDay = Offset;
                     switch (val)
                     {
-                    // "all" matches without setting CurrentHuman.
+                    // "all" matches as the person.
                     case keyAll:
+                        CurrentHuman = man.Me;
                         return true;
                     case keyDD:
                         {
@@ -2004,7 +2005,7 @@ public class ThinkData
                                 if (!man2.IsArrivedHome)
                                 {
                                     CurrentHuman = man2;
-                                    return false;
+                                    return true;
                                 }
                             }
                             else if (man2.IsArrivedHome)
@@ -2050,7 +2051,7 @@ public class ThinkData
                                     if (!AreaNameExt.IsEqual(man2.TodayDate.Rendezvous, man2.NowArea))
                                     {
                                         CurrentHuman = man2;
-                                        return false;
+                                        return true;
                                     }
                                 }
                                 else if (AreaNameExt.IsEqual(man2.TodayDate.Rendezvous, man2.NowArea))
@@ -2156,9 +2157,8 @@ public class ThinkData
                     area = AreaName.unknown;
                     break;
                 }
-                // Home is compared by enum name, so the value must spell the area exactly as the
-                // enum does.
-                if (AreaNameExt.IsEnable(area) && areaKey.Equals(area.ToString()))
+                // Home is compared with the animal's current area.
+                if (AreaNameExt.IsEnable(area) && AreaNameExt.IsEqual(mobKey.NowArea, area))
                 {
                     return !notFlag;
                 }
