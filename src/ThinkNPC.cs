@@ -174,9 +174,9 @@ public static class ThinkNPC
 			// 実行回数でリターンする
 			if(--leftCount <= 0)
 				return true;
-			// Breaks after the first processed NPC unless leftCount ran out, so one call does at
-			// most one update here; a continue above moves on to the next candidate instead.
-			break;
+			// Moves on to the next candidate until leftCount runs out; a continue above also
+			// moves on to the next candidate.
+			continue;
 		}
 		return false;
 	}
