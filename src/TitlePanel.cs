@@ -543,7 +543,7 @@ public class TitlePanel : AbstractPanel {
     // The gauge animates only while requests are still pending; the final update snaps to the full
     // value.
     updateLoadingGauge(finished, total, !isFinished);
-    return isFinished;
+    return isFinished && errorCount == 0;
   }
 
   /// <summary>
