@@ -28,7 +28,7 @@ public class VirtualJoyStick : MonoBehaviour
 	{
 		get
 		{
-			return this.position.x != 0.0f && this.position.y != 0.0f;
+			return this.position.x != 0.0f || this.position.y != 0.0f;
 		}
 	}
 
