@@ -268,13 +268,13 @@ public class WeaponListPanel : AbstractListPanel
 	/// </summary>
 	private int pulldownSortFunc(WeaponData a, WeaponData b)
 	{
-		// Weapons with the default mark always sort after the others. If both carry the mark, this
-		// returns 1 either way, so their relative order is not consistent.
-		if (a.DefaultMark == true)
+		// Weapons with the default mark always sort after the others. If both carry the mark, they
+		// are ordered by the selected category like any other pair.
+		if (a.DefaultMark == true && b.DefaultMark != true)
 		{
 			return 1;
 		}
-		if (b.DefaultMark == true)
+		if (b.DefaultMark == true && a.DefaultMark != true)
 		{
 			return -1;
 		}
