@@ -11,6 +11,7 @@ public class WeaponModelDrawer : AbstractModelDrawer
 	private LoadedDelegate loadedDelegate;
 	private GameObject model;
 	private GameObject display;
+	private int loadGeneration;
 
 	/// <summary>
 	/// レイヤー.
@@ -32,6 +33,7 @@ public class WeaponModelDrawer : AbstractModelDrawer
 			// Clears the previous model and display so a new weapon never draws on top of the old
 			// one.
 			RemoveModel();
+			loadGeneration++;
 
             display = ResourceLoad.Etc("weapon_display");
             if (display != null) {
@@ -147,6 +149,13 @@ public class WeaponModelDrawer : AbstractModelDrawer
 			case AnimalModel.Region.RightShoot:		callback = loadRightShootWeaponPrefabFinished; break;
 			case AnimalModel.Region.LeftShoot:		callback = loadLeftShootWeaponPrefabFinished; break;
 			case AnimalModel.Region.BackShoot:		callback = loadBackShootWeaponPrefabFinished; break;
+			}
+
+			if (callback != null)
+			{
+				int generation = loadGeneration;
+				AssetBundleManager.FinishDelegate finished = callback;
+				callback = (asset) => { if (generation == loadGeneration) finished(asset); };
 			}
 
 			GameSystem.Instance.AssetBundleManager.LoadWeaponPrefab(fname, callback);
