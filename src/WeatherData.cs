@@ -144,13 +144,14 @@ public class WeatherData
 	public bool UpdateWeather(AreaData.WeatherZone zone)
 	{
 		tmpZone = zone;
+		WeatherType prev = curWeather;
 		curWeather = WeatherType.Unknown;
 
 		// Current weather is cleared first so the getter rolls fresh instead of returning the
 		// cached value.
 		WeatherType update = CurrentWeather;
 		bool modified = false;
-		if(curWeather != update)
+		if(prev != update)
 			modified = true;
 		curWeather = update;
 
