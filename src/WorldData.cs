@@ -1133,9 +1133,9 @@ public static class WorldData
 		if(SaveManager.LoadOpen(fname, true))
 		{
 			var length = SaveManager.ReadUShort();
+			res = new List<AnimalData>();
 			if(0 < length)
 			{
-				res = new List<AnimalData>();
 				for(int i = 0; i < length; ++i)
 				{
 					AnimalData mob;
@@ -1161,6 +1161,7 @@ public static class WorldData
 						if(null != res)
 						{
 							res.Clear();
+							res = null;
 						}
 
 						break;
@@ -1190,7 +1191,7 @@ public static class WorldData
 			}
 		}
 
-		if(null != list && 0 < list.Count)
+		if(null != list)
 		{
 			int cnt = 0;
 			int len = list.Count;
@@ -2690,6 +2691,7 @@ public static class WorldData
 		{
 			if(SaveManager.Write((ushort)list.Count))
 			{
+				result = true;
 				for(int i = 0; i < list.Count; ++i)
 				{
 					result = list[i].Save5792();

@@ -27,6 +27,18 @@ public class SaveTests {
 	}
 
 	[Fact]
+	public void WorldWithoutFighters_SavedAndLoadedBack() {
+		using Session s = Session.Bare();
+		s.LoadMasters();
+		buildWorld(false);
+		string[] built = world();
+		save(s);
+		WorldData.InitialCleanupWorldData();
+		Assert.True(WorldData.Load(false), Session.Errors());
+		Assert.Equal(built, world());
+	}
+
+	[Fact]
 	public void BrokenPeopleFile_IsRefused() {
 		using Session s = Session.Bare();
 		s.LoadMasters();
@@ -44,17 +56,17 @@ public class SaveTests {
 	}
 
 	/// <summary>
-	/// The player Anna (with seeds in her bag) married to Ben (with money) with a daughter and a son, the knight Carl, an Imu, and the mofus that a load
-	/// would bring in: someone in every group of the animal files (the save refuses an empty one).
+	/// The player Anna (with seeds in her bag) married to Ben (with money) with a daughter and a son, the knight Carl (unless left out), an Imu,
+	/// and the mofus that a load would bring in.
 	/// </summary>
-	static void buildWorld() {
+	static void buildWorld(bool knight = true) {
 		WorldData.InitialCleanupWorldData();
 		GameDate today = WorldData.SaveData.Today;
 		today.Set(new GameDate(21, 3, GameDate.Hour.Afternoon, GameDate.Koku.Second).Value);
 		WorldData.AddAnimal(new ImuData(today, AreaData.ImuHomes[0]));
 		HumanData anna = WorldData.CreateAdult("Anna", "Smith", ProfileData.SexCode.Female);
 		HumanData ben = WorldData.CreateAdult("Ben", "Brown", ProfileData.SexCode.Male);
-		Assert.True(WorldData.Companys.Knights.AddKnight(WorldData.CreateAdult("Carl", "Stone", ProfileData.SexCode.Male)));
+		if (knight) { Assert.True(WorldData.Companys.Knights.AddKnight(WorldData.CreateAdult("Carl", "Stone", ProfileData.SexCode.Male))); }
 		anna.AddImpression(ben, 1000);
 		ben.AddImpression(anna, 1000);
 		Assert.True(anna.SetLover(ben) && ben.SetLover(anna) && anna.SetFiance(ben) && WorldData.MarriageHumans(anna, ben));
