@@ -969,7 +969,7 @@ public class CompanyKnight
 				newer.Data.ChangeToPeople(false);
 				if (AreaData.AreaType.Knight == AreaData.GetDiscountType(newer.Data.HomeArea))
 				{
-					// A former knight who shares a home with a living family member and is still
+					// A former knight who shares a home with a living family member who is still
 					// in the Knight company keeps that home.
 					if (this.testKnightFamily(newer.Data))
 						continue;
@@ -1038,7 +1038,7 @@ public class CompanyKnight
 		foreach (uint family in target.Familys.ListFamilys)
 		{
 			HumanData checkMain = WorldData.FindLifeHuman(family);
-			if (null != checkMain && target.HomeArea == checkMain.HomeArea && HumanData.Group.Knight == target.Company)
+			if (null != checkMain && target.HomeArea == checkMain.HomeArea && HumanData.Group.Knight == checkMain.Company)
 				return true;
 		}
 		return false;
