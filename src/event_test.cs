@@ -61,7 +61,7 @@ public class event_test : MonoBehaviour {
         float f = time * fps;
 
         // id advances at most one segment per frame.
-        if(f >= endFrames[id])
+        if(id < endFrames.Count && f >= endFrames[id])
         {
             id++;
         }
