@@ -57,9 +57,9 @@ public class MasterSkill : ISerializable
 		rarity = json.ContainsKey("rarity") ? byte.Parse((string)json["rarity"]) : (byte)0;
 		levelMax = json.ContainsKey("level_max") ? int.Parse((string)json["level_max"]) : 0;
 		expId = json.ContainsKey("exp_id") ? uint.Parse((string)json["exp_id"]) : 0;
-		effectValue = json.ContainsKey("effect_value") ? float.Parse((string)json["effect_value"]) : 0.0f;
-		riseEffectValue = json.ContainsKey("rise_effect_value") ? float.Parse((string)json["rise_effect_value"]) : 0.0f;
-		effectValue2 = json.ContainsKey("effect_value2") ? float.Parse((string)json["effect_value2"]) : 0.0f;
+		effectValue = json.ContainsKey("effect_value") ? float.Parse((string)json["effect_value"], System.Globalization.CultureInfo.InvariantCulture) : 0.0f;
+		riseEffectValue = json.ContainsKey("rise_effect_value") ? float.Parse((string)json["rise_effect_value"], System.Globalization.CultureInfo.InvariantCulture) : 0.0f;
+		effectValue2 = json.ContainsKey("effect_value2") ? float.Parse((string)json["effect_value2"], System.Globalization.CultureInfo.InvariantCulture) : 0.0f;
 		// hit and critical are sbyte, so only -128 to 127 parse. The properties widen them to int.
 		hit = json.ContainsKey("hit") ? sbyte.Parse((string)json["hit"]) : (sbyte)0;
 		critical = json.ContainsKey("critical") ? sbyte.Parse((string)json["critical"]) : (sbyte)0;
@@ -76,9 +76,9 @@ public class MasterSkill : ISerializable
 		iconName = json.ContainsKey("icon") ? (string)json["icon"] : null;
 		description = json.ContainsKey("description") ? (string)json["description"] : null;
 		// An absent event_mag gives 1.0.
-		eventMag = json.ContainsKey("event_mag") ? float.Parse((string)json["event_mag"]) : 1.0f;
+		eventMag = json.ContainsKey("event_mag") ? float.Parse((string)json["event_mag"], System.Globalization.CultureInfo.InvariantCulture) : 1.0f;
 		eventIconName = json.ContainsKey("event_icon") ? (string)json["event_icon"] : null;
-		endTime = json.ContainsKey("end_time") ? float.Parse((string)json["end_time"]) : 0.0f;
+		endTime = json.ContainsKey("end_time") ? float.Parse((string)json["end_time"], System.Globalization.CultureInfo.InvariantCulture) : 0.0f;
 		cameraType = json.ContainsKey("camera_type") ? EnumUtility.Parse<SkillCamera.Types>((string)json["camera_type"]) : SkillCamera.Types.None;
 		date = json.ContainsKey("date") ? (string)json["date"] : null;
 	}
@@ -939,7 +939,7 @@ public class MasterTrap : ISerializable
 		name = json.ContainsKey("name") ? (string)json["name"] : null;
 		type = json.ContainsKey("type") ? EnumUtility.Parse<TrapType>((string)json["type"]) : TrapType.AddHPVal;
 		range = json.ContainsKey("range") ? EnumUtility.Parse<TrapRange>((string)json["range"]) : TrapRange.All;
-		value = json.ContainsKey("value") ? float.Parse((string)json["value"]) : 0.0f;
+		value = json.ContainsKey("value") ? float.Parse((string)json["value"], System.Globalization.CultureInfo.InvariantCulture) : 0.0f;
 		// An absent count gives 0 here, while the deserialization constructor falls back to 1 for
 		// the same key.
 		count = json.ContainsKey("count") ? byte.Parse((string)json["count"]) : (byte)0;

@@ -33,11 +33,11 @@ public class MasterEffect : ISerializable {
 	{
 		id = json.ContainsKey("id")  ? uint.Parse((string)json["id"]) : 0u ;	// ID
 		name = json.ContainsKey("name")  ? (string)json["name"] : null ;	// 名前
-		// Culture-sensitive float parsing, as with any float.Parse call without an explicit format
-		// provider.
-		duration = json.ContainsKey("duration")  ? float.Parse((string)json["duration"]) : 0f ;	// 再生時間
+		// float.Parse uses the invariant culture, so a value like "1.5" reads the same on every
+		// device locale.
+		duration = json.ContainsKey("duration")  ? float.Parse((string)json["duration"], System.Globalization.CultureInfo.InvariantCulture) : 0f ;	// 再生時間
 		se = json.ContainsKey("se")  ? (string)json["se"] : null ;	// SE
-		seDelay = json.ContainsKey("se_delay")  ? float.Parse((string)json["se_delay"]) : 0f ;	// SE再生遅延時間
+		seDelay = json.ContainsKey("se_delay")  ? float.Parse((string)json["se_delay"], System.Globalization.CultureInfo.InvariantCulture) : 0f ;	// SE再生遅延時間
 		// Only bit 0x1 (IsChild) and bit 0x2 (IsFadeOut) are read; for example flag 3 sets both,
 		// and flag 2 sets fade-out only.
 		flag = json.ContainsKey("flag")  ? uint.Parse((string)json["flag"]) : 0u ;	// フラグ

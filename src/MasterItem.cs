@@ -92,8 +92,8 @@ public class MasterItem : ISerializable
 		type		= (json.ContainsKey("type"))		 ? EnumUtility.Parse<ItemType>((string)json["type"])	: ItemType.None;
 		category	= (json.ContainsKey("category"))	 ? EnumUtility.Parse<ArticleCategory>((string)json["category"])	: ArticleCategory.None;
 		attribute	= (json.ContainsKey("attribute"))	 ? EnumUtility.Parse<ItemAttribute>((string)json["attribute"])	: ItemAttribute.None;
-		effectValue	= (json.ContainsKey("effect_value")) ? float.Parse((string)json["effect_value"])	: 0f;
-		effectValue2 = (json.ContainsKey("effect_value2")) ? float.Parse((string)json["effect_value2"]) : 0f;
+		effectValue	= (json.ContainsKey("effect_value")) ? float.Parse((string)json["effect_value"], System.Globalization.CultureInfo.InvariantCulture)	: 0f;
+		effectValue2 = (json.ContainsKey("effect_value2")) ? float.Parse((string)json["effect_value2"], System.Globalization.CultureInfo.InvariantCulture) : 0f;
 		rarity		= (json.ContainsKey("rarity"))		 ? byte.Parse((string)json["rarity"])			: (byte)0;
 		price		= (json.ContainsKey("price"))		 ? int.Parse((string)json["price"])			: 0;
 		pointType	= (json.ContainsKey("point_type"))	 ? EnumUtility.Parse<ItemPointType>((string)json["point_type"]) : ItemPointType.None;

@@ -51,7 +51,7 @@ public class MasterWeapon : ISerializable
 		description		 = json.ContainsKey("description")		 ? (string)json["description"] 									: null;
 		// A JSON row without "event_mag" gives 0, while a restored object that lacks the entry
 		// gives 1; the two load paths disagree on this default.
-		eventMag		 = json.ContainsKey("event_mag")		 ? float.Parse((string)json["event_mag"])						: 0f;
+		eventMag		 = json.ContainsKey("event_mag")		 ? float.Parse((string)json["event_mag"], System.Globalization.CultureInfo.InvariantCulture)						: 0f;
 		eventRightModelName = json.ContainsKey("event_right_model_name") ? (string)json["event_right_model_name"] : null;
 		eventLeftModelName	= json.ContainsKey("event_left_model_name")	 ? (string)json["event_left_model_name"] : null;
 		point			 = json.ContainsKey("point")			 ? uint.Parse((string)json["point"])							: 0;
