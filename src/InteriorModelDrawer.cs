@@ -30,7 +30,8 @@ public class InteriorModelDrawer : AbstractModelDrawer
 
 				this.loadedDelegate = loadedDelegate;
 				//アセットバンドル読み込み
-				GameSystem.Instance.AssetBundleManager.LoadInteriorPrefab( interior.PrefabName, this.loadPrefabFinished);
+				MasterInterior req = interior;
+				GameSystem.Instance.AssetBundleManager.LoadInteriorPrefab( interior.PrefabName, a => { if (req == this.interior) loadPrefabFinished(a); });
 			}
 		}
 	}
