@@ -389,40 +389,40 @@ public class DungeonData
 	{
 		// A category whose limit is nonzero and already reached gets weight 0, so it drops out of
 		// the roll and the later ranges shift down.
-		int num = 0;
-		if (EnemyLimit == 0 || (long)eventCounts[1] < (long)EnemyLimit)
+		int enemyTop = 0;
+		if (EnemyLimit == 0 || eventCounts[(int)Event.Enemy] < EnemyLimit)
 		{
-			num = EnemyWait;
+			enemyTop = EnemyWait;
 		}
-		int num2 = num;
-		if (RewardLimit == 0 || (long)eventCounts[2] < (long)RewardLimit)
+		int rewardTop = enemyTop;
+		if (RewardLimit == 0 || eventCounts[(int)Event.Reward] < RewardLimit)
 		{
-			num2 = RewardWait + num;
+			rewardTop = RewardWait + enemyTop;
 		}
-		int num3 = num2;
-		if (TrapLimit == 0 || (long)eventCounts[3] < (long)TrapLimit)
+		int trapTop = rewardTop;
+		if (TrapLimit == 0 || eventCounts[(int)Event.Trap] < TrapLimit)
 		{
-			num3 = TrapWait + num2;
+			trapTop = TrapWait + rewardTop;
 		}
-		int num4 = BlankWait + num3;
-		int num5 = step;
+		int totalWeight = BlankWait + trapTop;
+		int eventStep = step;
 		Event @event = Event.None;
 		// Rolls once per step after the current one until something is drawn or the stage runs
 		// out; with a total weight of 0 no step draws an event.
-		while (@event == Event.None && ++num5 < StepMax)
+		while (@event == Event.None && ++eventStep < StepMax)
 		{
-			if (num4 > 0)
+			if (totalWeight > 0)
 			{
-				int num6 = UnityUtility.RangeRandom(1, num4 + 1);
-				if (num > 0 && num6 > 0 && num6 <= num)
+				int roll = UnityUtility.RangeRandom(1, totalWeight + 1);
+				if (enemyTop > 0 && roll > 0 && roll <= enemyTop)
 				{
 					@event = Event.Enemy;
 				}
-				else if (num2 > 0 && num6 > num && num6 <= num2)
+				else if (rewardTop > 0 && roll > enemyTop && roll <= rewardTop)
 				{
 					@event = Event.Reward;
 				}
-				else if (num3 > 0 && num6 > num2 && num6 <= num3)
+				else if (trapTop > 0 && roll > rewardTop && roll <= trapTop)
 				{
 					@event = Event.Trap;
 				}
@@ -430,18 +430,18 @@ public class DungeonData
 		}
 		// Reaching StepMax without a draw puts the boss on the last step when the stage has one;
 		// otherwise the event stays None at StepMax.
-		if (num5 == StepMax && IsExistBoss)
+		if (eventStep == StepMax && IsExistBoss)
 		{
 			@event = Event.Boss;
 		}
 		nextEvent = @event;
-		nextEventStep = num5;
+		nextEventStep = eventStep;
 		// Counts the chosen event, None included, so the limit checks above see how many of each
 		// were already scheduled this stage.
-		int num7 = (int)@event;
-		if (num7 >= 0 && num7 < eventCounts.Length)
+		int eventIndex = (int)@event;
+		if (eventIndex >= 0 && eventIndex < eventCounts.Length)
 		{
-			eventCounts[num7]++;
+			eventCounts[eventIndex]++;
 		}
 	}
 
