@@ -516,20 +516,20 @@ public static class BloodData
 						return depth;
 					}
 				}
-				int num = -1;
+				int nearest = -1;
 				foreach (uint item2 in parents)
 				{
 					ProfileData profileData = WorldData.FindProfile(item2);
 					if (profileData != null)
 					{
-						int num2 = traceAncestor(depth + 1, profileData, youID);
-						if (num2 > 0 && (num2 < num || num < 0))
+						int found = traceAncestor(depth + 1, profileData, youID);
+						if (found > 0 && (found < nearest || nearest < 0))
 						{
-							num = num2;
+							nearest = found;
 						}
 					}
 				}
-				return num;
+				return nearest;
 			}
 		}
 		return -1;

@@ -1191,15 +1191,15 @@ public class ConvertMessage
 		{
 			// Only the first "$(" is used. A following ")$" must come after it and enclose at
 			// least one character, so "$()$" returns null and leaves the text unchanged.
-			int num = msg.IndexOf(headKey);
-			if (num >= 0)
+			int start = msg.IndexOf(headKey);
+			if (start >= 0)
 			{
-				int num2 = msg.IndexOf(footKey, num);
+				int end = msg.IndexOf(footKey, start);
 				// This skips over the two-character head key.
-				num += 2;
-				if (num2 > num)
+				start += 2;
+				if (end > start)
 				{
-					return msg.Substring(num, num2 - num);
+					return msg.Substring(start, end - start);
 				}
 			}
 		}

@@ -33,19 +33,19 @@ public class CutInSprite : MonoBehaviour
 			{
 				// Progress is clamped to 0..1; for example, width 200 at 0.25s of 0.5s shows 100
 				// pixels.
-				float num = UnityUtility.Range(0f, 1f, this.timer / this.duration);
-				int num2 = (int)((float)this.Target.width * num);
+				float progress = UnityUtility.Range(0f, 1f, this.timer / this.duration);
+				int offset = (int)(this.Target.width * progress);
 				if (this.type == CutInSprite.Type.Left)
 				{
-					this.Target.leftAnchor.absolute = num2 - this.Target.width;
-					this.Target.rightAnchor.absolute = num2;
+					this.Target.leftAnchor.absolute = offset - this.Target.width;
+					this.Target.rightAnchor.absolute = offset;
 				}
 				else
 				{
-					this.Target.leftAnchor.absolute = -num2;
-					this.Target.rightAnchor.absolute = this.Target.width - num2;
+					this.Target.leftAnchor.absolute = -offset;
+					this.Target.rightAnchor.absolute = this.Target.width - offset;
 				}
-				if (num == 1f)
+				if (progress == 1f)
 				{
 					this.isAnimation = false;
 				}
