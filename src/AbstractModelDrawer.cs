@@ -4,6 +4,7 @@ public class AbstractModelDrawer : MonoBehaviour {
 	public WidgetViewport ModelViewport;
 
 	private GameObject models;
+	private int loadGeneration;
 	
 	public void SetEnabled(bool enabled) {
 		this.enabled = enabled;
@@ -80,5 +81,20 @@ public class AbstractModelDrawer : MonoBehaviour {
 	/// </summary>
 	virtual public void RemoveModel() {
 		
+	}
+
+	/// <summary>
+	/// Starts a new model: the loads that an earlier one asked for are dropped when they finish.
+	/// </summary>
+	protected void beginLoad() {
+		loadGeneration++;
+	}
+
+	/// <summary>
+	/// Wraps a load's finish callback so that it runs only when no later beginLoad has come.
+	/// </summary>
+	protected AssetBundleManager.FinishDelegate latestLoad(AssetBundleManager.FinishDelegate finished) {
+		int generation = loadGeneration;
+		return (asset) => { if (generation == loadGeneration) finished(asset); };
 	}
 }

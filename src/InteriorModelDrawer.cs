@@ -22,6 +22,7 @@ public class InteriorModelDrawer : AbstractModelDrawer
 			// Without a ModelViewport nothing is loaded and the delegate is not stored.
 			if (ModelViewport != null) {
 				RemoveModel();
+				beginLoad();
 
 				display = ResourceLoad.Etc("interior_display");
 				if (display != null) {
@@ -30,8 +31,7 @@ public class InteriorModelDrawer : AbstractModelDrawer
 
 				this.loadedDelegate = loadedDelegate;
 				//アセットバンドル読み込み
-				MasterInterior req = interior;
-				GameSystem.Instance.AssetBundleManager.LoadInteriorPrefab( interior.PrefabName, a => { if (req == this.interior) loadPrefabFinished(a); });
+				GameSystem.Instance.AssetBundleManager.LoadInteriorPrefab( interior.PrefabName, latestLoad(this.loadPrefabFinished));
 			}
 		}
 	}

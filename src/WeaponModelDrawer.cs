@@ -11,7 +11,6 @@ public class WeaponModelDrawer : AbstractModelDrawer
 	private LoadedDelegate loadedDelegate;
 	private GameObject model;
 	private GameObject display;
-	private int loadGeneration;
 
 	/// <summary>
 	/// レイヤー.
@@ -33,7 +32,7 @@ public class WeaponModelDrawer : AbstractModelDrawer
 			// Clears the previous model and display so a new weapon never draws on top of the old
 			// one.
 			RemoveModel();
-			loadGeneration++;
+			beginLoad();
 
             display = ResourceLoad.Etc("weapon_display");
             if (display != null) {
@@ -153,9 +152,7 @@ public class WeaponModelDrawer : AbstractModelDrawer
 
 			if (callback != null)
 			{
-				int generation = loadGeneration;
-				AssetBundleManager.FinishDelegate finished = callback;
-				callback = (asset) => { if (generation == loadGeneration) finished(asset); };
+				callback = latestLoad(callback);
 			}
 
 			GameSystem.Instance.AssetBundleManager.LoadWeaponPrefab(fname, callback);
