@@ -3411,7 +3411,7 @@ public class AnimalData
         if (IsPlayer) {
             if (User.Skill != null) {
                 for (int i = 0; i < User.Skill.Count; i++) {
-                    if (User.Skill[i].WeaponAttribute == attribute || User.Skill[i].WeaponAttribute == WeaponAttribute.None) {
+                    if (User.Skill[i].IsForWeapon(attribute)) {
                         if (User.Skill[i].Slot == slot) {
                             return User.Skill[i];
                         }
@@ -3877,7 +3877,7 @@ public class AnimalData
             if (User.Skill != null) {
                 for (int i = 0; i < User.Skill.Count; i++) {
                     if (User.Skill[i].IsExist) {
-                        if (User.Skill[i].WeaponAttribute == attribute || User.Skill[i].WeaponAttribute == WeaponAttribute.None) {
+                        if (User.Skill[i].IsForWeapon(attribute)) {
                             if (User.Skill[i].Slot == slot) {
                                 var wk = User.Skill[i];
                                 wk.AddExp(value, true);

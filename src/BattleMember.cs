@@ -681,8 +681,7 @@ public class BattleMember {
 		// スキルが使用可能かどうかを判定する
 		// 各機能の利用に当たり行っているので、ここではスキルの各機能に対する装備状態と現在の CP による判定をしている
 		if( skill.IsExist && skill.Type != SkillType.None && Data.IsSetSkill( skill.Slot ) ) {
-			WeaponAttribute attribute = skill.WeaponAttribute;
-			if( attribute == WeaponAttribute.None || attribute == weaponAttribute ) {
+			if( skill.IsForWeapon( weaponAttribute ) ) {
 				// Back-row enemies can use only long-range skills, and middle-row enemies cannot
 				// use short-range ones.
 				if( IsEnemyBack ) {

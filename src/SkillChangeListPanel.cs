@@ -77,7 +77,7 @@ public class SkillChangeListPanel : AbstractListPanel
     {
       List<SkillData> list = new List<SkillData>(User.Skill);
       // Keeps skills for this panel's weapon attribute plus skills with no attribute.
-      list.RemoveAll( f => (f.WeaponAttribute != attribute) && (f.WeaponAttribute != WeaponAttribute.None) );
+      list.RemoveAll( f => !f.IsForWeapon(attribute) );
       list.Sort( (SkillData a, SkillData b) => { return pulldownSortFunc(a, b); } );
       foreach (SkillData data in list)
       {
@@ -151,7 +151,7 @@ public class SkillChangeListPanel : AbstractListPanel
         SkillData data = User.Skill[i];
         // Only skills of this attribute or with no attribute are rewritten. A skill found in a slot cell takes that
         // slot, and any other skill is unequipped (None).
-        if (data.IsExist && (data.WeaponAttribute == attribute || data.WeaponAttribute == WeaponAttribute.None)) {
+        if (data.IsExist && data.IsForWeapon(attribute)) {
           SkillChangeCell cell = EquippedCells.Find(f => f.Skill.IsExist && f.Skill.SkillId == data.SkillId);
           SkillSlot newSlot = data.Slot;
           if (cell != null)

@@ -282,6 +282,13 @@ public struct SkillData : System.Runtime.Serialization.ISerializable
 		get { return (this.skill != null) ? this.skill.Rarity : (byte)0; }
 	}
 
+	// 武器に合うかどうか
+	public bool IsForWeapon(WeaponAttribute attribute)
+	{
+		// A skill with no weapon condition fits every weapon.
+		return this.WeaponAttribute == attribute || this.WeaponAttribute == global::WeaponAttribute.None;
+	}
+
 	// アクティブスキルかどうか
 	public bool IsActiveSkill(WeaponAttribute attribute)
 	{

@@ -60,7 +60,7 @@ public class User
 	{
 		// Slot None means unequipped; the copy lets callers change the result without touching
 		// Skill.
-		return new List<SkillData>(Skill.FindAll((SkillData f) => (f.WeaponAttribute == attribute || f.WeaponAttribute == WeaponAttribute.None) && f.Slot != SkillSlot.None));
+		return new List<SkillData>(Skill.FindAll((SkillData f) => f.IsForWeapon(attribute) && f.Slot != SkillSlot.None));
 	}
 
 	/// <summary>
