@@ -195,10 +195,10 @@ public partial class JobTests {
 
 		// by day, on a day without an arena match (the talks' rule 221), a friend (the liking of days together given, then
 		// asked) is asked to work together: they name the work and lead the way to a spot for it, the player following (a
-		// friend may say not now: asked again)
+		// friend may say not now: asked again; one with a date promised today always says so)
 		PeopleSteps.Until(s, () => !WorldData.SaveData.Today.IsNight && new TalkCondition(me, me).IsConditions(new[] { 221 }.ToList()), 120);
 		Town.WalkTo(s, AreaName.area_tavern1);
-		HumanData mate = PeopleSteps.Someone(s, h => !me.FindFriend(h.ManId).IsExist);
+		HumanData mate = PeopleSteps.Someone(s, h => !me.FindFriend(h.ManId).IsExist && h.TodayDate == null);
 		PeopleSteps.Talk(s, mate, "Say hello");
 		PeopleSteps.Fond(me, mate);
 		Assert.Contains("Sure! Let's be friends", PeopleSteps.Talk(s, mate, "Ask to be friends"));
