@@ -548,7 +548,7 @@ public abstract class HttpRequest
 		CloudPublic,
 	}
 	private static readonly string[] listURL = new string[ 1 ]{
-        "http://app.game-host.example/sns04/",
+        "https://app.game-host.example/sns04/",
 	};
 
 	public static Environments	EnvironmentsURL				{get{ return Environments.CloudPublic; }}
@@ -581,8 +581,8 @@ public abstract class HttpRequest
 	}
 
 	readonly static string[] assetBundleURL = new string[2]{
-		"http://res.game-host.example/sns04/",
-		"http://cdn.game-host.example/sns04/",
+		"https://res.game-host.example/sns04/",
+		"https://cdn.game-host.example/sns04/",
 	};
 	static resCacheFlag cacheFlag = resCacheFlag.cacheEnable;
 
