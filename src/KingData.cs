@@ -238,45 +238,44 @@ public class KingData
 			else
 			{
 				Data.ChangeNewHouse(royalHouse, false, false);
+			}
 
-				//================ とりあえず生きている王子事新たな王の兄弟。
-				List<uint> bros = Data.Profile.Brothers;
-				// When the king has no sibling list, the previous king's children stand in for it.
-				if (bros == null)
+			//================ とりあえず生きている王子事新たな王の兄弟。
+			List<uint> bros = Data.Profile.Brothers;
+			// When the king has no sibling list, the previous king's children stand in for it.
+			if (bros == null)
+			{
+				uint beforeKing = kingData.BeforeHumanId;
+				if (beforeKing != 0)
 				{
-					uint beforeKing = kingData.BeforeHumanId;
-					if (beforeKing != 0)
+					ProfileData beforeData = WorldData.FindProfile(beforeKing);
+					if (beforeData != null)
 					{
-						ProfileData beforeData = WorldData.FindProfile(beforeKing);
-						if (beforeData != null)
-						{
-							bros = beforeData.Children;
-						}
+						bros = beforeData.Children;
 					}
 				}
+			}
 
 
-				if (bros != null)
+			if (bros != null)
+			{
+				// Both lists are built anew on each read, so this removes the king from this copy only.
+				bros.RemoveAll(b => {return (b == Data.ManId); });
+
+				foreach(uint guests in bros)
 				{
-					// This removes the king from the profile's own list, not from a copy, and that
-					// change stays.
-					bros.RemoveAll(b => {return (b == Data.ManId); });
-
-					foreach(uint guests in bros)
+					HumanData guest = WorldData.FindHuman(guests);
+					if (guest != null)
 					{
-						HumanData guest = WorldData.FindHuman(guests);
-						if (guest != null)
+						guest.CurrentJob = JobTitle.Index.KingChildOld;
+						// Only living adult siblings who still live in the royal house are
+						// moved out, and only if a free house exists.
+						if (guest.IsLiving && guest.IsAdult && guest.HomeArea.IsEqual(royalHouse))
 						{
-							guest.CurrentJob = JobTitle.Index.KingChildOld;
-							// Only living adult siblings who still live in the royal house are
-							// moved out, and only if a free house exists.
-							if (guest.IsLiving && guest.IsAdult && guest.HomeArea.IsEqual(royalHouse))
+							AreaName home = WorldData.FreeHouse;
+							if (home.IsEnable())
 							{
-								AreaName home = WorldData.FreeHouse;
-								if (home.IsEnable())
-								{
-									guest.ChangeNewHouse(home, true, false);
-								}
+								guest.ChangeNewHouse(home, true, false);
 							}
 						}
 					}
