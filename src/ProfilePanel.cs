@@ -250,11 +250,11 @@ public class ProfilePanel : AbstractPanel
 			modelDrawer = GetComponent<AnimalModelDrawer>();
 			if (modelDrawer != null)
 			{
+				// The loading panel is added before the model load starts. modelLoaded removes it, so
+				// each Initialize on modelDrawer must be paired with one addNowLoadingPanel.
+				addNowLoadingPanel();
 				modelDrawer.Initialize(data, modelLoaded);
 			}
-			// The loading panel is added after the model load starts. modelLoaded removes it, so
-			// each Initialize on modelDrawer must be paired with one addNowLoadingPanel.
-			addNowLoadingPanel();
 
 			// 武器描画初期化
 			refleshWeaponInfo();
