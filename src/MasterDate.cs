@@ -634,8 +634,7 @@ public class MasterSkill : ISerializable
 		get
 		{
 			SkillRange range = Range;
-			// The None range counts as short here, while ShortSingle is not listed.
-			return range == SkillRange.None || range == SkillRange.ShortAll;
+			return range == SkillRange.ShortSingle || range == SkillRange.ShortAll;
 		}
 	}
 
