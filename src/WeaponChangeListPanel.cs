@@ -47,8 +47,8 @@ public class WeaponChangeListPanel : WeaponListPanel
 		this.closeDelegate = closeDelegate;
 		if (this.SelectedWeaponInfo != null)
 		{
-			// The drawer is filled only when something is equipped; otherwise it keeps its data.
-			if (User.EquippedWeapon.IsExist)
+			// The drawer is filled only when a weapon is passed; otherwise it keeps its data.
+			if (equipWeapon.IsExist)
 			{
 				this.SelectedWeaponInfo.Initialize(equipWeapon);
 			}
