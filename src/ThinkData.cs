@@ -2702,12 +2702,8 @@ public class ThinkData
         }
         public bool isHungry(HumanData man) { return man.IsHungry; }
         public bool isStuffed(HumanData man) { return !man.IsHungry; }
-        /// <summary>
-        /// isHaveBaby reads IsCriticalCondition and isKitoku reads IsHaveBaby, so "born" and
-        /// "kitoku" follow these properties as written.
-        /// </summary>
-        public bool isHaveBaby(HumanData man) { return man.IsCriticalCondition; }
-        public bool isKitoku(HumanData man) { return man.IsHaveBaby; }
+        public bool isHaveBaby(HumanData man) { return man.IsHaveBaby; }
+        public bool isKitoku(HumanData man) { return man.IsCriticalCondition; }
         public override bool IsTrue(manMng man)
         {
             List<HumanData> list = ListMan(man);
